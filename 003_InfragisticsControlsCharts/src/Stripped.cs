@@ -87,8 +87,8 @@ namespace Infragistics.Controls.Charts
 			combinedStrip.AddRange(testingStrip);
 			double averageRatioCombined = CalculateAverageStripRatio(combinedStrip, componentLength, sizeCoef);
 			// The last two strips are merged when merging lowers the average ratio, or always when
-			// under 6 pixels of height are left.
-			if (averageRatioCombined < ((averageRatioBeforeLast + averageRatioLast) / 2) || container.Height < 6)
+			// under 6 pixels are left across the strips: height for horizontal ones, width for vertical.
+			if (averageRatioCombined < ((averageRatioBeforeLast + averageRatioLast) / 2) || (orientation == Orientation.Horizontal ? container.Height : container.Width) < 6)
 			{
 				AddStrip(treemap, combinedStrip, sizeCoef, ref container, orientation, true);
 			}
