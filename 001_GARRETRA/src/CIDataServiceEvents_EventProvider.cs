@@ -50,7 +50,7 @@ namespace GARRETRA
     /// Same scheme as the libref provider: one advised sink per handler, with the connection point
     /// obtained on the first add and released after the last removal.
     /// </summary>
-    internal sealed class CIDataServiceEvents_EventProvider : CIDataServiceEvents_Event, IDisposable
+    internal sealed partial class CIDataServiceEvents_EventProvider : CIDataServiceEvents_Event, IDisposable
     {
         private IConnectionPointContainer m_ConnectionPointContainer;
 

@@ -104,7 +104,7 @@ namespace GARRETRA
     /// six gets its own advised sink, and all of them share one list. The connection point is
     /// released only when that shared list empties.
     /// </summary>
-    internal sealed class CILanguageEvents_EventProvider : CILanguageEvents_Event, IDisposable
+    internal sealed partial class CILanguageEvents_EventProvider : CILanguageEvents_Event, IDisposable
     {
         private IConnectionPointContainer m_ConnectionPointContainer;
 

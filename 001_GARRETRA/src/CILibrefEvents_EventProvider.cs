@@ -79,7 +79,7 @@ namespace GARRETRA
     /// own advised sink. The connection point is looked up on the first add and released after the
     /// last removal.
     /// </summary>
-    internal sealed class CILibrefEvents_EventProvider : CILibrefEvents_Event, IDisposable
+    internal sealed partial class CILibrefEvents_EventProvider : CILibrefEvents_Event, IDisposable
     {
         private IConnectionPointContainer m_ConnectionPointContainer;
 

@@ -139,7 +139,7 @@ namespace GARRETRA {
   /// sink with its own Advise cookie, kept in m_aEventSinkHelpers. The connection point exists only
   /// while at least one sink is registered.
   /// </summary>
-  internal sealed class CIODSEvents_EventProvider : CIODSEvents_Event, System.IDisposable {
+  internal sealed partial class CIODSEvents_EventProvider : CIODSEvents_Event, System.IDisposable {
     
     private System.Runtime.InteropServices.ComTypes.IConnectionPointContainer m_ConnectionPointContainer;
     
@@ -241,7 +241,7 @@ namespace GARRETRA {
                 // Reached only when the removed sink was the sole entry. The connection point is
                 // released and the list nulled, so the next add runs Init again, and a remove
                 // before then does nothing.
-                System.Runtime.InteropServices.Marshal.ReleaseComObject(this.m_ConnectionPoint);
+                Marshal.ReleaseComObject(this.m_ConnectionPoint);
                 this.m_ConnectionPoint = null;
                 this.m_aEventSinkHelpers = null;
               }
@@ -301,7 +301,7 @@ namespace GARRETRA {
                 if ((len > 1)) {
                   break;
                 }
-                System.Runtime.InteropServices.Marshal.ReleaseComObject(this.m_ConnectionPoint);
+                Marshal.ReleaseComObject(this.m_ConnectionPoint);
                 this.m_ConnectionPoint = null;
                 this.m_aEventSinkHelpers = null;
               }
@@ -361,7 +361,7 @@ namespace GARRETRA {
                 if ((len > 1)) {
                   break;
                 }
-                System.Runtime.InteropServices.Marshal.ReleaseComObject(this.m_ConnectionPoint);
+                Marshal.ReleaseComObject(this.m_ConnectionPoint);
                 this.m_ConnectionPoint = null;
                 this.m_aEventSinkHelpers = null;
               }
@@ -421,7 +421,7 @@ namespace GARRETRA {
                 if ((len > 1)) {
                   break;
                 }
-                System.Runtime.InteropServices.Marshal.ReleaseComObject(this.m_ConnectionPoint);
+                Marshal.ReleaseComObject(this.m_ConnectionPoint);
                 this.m_ConnectionPoint = null;
                 this.m_aEventSinkHelpers = null;
               }
@@ -481,7 +481,7 @@ namespace GARRETRA {
                 if ((len > 1)) {
                   break;
                 }
-                System.Runtime.InteropServices.Marshal.ReleaseComObject(this.m_ConnectionPoint);
+                Marshal.ReleaseComObject(this.m_ConnectionPoint);
                 this.m_ConnectionPoint = null;
                 this.m_aEventSinkHelpers = null;
               }
@@ -541,7 +541,7 @@ namespace GARRETRA {
                 if ((len > 1)) {
                   break;
                 }
-                System.Runtime.InteropServices.Marshal.ReleaseComObject(this.m_ConnectionPoint);
+                Marshal.ReleaseComObject(this.m_ConnectionPoint);
                 this.m_ConnectionPoint = null;
                 this.m_aEventSinkHelpers = null;
               }
@@ -601,7 +601,7 @@ namespace GARRETRA {
                 if ((len > 1)) {
                   break;
                 }
-                System.Runtime.InteropServices.Marshal.ReleaseComObject(this.m_ConnectionPoint);
+                Marshal.ReleaseComObject(this.m_ConnectionPoint);
                 this.m_ConnectionPoint = null;
                 this.m_aEventSinkHelpers = null;
               }
@@ -661,7 +661,7 @@ namespace GARRETRA {
                 if ((len > 1)) {
                   break;
                 }
-                System.Runtime.InteropServices.Marshal.ReleaseComObject(this.m_ConnectionPoint);
+                Marshal.ReleaseComObject(this.m_ConnectionPoint);
                 this.m_ConnectionPoint = null;
                 this.m_aEventSinkHelpers = null;
               }
@@ -721,7 +721,7 @@ namespace GARRETRA {
                 if ((len > 1)) {
                   break;
                 }
-                System.Runtime.InteropServices.Marshal.ReleaseComObject(this.m_ConnectionPoint);
+                Marshal.ReleaseComObject(this.m_ConnectionPoint);
                 this.m_ConnectionPoint = null;
                 this.m_aEventSinkHelpers = null;
               }
@@ -781,7 +781,7 @@ namespace GARRETRA {
                 if ((len > 1)) {
                   break;
                 }
-                System.Runtime.InteropServices.Marshal.ReleaseComObject(this.m_ConnectionPoint);
+                Marshal.ReleaseComObject(this.m_ConnectionPoint);
                 this.m_ConnectionPoint = null;
                 this.m_aEventSinkHelpers = null;
               }
