@@ -3,6 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Collections.Specialized;
 using System.Linq;
+using System.Reflection;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
@@ -200,6 +201,11 @@ namespace Infragistics.Controls.Timelines
             {
                 foreach (object item in this.ItemsSource)
                 {
+                    object date = this.GetDate(item);
+                    if (!(date is DateTime))
+                    {
+                        continue;
+                    }
                     EventEntry entry = _pool.GetEntry(item);
                     if (entry == null)
                     {
@@ -207,7 +213,7 @@ namespace Infragistics.Controls.Timelines
                         entry.AxisEvent = new AxisEvent();
                         entry.Title = new EventTitle(entry) { Content = item };
                     }
-                    entry.TimeValue = DateTimeHelper.ToDouble(this.GetDate(item));
+                    entry.TimeValue = DateTimeHelper.ToDouble((DateTime)date);
                     _pool.AddSeriesEntry(item, entry);
                     if (!entries.Contains(entry))
                     {
@@ -225,13 +231,17 @@ namespace Infragistics.Controls.Timelines
             }
         }
 
-        private DateTime GetDate(object item)
+        /// <summary>
+        /// The item's date; items without one (as while DateMemberPath is not set yet) are left out.
+        /// </summary>
+        private object GetDate(object item)
         {
-            if (string.IsNullOrEmpty(this.DateMemberPath))
+            if (string.IsNullOrEmpty(this.DateMemberPath) || item == null)
             {
-                return (DateTime)item;
+                return item;
             }
-            return (DateTime)item.GetType().GetProperty(this.DateMemberPath).GetValue(item, null);
+            PropertyInfo property = item.GetType().GetProperty(this.DateMemberPath);
+            return property == null ? null : property.GetValue(item, null);
         }
 
         /// <summary>
