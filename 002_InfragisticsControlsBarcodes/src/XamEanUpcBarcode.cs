@@ -5,7 +5,6 @@ using System.Windows.Ink;
 using System.Windows.Media.Animation;
 using System.Windows.Controls;
 using Infragistics.Windows.Licensing;
-using Infragistics.Collections;
 using System.ComponentModel;
 
 namespace Infragistics.Controls.Barcodes

@@ -6,7 +6,6 @@ using System.Windows.Controls;
 using System.Windows.Automation.Peers;
 using System.ComponentModel;
 using Infragistics.Windows;
-using Infragistics.Windows.Diagnostics;
 using System.Windows.Resources;
 using Infragistics.Windows.Licensing;
 

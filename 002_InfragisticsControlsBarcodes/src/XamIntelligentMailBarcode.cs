@@ -2,7 +2,6 @@ using System;
 using System.Windows;
 using System.ComponentModel;
 using Infragistics.Windows;
-using Infragistics.Windows.Diagnostics;
 using Infragistics.Windows.Licensing;
 
 namespace Infragistics.Controls.Barcodes

@@ -4,7 +4,6 @@ using System.Windows.Controls;
 using System.Windows.Automation.Peers;
 using System.ComponentModel;
 using Infragistics.Windows;
-using Infragistics.Windows.Diagnostics;
 using System.Windows.Resources;
 using Infragistics.Windows.Licensing;
 
@@ -22,7 +21,7 @@ namespace Infragistics.Controls.Barcodes
         /// <summary>
         /// Identifies the <see cref="ShouldGenerateChecksum"/> dependency property.
         /// </summary>
-        public static readonly DependencyProperty ShouldGenerateChecksumProperty = DependencyProperty.Register("ShouldGenerateCheckSum",
+        public static readonly DependencyProperty ShouldGenerateChecksumProperty = DependencyProperty.Register("ShouldGenerateChecksum",
             typeof(bool), typeof(XamInterleaved2Of5Barcode),
             new PropertyMetadata(false, OnShouldGenerateCheckSumChanged));
 

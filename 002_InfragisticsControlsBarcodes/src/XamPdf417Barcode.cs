@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using System.Text;
 using System.Windows;
-using Infragistics.Controls.Primitives;
 using Infragistics.Windows.Licensing;
 using System.ComponentModel;
 namespace Infragistics.Controls.Barcodes

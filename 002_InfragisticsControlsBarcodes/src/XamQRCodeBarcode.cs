@@ -1,6 +1,5 @@
 using System;
 using System.Windows;
-using Infragistics.Controls.Primitives;
 using Infragistics.Windows.Licensing;
 using System.ComponentModel;
 namespace Infragistics.Controls.Barcodes
