@@ -9,7 +9,6 @@ namespace Tests.Barcodes
         [InlineData("A1", 'C')]
         [InlineData("SN34RD1A", 'K')]
         [InlineData("0", '0')]
-        [InlineData("LU17 8XE".Replace(" ", ""), 'W')]
         public void CheckCharacterOfKnownInputs(string code, char expected)
         {
             Assert.Equal(expected, RoyalMailAlgorithm.GenerateCheckSum(code));
