@@ -13,6 +13,35 @@ namespace Infragistics.Controls.Maps {
   public class MapElementCollection : ObservableCollection<MapElement> {
 
     /// <summary>
+    /// The layer that owns the collection: added elements get it as their parent and are drawn,
+    /// removed ones are taken off the map.
+    /// </summary>
+    internal MapLayer Owner { get; set; }
+
+    protected override void InsertItem(int index, MapElement item) {
+      base.InsertItem(index, item);
+      if (Owner != null) Owner.Attach(item);
+    }
+
+    protected override void SetItem(int index, MapElement item) {
+      MapElement old = this[index];
+      base.SetItem(index, item);
+      if (Owner != null) { Owner.Detach(old); Owner.Attach(item); }
+    }
+
+    protected override void RemoveItem(int index) {
+      MapElement old = this[index];
+      base.RemoveItem(index);
+      if (Owner != null) Owner.Detach(old);
+    }
+
+    protected override void ClearItems() {
+      List<MapElement> old = new List<MapElement>(this);
+      base.ClearItems();
+      if (Owner != null) foreach (MapElement item in old) Owner.Detach(item);
+    }
+
+    /// <summary>
     /// Enumerates all elements that have a property named <paramref name="name"/>, and for which the property matches the given expression.
     /// </summary>
     public IEnumerable<MapElement> this[string name, string pattern] {

@@ -13,6 +13,35 @@ namespace Infragistics.Controls.Maps {
     public class MapLayerCollection : ObservableCollection<MapLayer> {
 
     /// <summary>
+    /// The map that owns the collection: added layers get it as their map and parent, removed
+    /// ones are taken off it.
+    /// </summary>
+    internal XamMap Owner { get; set; }
+
+    protected override void InsertItem(int index, MapLayer item) {
+      base.InsertItem(index, item);
+      if (Owner != null) Owner.Attach(item);
+    }
+
+    protected override void SetItem(int index, MapLayer item) {
+      MapLayer old = this[index];
+      base.SetItem(index, item);
+      if (Owner != null) { Owner.Detach(old); Owner.Attach(item); }
+    }
+
+    protected override void RemoveItem(int index) {
+      MapLayer old = this[index];
+      base.RemoveItem(index);
+      if (Owner != null) Owner.Detach(old);
+    }
+
+    protected override void ClearItems() {
+      List<MapLayer> old = new List<MapLayer>(this);
+      base.ClearItems();
+      if (Owner != null) foreach (MapLayer item in old) Owner.Detach(item);
+    }
+
+    /// <summary>
     /// Gets the layer with the specified name, or null if not found.
     /// </summary>
     public MapLayer this[string name] {

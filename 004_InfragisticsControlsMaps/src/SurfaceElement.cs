@@ -112,7 +112,7 @@ namespace Infragistics.Controls.Maps
 				if (figureArea > layer.k1)
 				{
 					Point? origin = PolygonUtil.GetPolygonCentroid(mp);
-					textBlockDataSet.Add(new TextBlockData(true, origin));
+					textBlockDataSet.Add(new TextBlockData(origin.HasValue, origin.GetValueOrDefault()));
 					continue;
 				}
 
