@@ -14,9 +14,9 @@ namespace Infragistics.Controls.Maps
 		/// </summary>
 		public Geocs()
         {
-			// The constructor runs Update directly, because the Ellipsoid default is null and
-			// setting it to null raises no change callback.
-			this.Update();
+			// The Ellipsoid default is null, so the constructor sets the one of the default
+			// EllipsoidType, which in turn runs Update through the Ellipsoid callback.
+			this.Ellipsoid = new Ellipsoid(this.EllipsoidType);
         }
 
 		#endregion

@@ -541,7 +541,7 @@ namespace Infragistics.Controls.Maps
         /// <summary>
         /// Identifies the <see cref="Value"/> dependency property
         /// </summary>
-        public static readonly DependencyProperty ValueProperty = DependencyProperty.Register("Value", typeof(object), typeof(MapElement), new PropertyMetadata(
+        public static readonly DependencyProperty ValueProperty = DependencyProperty.Register("Value", typeof(double), typeof(MapElement), new PropertyMetadata(
         (object)Double.NaN, 
         delegate(DependencyObject sender, DependencyPropertyChangedEventArgs e)
         {
@@ -2103,6 +2103,7 @@ namespace Infragistics.Controls.Maps
 
                     block.Element.FontFamily = this.ActualFontFamily;
                     block.Element.FontWeight = this.ActualFontWeight;
+                    block.Element.FontStyle = this.ActualFontStyle;
                     block.Element.Foreground = this.ActualForeground;
                     block.Element.FontSize = this.ActualFontSize;
 
@@ -2122,6 +2123,7 @@ namespace Infragistics.Controls.Maps
                         block.ShadowElement.IsHitTestVisible = false;
                         block.ShadowElement.FontFamily = block.Element.FontFamily;
                         block.ShadowElement.FontWeight = block.Element.FontWeight;
+                        block.ShadowElement.FontStyle = block.Element.FontStyle;
                         // The shadow block shares the main block's transform instance.
                         block.ShadowElement.RenderTransform = transform;
                         block.ShadowElement.FontSize = this.ActualFontSize;
@@ -2175,6 +2177,7 @@ namespace Infragistics.Controls.Maps
 
                             block.ShadowElement.FontFamily = block.Element.FontFamily;
                             block.ShadowElement.FontWeight = block.Element.FontWeight;
+                            block.ShadowElement.FontStyle = block.Element.FontStyle;
 
                             block.ShadowElement.Text = block.Element.Text;
                             block.ShadowElement.FontSize = block.Element.FontSize;
@@ -2252,8 +2255,8 @@ namespace Infragistics.Controls.Maps
 
 					this.Visual.ShadowShape.RenderTransform = new TranslateTransform()
                     {
-                        X = this.Layer.ShadowOffset.X * shadowScale,
-                        Y = this.Layer.ShadowOffset.Y * shadowScale,
+                        X = shadowOffset.X * shadowScale,
+                        Y = shadowOffset.Y * shadowScale,
                     };
                 }
 
@@ -2550,14 +2553,14 @@ namespace Infragistics.Controls.Maps
 
             // Caption and tooltip are rebuilt only for rendered, non-culled elements, and only for
             // properties they can show. Those are Value, ScaledValue, Caption, ToolTip, or a
-            // custom property (dp null) that still exists.
+            // custom property (dp null), whether set or removed.
             if (this.CullFlag != MapCullFlag.Culled && layer != null && this.Visual != null)
             {
                 if (dp == MapElement.ValueProperty ||
                     dp == MapElement.ScaledValueProperty ||
                     dp == MapElement.CaptionProperty ||
                     dp == MapElement.ToolTipProperty ||
-                    dp == null && this.HasCustomProperty(name))
+                    dp == null)
                 {
                     this.RefreshCaptionText();
                     this.RefreshToolTip();

@@ -114,8 +114,14 @@ namespace Infragistics.Controls.Maps {
       /// <exception cref="T:System.NotSupportedException">The conversion cannot be performed.</exception>
       public override object ConvertFrom(ITypeDescriptorContext context, System.Globalization.CultureInfo culture, object value) {
         if (value != null && value is string) {
-          (value as string).Split(' ');
-          return null;
+          // The inverse of ToString: pairs of numbers in the given culture (the current one if
+          // null), separated by white space.
+          string[] parts = (value as string).Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
+          MapPolyline polyline = new MapPolyline();
+          for (int i = 0; i + 1 < parts.Length; i += 2) {
+            polyline.Add(new Point(double.Parse(parts[i], culture), double.Parse(parts[i + 1], culture)));
+          }
+          return polyline;
         }
         // Non-string input goes to the base converter, which throws NotSupportedException when it
         // cannot convert.

@@ -116,8 +116,9 @@ namespace Infragistics.Controls.Maps {
           // surrounding spaces, is passed to the MapPolyline conversion.
           string[] polylineStrings = (value as string).Split(';');
           foreach (string polylineString in polylineStrings) {
+            // Blank pieces, such as the one after the trailing "; ", hold no polyline.
+            if (polylineString.Trim().Length == 0) continue;
             MapPolyline pp = (MapPolyline)TypeUtil.ChangeType(typeof(MapPolyline), polylineString);
-            // Whatever the conversion returns is added as is, one entry per piece.
             polylines.Add(pp);
           }
           return polylines;

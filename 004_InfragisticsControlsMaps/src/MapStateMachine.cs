@@ -548,6 +548,8 @@ namespace Infragistics.Controls.Maps
 				case MapStateTrigger.MouseLeftButtonUp:
 					{
 						mouseButtonEventArgs.Handled = true;
+						// A release outside the viewport ends the auto-pan as well.
+						DispatcherTimer.Stop();
 
 						view.ReleaseMouseCapture();
 						view.Cursor = null;
@@ -670,6 +672,8 @@ namespace Infragistics.Controls.Maps
 				case MapStateTrigger.MouseLeftButtonUp:
 					{
 						mouseButtonEventArgs.Handled = true;
+						// A release outside the viewport ends the auto-pan as well.
+						DispatcherTimer.Stop();
 
 						view.ReleaseMouseCapture();
 						view.Cursor = null;

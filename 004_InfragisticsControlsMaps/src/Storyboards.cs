@@ -86,6 +86,7 @@ namespace Infragistics.Controls.Maps
 			if (this.Timer.IsEnabled)
 				this.Timer.Stop();
 			this.Restore();
+			this.OnEnd(new MapStoryboardEndEventArgs());
 		}
 
 		/// <summary>
@@ -140,6 +141,7 @@ namespace Infragistics.Controls.Maps
 			if (this.P == 1.0)
 			{
 				this.Timer.Stop();
+				this.OnEnd(new MapStoryboardEndEventArgs());
 				return;
 			}
 
@@ -147,6 +149,7 @@ namespace Infragistics.Controls.Maps
 			{
 				this.Timer.Stop();
 				this.Restore();
+				this.OnEnd(new MapStoryboardEndEventArgs());
 			}
 		}
 

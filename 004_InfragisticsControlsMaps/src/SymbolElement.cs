@@ -184,7 +184,7 @@ namespace Infragistics.Controls.Maps
 			}
 
 			this.Visual.TextBlocks = new SmartTextBlock[1];
-			this.Visual.TextBlocks[0] = new SmartTextBlock
+			this.Visual.TextBlocks[0] = new SymbolText
 			{
 				Origin = this.SymbolOrigin,
 				SmartSize = symbolSize,

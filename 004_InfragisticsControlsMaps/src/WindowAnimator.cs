@@ -173,10 +173,9 @@ namespace Infragistics.Controls.Maps
                         UpdateTransform(progress);
                         break;
                     case MapWindowAnimationMode.Logarithmic:
-                        // At progress 1 the argument is 1 + e/(e-1), about 2.58, and its log is
-                        // about 0.95, so this curve stops short of 1. The end is still reached
-                        // because progress 1 takes the branch above.
-                        UpdateTransform(Math.Log(1.0 + progress * Math.E / (Math.E - 1.0)));
+                        // ln(1 + p(e-1)) runs from 0 at p = 0 to 1 at p = 1, fast at first and
+                        // slowing toward the end.
+                        UpdateTransform(Math.Log(1.0 + progress * (Math.E - 1.0)));
                         break;
                     case MapWindowAnimationMode.Trigonometric:
                         // Cosine easing starts and ends slowly: it gives 0 at p = 0, 0.5 at p =
