@@ -46,7 +46,11 @@ namespace Infragistics.Controls.Maps
 		internal void Attach(MapElement element)
 		{
 			element.LogicalParent = this;
-			if (!double.IsNaN(element.Value))
+			// A value inside the current range only needs scaling; one outside it moves the range.
+			double value = element.Value;
+			if (value >= this.valueMin && value <= this.valueMax)
+				element.ScaledValue = this.GetScaledValue(value);
+			else if (!double.IsNaN(value))
 				this.OnElementValueChanged(element);
 			this.RenderElement(element);
 		}

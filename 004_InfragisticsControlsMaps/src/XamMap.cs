@@ -227,7 +227,12 @@ namespace Infragistics.Controls.Maps
 		/// <summary>
 		/// The rect a zoom drag would zoom to, while the drag lasts; Rect.Empty otherwise.
 		/// </summary>
-		public Rect ZoomRect { get; set; }
+		public Rect ZoomRect
+		{
+			get { return this.zoomRect; }
+			set { this.zoomRect = value; }
+		}
+		Rect zoomRect = Rect.Empty;
 
 		public void WindowPanNorth() { this.Pan(0, -1); }
 		public void WindowPanSouth() { this.Pan(0, 1); }
