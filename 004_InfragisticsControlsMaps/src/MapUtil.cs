@@ -186,12 +186,18 @@ namespace Infragistics.Controls.Maps
 				target.Add(p);
 		}
 
+		/// <summary>
+		/// The distance along the edge, clockwise from the top-left corner, of the edge point
+		/// nearest to p.
+		/// </summary>
 		static double EdgePosition(Point p, Rect r)
 		{
 			double w = r.Width, h = r.Height, x = p.X - r.Left, y = p.Y - r.Top;
-			if (y <= 0) return MathUtil.Clamp(x, 0, w);
-			if (x >= w) return w + MathUtil.Clamp(y, 0, h);
-			if (y >= h) return w + h + (w - MathUtil.Clamp(x, 0, w));
+			double top = Math.Abs(y), right = Math.Abs(w - x), bottom = Math.Abs(h - y), left = Math.Abs(x);
+			double nearest = Math.Min(Math.Min(top, right), Math.Min(bottom, left));
+			if (nearest == top) return MathUtil.Clamp(x, 0, w);
+			if (nearest == right) return w + MathUtil.Clamp(y, 0, h);
+			if (nearest == bottom) return w + h + (w - MathUtil.Clamp(x, 0, w));
 			return 2 * w + h + (h - MathUtil.Clamp(y, 0, h));
 		}
 
