@@ -284,6 +284,13 @@ namespace Infragistics.Olap.Xmla
                     // is that same object.
                     var vm = args.UserState as IFilterViewModel;
 
+					// A failed or cancelled request has no rows to read; the action gets no chain.
+					if (args.Error != null || args.Cancelled)
+					{
+						action(vm, null);
+						return;
+					}
+
 					// This query is lazy. It runs when the loop below enumerates it, and a row
 					// with no unique-name element yields a null UniqueName.
 					var members = from c in args.Result.Return.Elements(XName.Get(RowStringConstant, Namespaces.Rowset))
@@ -774,6 +781,7 @@ namespace Infragistics.Olap.Xmla
 		{
 			if (e.Error != null)
 			{
+				OnLoadDimensionsCompleted(new AsyncCompletedEventArgs(e.Error, e.Cancelled, e.UserState));
 				return;
 			}
 
@@ -801,8 +809,8 @@ namespace Infragistics.Olap.Xmla
 		    }
 
 			// Dimensions, hierarchies and levels load in a chain. OnLoadDimensionsCompleted is
-			// raised only from the levels handler, so it fires after all three steps. An error or
-			// a non-cube user state in the first two steps returns without raising it.
+			// raised from the levels handler, so it fires after all three steps. An error in the
+			// first two steps raises it at once; a non-cube user state returns without raising it.
 			XmlaSoapWebClient<DiscoverResponseResult> webClient = this._xmlaConnection.GetXmlaSoapWebClient<DiscoverResponseResult>();
 			webClient.RequestCompleted += XmlaServiceDiscoverHierarchiesCompleted;
 			var request = new XmlaSoapMethodDiscover(SchemaHierarchiesStringConstant);
@@ -883,6 +891,7 @@ namespace Infragistics.Olap.Xmla
         {
             if (e.Error != null)
             {
+                OnLoadDimensionsCompleted(new AsyncCompletedEventArgs(e.Error, e.Cancelled, e.UserState));
                 return;
             }
 

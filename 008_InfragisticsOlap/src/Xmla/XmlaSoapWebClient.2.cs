@@ -126,6 +126,8 @@ namespace Infragistics.Olap.Xmla
 
 			if (e.Error == null)
 			{
+				try
+				{
 				var fault = FindFaultElement(e.Result);
 
 				if (fault != null)
@@ -150,6 +152,12 @@ namespace Infragistics.Olap.Xmla
 					// we have get here if result is not faulted,
 					var xml_serializer = new XmlSerializer(typeof(T));
 					result = (T)xml_serializer.Deserialize(new StringReader(rowset.ToString()));
+				}
+				}
+				catch (Exception parseException)
+				{
+					// A reply that is not the expected XML is reported as the request's error.
+					exception = parseException;
 				}
 			}
 
@@ -290,7 +298,7 @@ namespace Infragistics.Olap.Xmla
 			}
 
 			// Matched by local name only, depth-first, first hit wins. A null return makes the
-			// Deserialize call on rowset throw.
+			// Deserialize call on rowset throw, and the caller reports that as the error.
 			var element = FindElement(doc.Elements(), rowsetElementName);
 
 			return element;

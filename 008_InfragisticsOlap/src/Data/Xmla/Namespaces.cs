@@ -1,0 +1,17 @@
+namespace Infragistics.Olap.Data.Xmla
+{
+	public static class Namespaces
+	{
+		/// <summary>
+		/// The namespace of the rows of a Discover response.
+		/// </summary>
+		public const string Rowset = "urn:schemas-microsoft-com:xml-analysis:rowset";
+	}
+
+	/// <summary>
+	/// A set form found on an mddataset axis.
+	/// </summary>
+	public interface ISetType
+	{
+	}
+}
