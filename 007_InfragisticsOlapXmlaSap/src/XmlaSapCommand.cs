@@ -481,9 +481,9 @@ namespace Infragistics.Olap.Xmla.Sap
                 
                 if (!set.ParentInFront)
                 {
-                    commandText.Append(")");
                     commandText.Append(",");
                     commandText.Append("POST");
+                    commandText.Append(")");
                 }
             }
         }

@@ -1,6 +1,3 @@
-using Infragistics.Olap.Primitives;
-using Infragistics.Olap.Comparers.Natural;
-
 namespace Infragistics.Olap.Xmla.Sap
 {
     /// <summary>

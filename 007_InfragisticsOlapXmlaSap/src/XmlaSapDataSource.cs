@@ -61,8 +61,9 @@ namespace Infragistics.Olap.Xmla.Sap
             {
                 if (backgroundWorker.CancellationPending)
                 {
-                    // On cancel the wait ends at once; the late completion may still write into
-                    // the stale event arguments.
+                    // On cancel the work is marked cancelled and the wait ends at once; the late
+                    // completion may still write into the stale event arguments.
+                    e.Cancel = true;
                     _buildDataWorking = false;
                     command.ExecuteCommandCancelAsync();
 

@@ -1,12 +1,15 @@
 // Stand-in for an OLAP server's XMLA endpoint: a small SOAP 1.1 server over HTTP on loopback
 // (HttpListener, port chosen by the caller). It answers Discover from the cube in CubeData, with
-// rows filtered by the restrictions sent, and a SOAP Fault for what it does not know.
+// rows filtered by the restrictions sent, Execute with the members and sums its statement
+// names (see Execute), and a SOAP Fault for what it does not know.
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Net;
 using System.Text;
+using System.Text.RegularExpressions;
 using System.Threading;
 using System.Xml.Linq;
 
@@ -216,9 +219,120 @@ namespace XmlaServer
 		}
 		#endregion
 
+		#region Execute
+		private static readonly XNamespace Mddataset = "urn:schemas-microsoft-com:xml-analysis:mddataset";
+		private static readonly Regex Select = new Regex(
+			@"^\s*(?:WITH(?<with>.*?))?SELECT(?<columns>.*?)ON\s+COLUMNS(?:\s*,(?<rows>.*?)ON\s+ROWS)?\s*FROM\s*\[(?<cube>[^\]]*)\](?:\s*WHERE(?<where>.*))?$",
+			RegexOptions.Singleline | RegexOptions.IgnoreCase);
+		private static readonly Regex UniqueName = new Regex(@"\[[^\]]*\](?:\.\[[^\]]*\])+");
+		private static readonly Regex Aggregate = new Regex(@"MEMBER\s+(?<name>\S+)\s+AS\s+Aggregate\(\{(?<members>[^}]*)\}\)");
+
+		/// <summary>
+		/// Understands only which members and measures the statement names on each axis and in the
+		/// WHERE clause (a WITH member aggregating a list stands for that list); several
+		/// hierarchies on one axis are crossed. Each cell sums the fact rows under its members.
+		/// </summary>
 		private XElement Execute(XElement method)
 		{
-			throw new InvalidOperationException("Execute is not supported.");
+			string statement = method.Descendants().First(e => e.Name.LocalName == "Statement").Value;
+			LastStatement = statement;
+			Match select = Select.Match(statement);
+			if (!select.Success)
+				throw new InvalidOperationException("The statement is not understood.");
+			if (select.Groups["cube"].Value != CubeData.Cube)
+				throw new InvalidOperationException("Cube " + select.Groups["cube"].Value + " not found.");
+
+			var aggregates = Aggregate.Matches(select.Groups["with"].Value).Cast<Match>()
+				.ToDictionary(m => m.Groups["name"].Value, m => Names(m.Groups["members"].Value).Select(Find).ToList());
+			var slicer = Names(select.Groups["where"].Value)
+				.Select(n => aggregates.ContainsKey(n) ? aggregates[n] : new List<object> { Find(n) }).ToList();
+
+			var axes = new List<List<object[]>> { Tuples(select.Groups["columns"].Value) };
+			if (select.Groups["rows"].Success)
+				axes.Add(Tuples(select.Groups["rows"].Value));
+
+			var cells = new XElement(Mddataset + "CellData");
+			int count0 = axes[0].Count;
+			int count1 = axes.Count > 1 ? axes[1].Count : 1;
+			for (int i1 = 0; i1 < count1; i1++)
+				for (int i0 = 0; i0 < count0; i0++)
+				{
+					var items = axes[0][i0].Concat(axes.Count > 1 ? axes[1][i1] : new object[0]);
+					decimal value = Sum(items.Select(item => new List<object> { item }).Concat(slicer).ToList());
+					cells.Add(new XElement(Mddataset + "Cell", new XAttribute("CellOrdinal", i0 + i1 * count0),
+						new XElement(Mddataset + "Value", value.ToString(CultureInfo.InvariantCulture)),
+						new XElement(Mddataset + "FmtValue", value.ToString("#,0", CultureInfo.InvariantCulture))));
+				}
+
+			return new XElement(Mddataset + "root",
+				new XElement(Mddataset + "Axes", axes.Select((tuples, i) => new XElement(Mddataset + "Axis", new XAttribute("name", "Axis" + i),
+					new XElement(Mddataset + "Tuples", tuples.Select(t => new XElement(Mddataset + "Tuple", t.Select(AxisMember))))))),
+				cells);
 		}
+
+		private static IEnumerable<string> Names(string text)
+		{
+			return UniqueName.Matches(text).Cast<Match>().Select(m => m.Value);
+		}
+
+		/// <summary>A CubeMember, or the string[] of a measure.</summary>
+		private static object Find(string uniqueName)
+		{
+			object found = CubeData.Members.FirstOrDefault(m => m.UniqueName == uniqueName)
+				?? (object)CubeData.Measures.FirstOrDefault(m => m[0] == uniqueName);
+			if (found == null)
+				throw new InvalidOperationException("Member " + uniqueName + " not found.");
+			return found;
+		}
+
+		private static string HierarchyOf(object item)
+		{
+			var member = item as CubeMember;
+			return member == null ? "[Measures]" : member.Hierarchy;
+		}
+
+		/// <summary>The named items grouped by hierarchy, in order, and crossed.</summary>
+		private static List<object[]> Tuples(string axis)
+		{
+			var tuples = new List<object[]> { new object[0] };
+			foreach (var hierarchy in Names(axis).Distinct().Select(Find).GroupBy(HierarchyOf))
+				tuples = tuples.SelectMany(t => hierarchy.Select(item => t.Concat(new[] { item }).ToArray())).ToList();
+			return tuples;
+		}
+
+		/// <summary>
+		/// Sums the measure over the facts that meet every constraint; a constraint is met by any
+		/// of its members. The first measure is used when none is named.
+		/// </summary>
+		private static decimal Sum(List<List<object>> constraints)
+		{
+			var measure = constraints.SelectMany(c => c).OfType<string[]>().FirstOrDefault() ?? CubeData.Measures[0];
+			int index = 2 + Array.IndexOf(CubeData.Measures, measure);
+			var memberConstraints = constraints.Select(c => c.OfType<CubeMember>().ToList()).Where(c => c.Count > 0).ToList();
+			return CubeData.Facts
+				.Where(fact => memberConstraints.All(c => c.Any(m => fact.Take(2).Cast<CubeMember>().Any(m.IsSelfOrAncestorOf))))
+				.Sum(fact => (decimal)fact[index]);
+		}
+
+		private static XElement AxisMember(object item)
+		{
+			var member = item as CubeMember;
+			if (member == null)
+			{
+				var measure = (string[])item;
+				return new XElement(Mddataset + "Member", new XAttribute("Hierarchy", "[Measures]"),
+					new XElement(Mddataset + "UName", measure[0]), new XElement(Mddataset + "Caption", measure[1]),
+					new XElement(Mddataset + "LName", CubeData.LevelUniqueName("[Measures]", 0)), new XElement(Mddataset + "LNum", 0),
+					new XElement(Mddataset + "DisplayInfo", 0));
+			}
+			int children = CubeData.Members.Count(c => c.Parent == member);
+			return new XElement(Mddataset + "Member", new XAttribute("Hierarchy", member.Hierarchy),
+				new XElement(Mddataset + "UName", member.UniqueName), new XElement(Mddataset + "Caption", member.Caption),
+				new XElement(Mddataset + "LName", CubeData.LevelUniqueName(member.Hierarchy, member.LevelNumber)),
+				new XElement(Mddataset + "LNum", member.LevelNumber), new XElement(Mddataset + "DisplayInfo", children),
+				new XElement(Mddataset + "PARENT_UNIQUE_NAME", member.Parent == null ? null : member.Parent.UniqueName),
+				new XElement(Mddataset + "CHILDREN_CARDINALITY", children));
+		}
+		#endregion
 	}
 }
