@@ -1,0 +1,207 @@
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Linq;
+using Infragistics.Olap;
+using Infragistics.Olap.Data;
+using Infragistics.Olap.Xmla;
+using Infragistics.Olap.Xmla.Sap;
+using Xunit;
+using S2008 = Infragistics.Olap.Data.Xmla.SqlAnalysisServices2008;
+
+namespace Tests.Olap
+{
+	public class SapQueryTests : IClassFixture<StandInFixture>
+	{
+		private readonly StandInFixture _fixture;
+		private readonly XmlaSapConnectionSettings _settings;
+		private readonly XmlaDataProvider _provider;
+		private readonly S2008.Cube _cube;
+
+		/// <summary>
+		/// Loads the cube with its dimensions, measures and the members of the first level below
+		/// the top of each hierarchy.
+		/// </summary>
+		public SapQueryTests(StandInFixture fixture)
+		{
+			_fixture = fixture;
+			_settings = new XmlaSapConnectionSettings { ServerUri = fixture.Server.Address };
+			_provider = (XmlaDataProvider)OlapContainer<IDataProvider>.Instance.Resolve(_settings);
+			var cubes = StandInFixture.Await<LoadCubesCompletedEventArgs>(t =>
+			{
+				_provider.LoadCubesCompleted += (s, a) => t.TrySetResult(a);
+				_provider.LoadCubesAsync("SalesDB");
+			});
+			_cube = (S2008.Cube)((S2008.OlapSchema)cubes.Result).Cubes.Single();
+			Load(h => _provider.LoadDimensionsCompleted += h, () => _provider.LoadDimensionsAsync(_cube));
+			Load(h => _provider.LoadMeasuresCompleted += h, () => _provider.LoadMeasuresAsync(_cube));
+			Load(h => _provider.LoadMembersCompleted += h, () => _provider.LoadMembersAsync(_cube, Level("[Product]", 1)));
+			Load(h => _provider.LoadMembersCompleted += h, () => _provider.LoadMembersAsync(_cube, Level("[Region]", 1)));
+		}
+
+		private static void Load(Action<EventHandler<AsyncCompletedEventArgs>> subscribe, Action load)
+		{
+			var e = StandInFixture.Await<AsyncCompletedEventArgs>(t =>
+			{
+				subscribe((s, a) => t.TrySetResult(a));
+				load();
+			});
+			Assert.Null(e.Error);
+		}
+
+		private S2008.Level Level(string dimension, int depth)
+		{
+			return (S2008.Level)_cube.Dimensions[dimension].Hierarchies[0].Levels[depth];
+		}
+
+		private FilterViewModelBase Filter(string dimension, bool parentInFront, IEnumerable<IFilterMember> filterMembers)
+		{
+			var filter = new FilterViewModelBase(_provider, _cube, _cube.Dimensions[dimension].Hierarchies[0], parentInFront);
+			filter.FilterMembers = filterMembers;
+			return filter;
+		}
+
+		/// <summary>The members of the dimension's first level, all selected.</summary>
+		private FilterViewModelBase Filter(string dimension)
+		{
+			return Filter(dimension, true, Level(dimension, 1).Members.Select(m => (IFilterMember)new FilterMember(m, true, false, null)).ToList());
+		}
+
+		private IAreaItemViewModel Measure(int index)
+		{
+			return new BaseMeasureViewModel(null, _provider, _cube, _cube.Measures[index]);
+		}
+
+		private static List<IAreaItemViewModel> Items(params IAreaItemViewModel[] items)
+		{
+			return items.ToList();
+		}
+
+		private IResult Run(IQuery query)
+		{
+			var command = OlapContainer<XmlaSapCommand>.Instance.Resolve(_provider.Connection);
+			var e = StandInFixture.Await<ExecuteCommandCompletedEventArgs>(t =>
+			{
+				command.ExecuteCommandCompleted += (s, a) => t.TrySetResult(a);
+				command.ExecuteCommandAsync(query);
+			});
+			Assert.Null(e.Error);
+			return e.Result;
+		}
+
+		private static string[] Values(IResult result)
+		{
+			return result.Cells.Cast<ICell>().Select(c => c.Value).ToArray();
+		}
+
+		[Fact]
+		public void SapSettingsResolveTheObjectGraph()
+		{
+			var dataSource = Assert.IsType<XmlaSapDataSource>(OlapContainer<IOlapViewModel>.Instance.Resolve(_settings));
+			var provider = Assert.IsType<XmlaDataProvider>(dataSource.DataProvider);
+			Assert.IsType<XmlaSapConnection>(provider.Connection);
+			Assert.Same(_settings, provider.ConnectionSettings);
+
+			var filter = Assert.IsType<FilterViewModelBase>(OlapContainer<IFilterViewModel>.Instance.Resolve(_settings, _provider, _cube, false));
+			Assert.Same(_cube, filter.Cube);
+			Assert.IsType<Infragistics.Olap.Data.Base.Hierarchy>(filter.Hierarchy);
+
+			var measure = Assert.IsType<BaseMeasureViewModel>(OlapContainer<IMeasureViewModel>.Instance.Resolve(_settings, dataSource, _provider, _cube));
+			Assert.Same(dataSource, measure.ViewModel);
+			Assert.IsType<Infragistics.Olap.Data.Base.Measure>(measure.Measure);
+		}
+
+		[Fact]
+		public void CreateQueryPutsOneMeasureInTheSlicerAndSeveralInAMeasureSet()
+		{
+			var one = XmlaDataProvider.CreateQuery(Items(), Items(Filter("[Product]")), Items(), Items(Measure(0)), _cube);
+			Assert.Null(one.ColumnAxis);
+			var rows = (IMemberSet)one.RowAxis.Sets.Single();
+			Assert.Equal(2, rows.Tuples.Single().Members.Count);
+			var slicer = (IMemberSet)one.SlicerAxis.Sets.Single();
+			Assert.Equal("[Measures].[Amount]", slicer.Tuples.Single().Members.Single().UniqueName);
+
+			var measures = new MeasureListViewModel(_cube.Measures.ToList());
+			var several = XmlaDataProvider.CreateQuery(Items(), Items(Filter("[Product]")), Items(measures), Items(Measure(0), Measure(1)), _cube);
+			Assert.Same(measures.Measures, ((IMeasureSet)several.ColumnAxis.Sets.Single()).Measures);
+			Assert.Null(several.SlicerAxis);
+		}
+
+		[Fact]
+		public void SapCommandRunsTheQueryAndTheResponseBecomesAResult()
+		{
+			var query = XmlaDataProvider.CreateQuery(Items(), Items(Filter("[Product]")), Items(Filter("[Region]")), Items(Measure(0)), _cube);
+			var result = Run(query);
+
+			Assert.Equal("SELECT  NON EMPTY Hierarchize(AddCalculatedMembers({[Region].[Country].[North],[Region].[Country].[South]}))"
+				+ " DIMENSION PROPERTIES CHILDREN_CARDINALITY,PARENT_UNIQUE_NAME ON COLUMNS , NON EMPTY "
+				+ "Hierarchize(AddCalculatedMembers({[Product].[Category].[Bikes],[Product].[Category].[Accessories]}))"
+				+ " DIMENSION PROPERTIES CHILDREN_CARDINALITY,PARENT_UNIQUE_NAME ON ROWS  FROM [Sales] WHERE {[Measures].[Amount]}",
+				_fixture.Server.LastStatement);
+			Assert.Equal(new[] { "North", "South" }, result.ColumnAxis.Tuples.Select(t => t.Members.Single().Caption));
+			var accessories = result.RowAxis.Tuples[1].Members.Single();
+			Assert.Equal("[Product].[Category].[Accessories]", accessories.UniqueName);
+			Assert.Equal(2, accessories.ChildCount);
+			Assert.Equal(new[] { 2 }, result.RowAxis.MaxDepthAxis);
+			Assert.Equal(new[] { "300", "150", "30", "30" }, Values(result));
+		}
+
+		[Fact]
+		public void MdxForSeveralSetsExceptMembersAndAMultiMemberSlicer()
+		{
+			var crossJoin = Run(XmlaDataProvider.CreateQuery(Items(), Items(Filter("[Product]"), Filter("[Region]")), Items(), Items(Measure(0)), _cube));
+			Assert.Contains(" NON EMPTY CrossJoin(Hierarchize(AddCalculatedMembers({[Product].[Category].[Bikes],[Product].[Category].[Accessories]})),"
+				+ "Hierarchize(AddCalculatedMembers({[Region].[Country].[North],[Region].[Country].[South]}))) DIMENSION", _fixture.Server.LastStatement);
+			Assert.Equal(4, crossJoin.RowAxis.Tuples.Count);
+			Assert.Equal(new[] { "300", "150", "30", "30" }, Values(crossJoin));
+
+			var all = Level("[Product]", 0);
+			Load(h => _provider.LoadMembersCompleted += h, () => _provider.LoadMembersAsync(_cube, all));
+			var children = Level("[Product]", 1).Members.Select((m, i) => (IFilterMember)new FilterMember(m, i == 0, false, null)).ToList();
+			var partly = Filter("[Product]", false, new[] { new FilterMember(all.Members.Single(), null, true, children) });
+			Run(XmlaDataProvider.CreateQuery(Items(), Items(partly), Items(), Items(Measure(0)), _cube));
+			Assert.Contains("Hierarchize(Hierarchize(Except(AddCalculatedMembers({DrilldownMember({[Product].[Category].[All]},"
+				+ "{[Product].[Category].[All]},RECURSIVE)}),{[Product].[Category].[Accessories]})),POST)", _fixture.Server.LastStatement);
+
+			var sliced = Run(XmlaDataProvider.CreateQuery(Items(Filter("[Region]")), Items(Filter("[Product]")), Items(), Items(Measure(1)), _cube));
+			Assert.StartsWith("WITH MEMBER [Region].[Country].[Set0_1] AS Aggregate({[Region].[Country].[North],[Region].[Country].[South]})SELECT",
+				_fixture.Server.LastStatement);
+			Assert.EndsWith(" WHERE ([Region].[Country].[Set0_1],{[Measures].[Quantity]})", _fixture.Server.LastStatement);
+			Assert.Equal(new[] { "9", "15" }, Values(sliced));
+		}
+
+		private ExecuteCommandCompletedEventArgs Build(XmlaSapDataSource dataSource, bool cancel)
+		{
+			dataSource.Cube = _cube;
+			dataSource.Rows.Add(Filter("[Product]"));
+			dataSource.Measures.Add(Measure(1));
+			return StandInFixture.Await<ExecuteCommandCompletedEventArgs>(t =>
+			{
+				dataSource.BuildDataCompleted += (s, a) => t.TrySetResult(a);
+				dataSource.BuildDataAsync();
+				if (cancel)
+					dataSource.CancelBuildData();
+			});
+		}
+
+		[Fact]
+		public void SapDataSourceBuildsAResultWithNoColumnAxisOnItsWorker()
+		{
+			var e = Build(new XmlaSapDataSource(_provider), false);
+			Assert.Null(e.Error);
+			Assert.Equal(new[] { "Bikes", "Accessories" }, e.Result.RowAxis.Tuples.Select(t => t.Members.Single().Caption));
+			Assert.Single(e.Result.ColumnAxis.Tuples);
+			Assert.Equal(new[] { "9", "15" }, Values(e.Result));
+			Assert.Equal("15", e.Result.Cells[1, 0].FormattedValue);
+		}
+
+		[Fact]
+		public void CancelledBuildReportsCancellation()
+		{
+			var e = Build(new XmlaSapDataSource(_provider), true);
+			Assert.True(e.Cancelled);
+			Assert.Null(e.Error);
+			Assert.Null(e.Result);
+		}
+	}
+}
