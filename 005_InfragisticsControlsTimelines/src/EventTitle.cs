@@ -80,7 +80,14 @@ namespace Infragistics.Controls.Timelines
         {
             if (this.Timeline != null)
             {
-                new RowBasedLayoutAlgorithm(this).Layout(new Rect(arrangeSize), this.Children.OfType<EventTitle>());
+                // Only titles of entries inside the visible part take rows; the others are hidden.
+                TimelineAxis axis = this.Timeline.Axis;
+                ILookup<bool, EventTitle> titles = this.Children.OfType<EventTitle>().ToLookup(title => axis.IsPointVisible(title.EventEntry.TimeValue));
+                foreach (EventTitle title in titles[false])
+                {
+                    title.LayoutVisible = false;
+                }
+                new RowBasedLayoutAlgorithm(this).Layout(new Rect(arrangeSize), titles[true]);
             }
             return arrangeSize;
         }
