@@ -139,7 +139,11 @@ namespace Infragistics.Controls.Charts
 		{
 			Size size = base.ArrangeOverride(arrangeBounds);
 			if (_mappingsPending)
+			{
+				// Cleared only here: a remap made before the nodes had templates does not count.
+				_mappingsPending = false;
 				UpdateMappings();
+			}
 			return size;
 		}
 
@@ -168,7 +172,6 @@ namespace Infragistics.Controls.Charts
 		{
 			if (_root == null)
 				return;
-			_mappingsPending = false;
 			List<TreemapNodeInfo> nodes = new List<TreemapNodeInfo>();
 			CollectNodes(_root, nodes);
 			for (int i = nodes.Count - 1; i >= 0; i--)
