@@ -157,11 +157,12 @@ namespace Infragistics.Controls.Charts
 		}
 
 		/// <summary>
-		/// MappedValues is shared working state and is cleared on every exit after filling, so each
-		/// call starts empty.
+		/// MappedValues is shared working state and is cleared on entry and on every exit after
+		/// filling, so each call starts empty, also after a call that threw.
 		/// </summary>
 		private void MapElementValues(IList<TreemapNodeInfo> mappedValues)
 		{
+			MappedValues.Clear();
 			if (string.IsNullOrEmpty(ValuePath))
 			{
 				return;
