@@ -42,7 +42,14 @@ namespace Infragistics.Controls.Maps
 			this.MouseEnter += (sender, e) => this.Dispatch(MapStateTrigger.MouseEnter, e);
 			this.MouseLeave += (sender, e) => this.Dispatch(MapStateTrigger.MouseLeave, e);
 			this.MouseMove += (sender, e) => { if (!this.IsFromElement(e)) this.Dispatch(MapStateTrigger.MouseMove, e); };
-			this.MouseLeftButtonDown += (sender, e) => this.Dispatch(MapStateTrigger.MouseLeftButtonDown, e);
+			this.MouseLeftButtonDown += (sender, e) =>
+			{
+				// An element's press left unhandled still starts a drag here, but the map already
+				// reported it when the element dispatched it.
+				this.PressFromElement = this.IsFromElement(e);
+				this.Dispatch(MapStateTrigger.MouseLeftButtonDown, e);
+				this.PressFromElement = false;
+			};
 			this.MouseLeftButtonUp += (sender, e) => { if (!this.IsFromElement(e)) this.Dispatch(MapStateTrigger.MouseLeftButtonUp, e); };
 			this.MouseWheel += (sender, e) => this.Dispatch(MapStateTrigger.MouseWheel, e);
 			this.KeyDown += (sender, e) => this.Dispatch(MapStateTrigger.KeyDown, e);
@@ -58,6 +65,11 @@ namespace Infragistics.Controls.Maps
 		public Canvas RootCanvas { get; private set; }
 
 		internal Rectangle DragShape { get; private set; }
+
+		/// <summary>
+		/// True while a press that an element has dispatched is dispatched again from here.
+		/// </summary>
+		internal bool PressFromElement { get; private set; }
 
 		/// <summary>
 		/// The viewport in pixels.
@@ -86,12 +98,14 @@ namespace Infragistics.Controls.Maps
 		}
 
 		/// <summary>
-		/// Moves and releases over an element's shape were already dispatched by the element; the
-		/// copies that bubble up here are not dispatched again unless the viewport holds the mouse.
+		/// Moves and releases over an element's shape (a child of a layer's shape canvas) were
+		/// already dispatched by the element; the copies that bubble up here are not dispatched
+		/// again unless the viewport holds the mouse. Shapes inside a value viewer are not elements.
 		/// </summary>
 		bool IsFromElement(RoutedEventArgs e)
 		{
-			return !this.IsMouseCaptured && e.OriginalSource is Shape && e.OriginalSource != this.DragShape;
+			Shape shape = e.OriginalSource as Shape;
+			return !this.IsMouseCaptured && shape != null && shape.Parent is Canvas && (shape.Parent as Canvas).Parent == this.RootCanvas;
 		}
 
 		protected override int VisualChildrenCount

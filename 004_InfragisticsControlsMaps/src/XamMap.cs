@@ -318,7 +318,7 @@ namespace Infragistics.Controls.Maps
 
 		internal void OnMapMouseLeftButtonDown(MapMouseButtonEventArgs e)
 		{
-			if (this.MapMouseLeftButtonDown != null)
+			if (this.MapMouseLeftButtonDown != null && !this.Viewport.PressFromElement)
 				this.MapMouseLeftButtonDown(this, e);
 		}
 
