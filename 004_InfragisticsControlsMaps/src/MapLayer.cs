@@ -137,7 +137,10 @@ namespace Infragistics.Controls.Maps
 		void Render(MapElement element, Rect window)
 		{
 			if (element.Cull(window) != MapCullFlag.Culled)
+			{
 				element.Render();
+				this.Map.OnElementRender(element);
+			}
 			else
 				element.Derender();
 		}

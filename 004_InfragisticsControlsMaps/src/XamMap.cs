@@ -310,6 +310,7 @@ namespace Infragistics.Controls.Maps
 		public event EventHandler<MapElementHoverEventArgs> ElementUnhover;
 		public event EventHandler<MapElementClickEventArgs> ElementClick;
 		public event EventHandler<MapLayersChangedEventArgs> LayersChanged;
+		public event EventHandler<MapElementRenderEventArgs> ElementRender;
 
 		/// <summary>
 		/// Raised for every property change of an element on the map; the sender is the element.
@@ -360,6 +361,12 @@ namespace Infragistics.Controls.Maps
 				visual.HoverStoryboard.Reverse();
 			if (this.ElementUnhover != null)
 				this.ElementUnhover(this, e);
+		}
+
+		internal void OnElementRender(MapElement element)
+		{
+			if (this.ElementRender != null)
+				this.ElementRender(this, new MapElementRenderEventArgs(element));
 		}
 
 		internal void OnElementClick(MapElementClickEventArgs e)
