@@ -120,10 +120,12 @@ namespace Infragistics.Controls.Maps
 		/// <summary>
 		/// Clips each segment to the window (Liang-Barsky). The visible pieces go into one
 		/// polyline; where a piece leaves the window and the next enters elsewhere, the two are
-		/// joined along the window's edge.
+		/// joined along the edge of the window grown by its size on each side, so that the join
+		/// lies outside the view and no line is drawn along the view's border.
 		/// </summary>
 		public static void ClipPolylineTo(IList<Point> source, IList<Point> target, Rect sourceBounds, Rect window)
 		{
+			window.Inflate(window.Width, window.Height);
 			for (int i = 0; i + 1 < source.Count; i++)
 			{
 				Point a = source[i], b = source[i + 1];
