@@ -79,9 +79,8 @@ namespace Infragistics.Controls.Barcodes
                 }
             }
 
-            // The divisor is twice the row count rather than the module count, so the percentage
-            // depends on that choice as written.
-            int totalNum = matrix.Length * 2;
+            // The share of dark modules among all modules.
+            int totalNum = matrix.Length * matrix[0].Length;
             double percentage = (double)blackCellsNum / totalNum;
 
             // Example: 60 percent gives |60 - 50| / 5 * 10 = 20; the int cast truncates before the

@@ -32,12 +32,12 @@ namespace Infragistics.Controls.Barcodes
         {
             IntelligentMailAlgorithm = new IntelligentMailAlgorithm();
 
-            // The X dimension and quiet zones are fixed here, and the ratio is derived from 130
-            // bar positions against a height of 0.165 plus four X dimensions.
+            // The X dimension and quiet zones are fixed here; the base reads the ratio as the bar
+            // height in X dimensions, a height of 0.165 inch plus four X dimensions.
             XDimension = MeasureHelper.ConvertToMilimeters(.025);
             LeftQuietZoneWidth = 5;
             RightQuietZoneWidth = 5;
-            WidthToHeightRatio = 130 * XDimension / (MeasureHelper.ConvertToMilimeters(0.165) + 4 * XDimension);
+            WidthToHeightRatio = (MeasureHelper.ConvertToMilimeters(0.165) + 4 * XDimension) / XDimension;
 
             // This should be the LAST statement in the constructor!!!!!!
             Utilities.ValidateLicense(typeof(XamIntelligentMailBarcode), this);
