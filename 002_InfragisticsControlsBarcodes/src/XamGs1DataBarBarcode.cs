@@ -99,8 +99,11 @@ namespace Infragistics.Controls.Barcodes
         {
             bool valid = base.ValidateData(data);
 
-            // The base check runs first, but the length checks below index into data directly, so
-            // a null string reaching them throws instead of returning false.
+            // The base check runs first; null or empty data stops here, before the length checks
+            // below index into it.
+            if (!valid)
+                return false;
+
             switch (CodeType)
             {
                 case GS1CodeType.Omnidirectional:
@@ -117,8 +120,8 @@ namespace Infragistics.Controls.Barcodes
 
                     if (CodeType == GS1CodeType.Limited)
                     {
-                        // Limited accepts only data whose first digit is 0 or 1.
-                        if (!data[0].Equals('0') && !data[0].Equals('1'))
+                        // Limited accepts only data whose first digit, once padded to 13, is 0 or 1.
+                        if (data.Length == 13 && !data[0].Equals('0') && !data[0].Equals('1'))
                             return false;
                     }
 
@@ -151,10 +154,10 @@ namespace Infragistics.Controls.Barcodes
 
             if (CodeType != GS1CodeType.Expanded)
             {
-                // The readable text gets the "(01)" prefix and a generated check digit, while the
-                // bars are encoded from data as entered. For example, "123456789012" is shown as
-                // "(01)123456789012" followed by its check digit.
-                dataString = "(01)" + data + Gs1Helper.GenerateCheckDigit(Data);
+                // The readable text gets the "(01)" prefix, the data padded to 13 digits and a
+                // generated check digit. For example, "123456789012" is shown as
+                // "(01)0123456789012" followed by its check digit.
+                dataString = "(01)" + data.PadLeft(13, '0') + Gs1Helper.GenerateCheckDigit(Data);
             }
             else
                 dataString = data;
@@ -175,8 +178,7 @@ namespace Infragistics.Controls.Barcodes
                     try
                     {
                         // A null result stops drawing without reporting an error. An
-                        // ArgumentException is reported and the grid is cleared, but execution
-                        // then continues with the existing dblPattern.
+                        // ArgumentException is reported, the grid is cleared and drawing stops.
                         dblPattern = Gs1DataBarAlgorithm.EncodeRssExtended(data);
                         if (dblPattern == null)
                             return;
@@ -185,6 +187,7 @@ namespace Infragistics.Controls.Barcodes
                     {
                         ErrorMessage(arg.Message);
                         ClearBarcodeGrid();
+                        return;
                     }
 
                     // Segments are copied into this fixed buffer and any unused tail stays zero,
@@ -583,9 +586,9 @@ namespace Infragistics.Controls.Barcodes
                 i++;
             }
 
-            // Both operands need isFirstBarWhite, so any parity takes this branch when it is true,
-            // and the 4 plus remainder split always applies then.
-            if (isFirstBarWhite && (i & 1) == 1 || isFirstBarWhite && (i & 1) == 0)
+            // The 4 plus remainder split applies when the parity of i and isFirstBarWhite agree:
+            // odd with a white first bar, even otherwise.
+            if (isFirstBarWhite && (i & 1) == 1 || !isFirstBarWhite && (i & 1) == 0)
             {
                 fullPattern[0] = 4;
                 fullPattern[1] = (byte)(k - 4);
@@ -597,7 +600,7 @@ namespace Infragistics.Controls.Barcodes
                 j = 1;
             }
 
-            for (; i < pattern.Length && j < pattern.Length; i++, j++)
+            for (; i < pattern.Length; i++, j++)
             {
                 fullPattern[j] = pattern[i];
                 // A run of three consecutive widths summing to 13 is handled as a swapped finder
