@@ -115,7 +115,8 @@ namespace GARRETRA
                             // looks the connection point up again.
                             if (count == 1)
                             {
-                                Marshal.ReleaseComObject(m_ConnectionPoint);
+                                if (Marshal.IsComObject(m_ConnectionPoint))
+                                    Marshal.ReleaseComObject(m_ConnectionPoint);
                                 m_ConnectionPoint = null;
                                 m_aEventSinkHelpers = null;
                             }
@@ -159,7 +160,8 @@ namespace GARRETRA
                             m_ConnectionPoint.Unadvise(cIDataServiceEvents_SinkHelper.m_dwCookie);
                             if (count == 1)
                             {
-                                Marshal.ReleaseComObject(m_ConnectionPoint);
+                                if (Marshal.IsComObject(m_ConnectionPoint))
+                                    Marshal.ReleaseComObject(m_ConnectionPoint);
                                 m_ConnectionPoint = null;
                                 m_aEventSinkHelpers = null;
                             }

@@ -175,7 +175,8 @@ namespace GARRETRA
                             // add calls Init again.
                             if (count == 1)
                             {
-                                Marshal.ReleaseComObject(m_ConnectionPoint);
+                                if (Marshal.IsComObject(m_ConnectionPoint))
+                                    Marshal.ReleaseComObject(m_ConnectionPoint);
                                 m_ConnectionPoint = null;
                                 m_aEventSinkHelpers = null;
                             }
@@ -225,7 +226,8 @@ namespace GARRETRA
                             m_ConnectionPoint.Unadvise(cILanguageEvents_SinkHelper.m_dwCookie);
                             if (count == 1)
                             {
-                                Marshal.ReleaseComObject(m_ConnectionPoint);
+                                if (Marshal.IsComObject(m_ConnectionPoint))
+                                    Marshal.ReleaseComObject(m_ConnectionPoint);
                                 m_ConnectionPoint = null;
                                 m_aEventSinkHelpers = null;
                             }
@@ -272,7 +274,8 @@ namespace GARRETRA
                             m_ConnectionPoint.Unadvise(cILanguageEvents_SinkHelper.m_dwCookie);
                             if (count == 1)
                             {
-                                Marshal.ReleaseComObject(m_ConnectionPoint);
+                                if (Marshal.IsComObject(m_ConnectionPoint))
+                                    Marshal.ReleaseComObject(m_ConnectionPoint);
                                 m_ConnectionPoint = null;
                                 m_aEventSinkHelpers = null;
                             }
@@ -319,7 +322,8 @@ namespace GARRETRA
                             m_ConnectionPoint.Unadvise(cILanguageEvents_SinkHelper.m_dwCookie);
                             if (count == 1)
                             {
-                                Marshal.ReleaseComObject(m_ConnectionPoint);
+                                if (Marshal.IsComObject(m_ConnectionPoint))
+                                    Marshal.ReleaseComObject(m_ConnectionPoint);
                                 m_ConnectionPoint = null;
                                 m_aEventSinkHelpers = null;
                             }
@@ -366,7 +370,8 @@ namespace GARRETRA
                             m_ConnectionPoint.Unadvise(cILanguageEvents_SinkHelper.m_dwCookie);
                             if (count == 1)
                             {
-                                Marshal.ReleaseComObject(m_ConnectionPoint);
+                                if (Marshal.IsComObject(m_ConnectionPoint))
+                                    Marshal.ReleaseComObject(m_ConnectionPoint);
                                 m_ConnectionPoint = null;
                                 m_aEventSinkHelpers = null;
                             }
@@ -417,7 +422,8 @@ namespace GARRETRA
                             m_ConnectionPoint.Unadvise(cILanguageEvents_SinkHelper.m_dwCookie);
                             if (count == 1)
                             {
-                                Marshal.ReleaseComObject(m_ConnectionPoint);
+                                if (Marshal.IsComObject(m_ConnectionPoint))
+                                    Marshal.ReleaseComObject(m_ConnectionPoint);
                                 m_ConnectionPoint = null;
                                 m_aEventSinkHelpers = null;
                             }

@@ -154,7 +154,8 @@ namespace GARRETRA
                             // Releasing and nulling the fields makes the next add run Init again.
                             if (count == 1)
                             {
-                                Marshal.ReleaseComObject(m_ConnectionPoint);
+                                if (Marshal.IsComObject(m_ConnectionPoint))
+                                    Marshal.ReleaseComObject(m_ConnectionPoint);
                                 m_ConnectionPoint = null;
                                 m_aEventSinkHelpers = null;
                             }
@@ -201,7 +202,8 @@ namespace GARRETRA
                             m_ConnectionPoint.Unadvise(cILibrefEvents_SinkHelper.m_dwCookie);
                             if (count == 1)
                             {
-                                Marshal.ReleaseComObject(m_ConnectionPoint);
+                                if (Marshal.IsComObject(m_ConnectionPoint))
+                                    Marshal.ReleaseComObject(m_ConnectionPoint);
                                 m_ConnectionPoint = null;
                                 m_aEventSinkHelpers = null;
                             }
@@ -249,7 +251,8 @@ namespace GARRETRA
                             m_ConnectionPoint.Unadvise(cILibrefEvents_SinkHelper.m_dwCookie);
                             if (count == 1)
                             {
-                                Marshal.ReleaseComObject(m_ConnectionPoint);
+                                if (Marshal.IsComObject(m_ConnectionPoint))
+                                    Marshal.ReleaseComObject(m_ConnectionPoint);
                                 m_ConnectionPoint = null;
                                 m_aEventSinkHelpers = null;
                             }
@@ -296,7 +299,8 @@ namespace GARRETRA
                             m_ConnectionPoint.Unadvise(cILibrefEvents_SinkHelper.m_dwCookie);
                             if (count == 1)
                             {
-                                Marshal.ReleaseComObject(m_ConnectionPoint);
+                                if (Marshal.IsComObject(m_ConnectionPoint))
+                                    Marshal.ReleaseComObject(m_ConnectionPoint);
                                 m_ConnectionPoint = null;
                                 m_aEventSinkHelpers = null;
                             }

@@ -1,21 +1,10 @@
 using System;
 using System.Collections;
+using System.Runtime.InteropServices;
 using System.Runtime.InteropServices.ComTypes;
 
 namespace GARRETRA
 {
-    /// <summary>
-    /// Stands in front of the runtime's Marshal for this namespace, so the providers release only
-    /// what is a COM object. A managed connection point (and every one off Windows) is left to the GC.
-    /// </summary>
-    internal static class Marshal
-    {
-        public static int ReleaseComObject(object o)
-        {
-            return System.Runtime.InteropServices.Marshal.IsComObject(o) ? System.Runtime.InteropServices.Marshal.ReleaseComObject(o) : 0;
-        }
-    }
-
     /// <summary>
     /// The cleanup that finalization performs for the event providers: under the provider's lock,
     /// unadvise every listed sink, release the connection point and clear both fields.
@@ -34,7 +23,8 @@ namespace GARRETRA
                         {
                             connectionPoint.Unadvise(cookie(sinkHelper));
                         }
-                        Marshal.ReleaseComObject(connectionPoint);
+                        if (Marshal.IsComObject(connectionPoint))
+                            Marshal.ReleaseComObject(connectionPoint);
                     }
                 }
                 catch (Exception)

@@ -166,7 +166,8 @@ namespace GARRETRA
 						// iterations.
 						if (count <= 1)
 						{
-							Marshal.ReleaseComObject(m_ConnectionPoint);
+							if (Marshal.IsComObject(m_ConnectionPoint))
+								Marshal.ReleaseComObject(m_ConnectionPoint);
 							m_ConnectionPoint = null;
 							m_aEventSinkHelpers = null;
 						}
@@ -214,7 +215,8 @@ namespace GARRETRA
 						m_ConnectionPoint.Unadvise(sinkHelper.m_dwCookie);
 						if (count <= 1)
 						{
-							Marshal.ReleaseComObject(m_ConnectionPoint);
+							if (Marshal.IsComObject(m_ConnectionPoint))
+								Marshal.ReleaseComObject(m_ConnectionPoint);
 							m_ConnectionPoint = null;
 							m_aEventSinkHelpers = null;
 						}
@@ -262,7 +264,8 @@ namespace GARRETRA
 						m_ConnectionPoint.Unadvise(sinkHelper.m_dwCookie);
 						if (count <= 1)
 						{
-							Marshal.ReleaseComObject(m_ConnectionPoint);
+							if (Marshal.IsComObject(m_ConnectionPoint))
+								Marshal.ReleaseComObject(m_ConnectionPoint);
 							m_ConnectionPoint = null;
 							m_aEventSinkHelpers = null;
 						}
@@ -310,7 +313,8 @@ namespace GARRETRA
 						m_ConnectionPoint.Unadvise(sinkHelper.m_dwCookie);
 						if (count <= 1)
 						{
-							Marshal.ReleaseComObject(m_ConnectionPoint);
+							if (Marshal.IsComObject(m_ConnectionPoint))
+								Marshal.ReleaseComObject(m_ConnectionPoint);
 							m_ConnectionPoint = null;
 							m_aEventSinkHelpers = null;
 						}
@@ -536,7 +540,8 @@ namespace GARRETRA
 						// call Init.
 						if (count <= 1)
 						{
-							Marshal.ReleaseComObject(m_ConnectionPoint);
+							if (Marshal.IsComObject(m_ConnectionPoint))
+								Marshal.ReleaseComObject(m_ConnectionPoint);
 							m_ConnectionPoint = null;
 							m_aEventSinkHelpers = null;
 						}
@@ -584,7 +589,8 @@ namespace GARRETRA
 						m_ConnectionPoint.Unadvise(sinkHelper.m_dwCookie);
 						if (count <= 1)
 						{
-							Marshal.ReleaseComObject(m_ConnectionPoint);
+							if (Marshal.IsComObject(m_ConnectionPoint))
+								Marshal.ReleaseComObject(m_ConnectionPoint);
 							m_ConnectionPoint = null;
 							m_aEventSinkHelpers = null;
 						}
@@ -632,7 +638,8 @@ namespace GARRETRA
 						m_ConnectionPoint.Unadvise(sinkHelper.m_dwCookie);
 						if (count <= 1)
 						{
-							Marshal.ReleaseComObject(m_ConnectionPoint);
+							if (Marshal.IsComObject(m_ConnectionPoint))
+								Marshal.ReleaseComObject(m_ConnectionPoint);
 							m_ConnectionPoint = null;
 							m_aEventSinkHelpers = null;
 						}
@@ -680,7 +687,8 @@ namespace GARRETRA
 						m_ConnectionPoint.Unadvise(sinkHelper.m_dwCookie);
 						if (count <= 1)
 						{
-							Marshal.ReleaseComObject(m_ConnectionPoint);
+							if (Marshal.IsComObject(m_ConnectionPoint))
+								Marshal.ReleaseComObject(m_ConnectionPoint);
 							m_ConnectionPoint = null;
 							m_aEventSinkHelpers = null;
 						}
@@ -728,7 +736,8 @@ namespace GARRETRA
 						m_ConnectionPoint.Unadvise(sinkHelper.m_dwCookie);
 						if (count <= 1)
 						{
-							Marshal.ReleaseComObject(m_ConnectionPoint);
+							if (Marshal.IsComObject(m_ConnectionPoint))
+								Marshal.ReleaseComObject(m_ConnectionPoint);
 							m_ConnectionPoint = null;
 							m_aEventSinkHelpers = null;
 						}
@@ -776,7 +785,8 @@ namespace GARRETRA
 						m_ConnectionPoint.Unadvise(sinkHelper.m_dwCookie);
 						if (count <= 1)
 						{
-							Marshal.ReleaseComObject(m_ConnectionPoint);
+							if (Marshal.IsComObject(m_ConnectionPoint))
+								Marshal.ReleaseComObject(m_ConnectionPoint);
 							m_ConnectionPoint = null;
 							m_aEventSinkHelpers = null;
 						}
@@ -824,7 +834,8 @@ namespace GARRETRA
 						m_ConnectionPoint.Unadvise(sinkHelper.m_dwCookie);
 						if (count <= 1)
 						{
-							Marshal.ReleaseComObject(m_ConnectionPoint);
+							if (Marshal.IsComObject(m_ConnectionPoint))
+								Marshal.ReleaseComObject(m_ConnectionPoint);
 							m_ConnectionPoint = null;
 							m_aEventSinkHelpers = null;
 						}
@@ -872,7 +883,8 @@ namespace GARRETRA
 						m_ConnectionPoint.Unadvise(sinkHelper.m_dwCookie);
 						if (count <= 1)
 						{
-							Marshal.ReleaseComObject(m_ConnectionPoint);
+							if (Marshal.IsComObject(m_ConnectionPoint))
+								Marshal.ReleaseComObject(m_ConnectionPoint);
 							m_ConnectionPoint = null;
 							m_aEventSinkHelpers = null;
 						}

@@ -241,7 +241,8 @@ namespace GARRETRA {
                 // Reached only when the removed sink was the sole entry. The connection point is
                 // released and the list nulled, so the next add runs Init again, and a remove
                 // before then does nothing.
-                Marshal.ReleaseComObject(this.m_ConnectionPoint);
+                if (System.Runtime.InteropServices.Marshal.IsComObject(this.m_ConnectionPoint))
+                  System.Runtime.InteropServices.Marshal.ReleaseComObject(this.m_ConnectionPoint);
                 this.m_ConnectionPoint = null;
                 this.m_aEventSinkHelpers = null;
               }
@@ -301,7 +302,8 @@ namespace GARRETRA {
                 if ((len > 1)) {
                   break;
                 }
-                Marshal.ReleaseComObject(this.m_ConnectionPoint);
+                if (System.Runtime.InteropServices.Marshal.IsComObject(this.m_ConnectionPoint))
+                  System.Runtime.InteropServices.Marshal.ReleaseComObject(this.m_ConnectionPoint);
                 this.m_ConnectionPoint = null;
                 this.m_aEventSinkHelpers = null;
               }
@@ -361,7 +363,8 @@ namespace GARRETRA {
                 if ((len > 1)) {
                   break;
                 }
-                Marshal.ReleaseComObject(this.m_ConnectionPoint);
+                if (System.Runtime.InteropServices.Marshal.IsComObject(this.m_ConnectionPoint))
+                  System.Runtime.InteropServices.Marshal.ReleaseComObject(this.m_ConnectionPoint);
                 this.m_ConnectionPoint = null;
                 this.m_aEventSinkHelpers = null;
               }
@@ -421,7 +424,8 @@ namespace GARRETRA {
                 if ((len > 1)) {
                   break;
                 }
-                Marshal.ReleaseComObject(this.m_ConnectionPoint);
+                if (System.Runtime.InteropServices.Marshal.IsComObject(this.m_ConnectionPoint))
+                  System.Runtime.InteropServices.Marshal.ReleaseComObject(this.m_ConnectionPoint);
                 this.m_ConnectionPoint = null;
                 this.m_aEventSinkHelpers = null;
               }
@@ -481,7 +485,8 @@ namespace GARRETRA {
                 if ((len > 1)) {
                   break;
                 }
-                Marshal.ReleaseComObject(this.m_ConnectionPoint);
+                if (System.Runtime.InteropServices.Marshal.IsComObject(this.m_ConnectionPoint))
+                  System.Runtime.InteropServices.Marshal.ReleaseComObject(this.m_ConnectionPoint);
                 this.m_ConnectionPoint = null;
                 this.m_aEventSinkHelpers = null;
               }
@@ -541,7 +546,8 @@ namespace GARRETRA {
                 if ((len > 1)) {
                   break;
                 }
-                Marshal.ReleaseComObject(this.m_ConnectionPoint);
+                if (System.Runtime.InteropServices.Marshal.IsComObject(this.m_ConnectionPoint))
+                  System.Runtime.InteropServices.Marshal.ReleaseComObject(this.m_ConnectionPoint);
                 this.m_ConnectionPoint = null;
                 this.m_aEventSinkHelpers = null;
               }
@@ -601,7 +607,8 @@ namespace GARRETRA {
                 if ((len > 1)) {
                   break;
                 }
-                Marshal.ReleaseComObject(this.m_ConnectionPoint);
+                if (System.Runtime.InteropServices.Marshal.IsComObject(this.m_ConnectionPoint))
+                  System.Runtime.InteropServices.Marshal.ReleaseComObject(this.m_ConnectionPoint);
                 this.m_ConnectionPoint = null;
                 this.m_aEventSinkHelpers = null;
               }
@@ -661,7 +668,8 @@ namespace GARRETRA {
                 if ((len > 1)) {
                   break;
                 }
-                Marshal.ReleaseComObject(this.m_ConnectionPoint);
+                if (System.Runtime.InteropServices.Marshal.IsComObject(this.m_ConnectionPoint))
+                  System.Runtime.InteropServices.Marshal.ReleaseComObject(this.m_ConnectionPoint);
                 this.m_ConnectionPoint = null;
                 this.m_aEventSinkHelpers = null;
               }
@@ -721,7 +729,8 @@ namespace GARRETRA {
                 if ((len > 1)) {
                   break;
                 }
-                Marshal.ReleaseComObject(this.m_ConnectionPoint);
+                if (System.Runtime.InteropServices.Marshal.IsComObject(this.m_ConnectionPoint))
+                  System.Runtime.InteropServices.Marshal.ReleaseComObject(this.m_ConnectionPoint);
                 this.m_ConnectionPoint = null;
                 this.m_aEventSinkHelpers = null;
               }
@@ -781,7 +790,8 @@ namespace GARRETRA {
                 if ((len > 1)) {
                   break;
                 }
-                Marshal.ReleaseComObject(this.m_ConnectionPoint);
+                if (System.Runtime.InteropServices.Marshal.IsComObject(this.m_ConnectionPoint))
+                  System.Runtime.InteropServices.Marshal.ReleaseComObject(this.m_ConnectionPoint);
                 this.m_ConnectionPoint = null;
                 this.m_aEventSinkHelpers = null;
               }
