@@ -121,7 +121,7 @@ namespace Infragistics.Controls.Barcodes
                     break;
             }
 
-            int capacity = rows.HasValue && columns.HasValue ? Math.Min(rows.Value * columns.Value, MaxCodewords) : MaxCodewords;
+            int capacity = Math.Min(MaxCodewords, (rows ?? MaxRows) * (columns ?? MaxColumns));
             int dataCount = codewords.Count;
             int levelValue = (int)level;
             if (useMinimumLevel)
