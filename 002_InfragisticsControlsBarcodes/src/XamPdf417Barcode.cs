@@ -313,7 +313,7 @@ namespace Infragistics.Controls.Barcodes
 		protected override bool ValidateData(string data)
 		{
 			bool result = base.ValidateData(data);
-			if (!IsDataSupported(data))
+			if (!result || !IsDataSupported(data))
 			{
 				return false;
 			}
