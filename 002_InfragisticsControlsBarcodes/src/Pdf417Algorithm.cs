@@ -160,7 +160,7 @@ namespace Infragistics.Controls.Barcodes
             }
             else
             {
-                // Without rows or columns the symbol is made wider than high (height = width / 2).
+                // Neither rows nor columns: the aspect ratio picks them, or else twice as wide as high.
                 this.ChooseSize(needed, aspectRatio ?? 0.5, xDimension, out rowCount, out columnCount);
             }
 
