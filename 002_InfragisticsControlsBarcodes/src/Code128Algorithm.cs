@@ -43,6 +43,11 @@ namespace Infragistics.Controls.Barcodes
 			"417:13 420:-20 421:-12 422:3 7003:10 8004:-30 8018:18 8020:-25 31nn:6 32nn:6 33nn:6 34nn:6 35nn:6 36nn:6 " +
 			"390n:-15 391n:-18 392n:-15 393n:-18 90:-30 91:-90 92:-90 93:-90 94:-90 95:-90 96:-90 97:-90 98:-90 99:-90";
 
+		/// <summary>
+		/// The first two digits of the identifiers whose data has a predefined length: only these need no FNC1 after them.
+		/// </summary>
+		const string PredefinedLengthAis = "00 01 02 03 04 11 12 13 14 15 16 17 18 19 20 31 32 33 34 35 36 41";
+
 		static readonly Dictionary<string, int> Ais = BuildAis();
 
 		/// <summary>
@@ -98,7 +103,7 @@ namespace Infragistics.Controls.Barcodes
 
 		/// <summary>
 		/// Standard data is returned as it is. GS1-128 data written as (AI)value pairs is returned as FNC1, then each identifier
-		/// and value, with FNC1 after each variable-length value that another follows; empty when an identifier is unknown or
+		/// and value, with FNC1 after each value that another follows unless its length is predefined; empty when an identifier is unknown or
 		/// its value has the wrong length or characters.
 		/// </summary>
 		public static string VerifyUccValue(string data, Code128CodeType codeType)
@@ -130,7 +135,7 @@ namespace Infragistics.Controls.Barcodes
 					result.Append(Fnc1);
 
 				result.Append(ai).Append(value);
-				isSeparatorNeeded = length < 0;
+				isSeparatorNeeded = length < 0 || !PredefinedLengthAis.Contains(ai.Substring(0, 2));
 				i = next;
 			}
 

@@ -58,16 +58,17 @@ namespace Tests.Barcodes
             Assert.Equal(new Code128Writer().encode("Code 128"), Code128Modules(Code128Algorithm.ConvertCode("Code 128", false)).ToArray());
         }
 
-        [Fact]
-        public void Gs1128WithApplicationIdentifiers()
+        [Theory]
+        [InlineData("(01)12345678901231(10)ABC123(3103)000125(17)251231", "0112345678901231" + "10ABC123\u001d" + "3103000125" + "17251231")]
+        [InlineData("(402)12345678901234567(8018)123456789012345678(21)AB", "40212345678901234567\u001d" + "8018123456789012345678\u001d" + "21AB")]
+        public void Gs1128WithApplicationIdentifiers(string data, string expected)
         {
-            const string data = "(01)12345678901231(10)ABC123(3103)000125(17)251231";
             string verified = Code128Algorithm.VerifyUccValue(data, Code128CodeType.Ucc);
             var hints = new Dictionary<DecodeHintType, object> { { DecodeHintType.ASSUME_GS1, true } };
 
             string text = Read(new Code128Reader(), Code128Modules(Code128Algorithm.ConvertCode(verified, true)), hints);
 
-            Assert.Equal("]C10112345678901231" + "10ABC123\u001d" + "3103000125" + "17251231", text);
+            Assert.Equal("]C1" + expected, text);
             Assert.Equal(data, Code128Algorithm.GetHumanReadableUccEan(verified));
             Assert.Equal("0112345678901231", Code128Algorithm.RemoveFnc1(Code128Algorithm.VerifyUccValue("(01)12345678901231", Code128CodeType.Ucc)));
         }
