@@ -91,6 +91,9 @@ namespace Infragistics.Controls.Barcodes
 		static int GetAiDataLength(string ai)
 		{
 			int length;
+			if (!BarcodeAlgorithm.AreCharsValid(ai, "0123456789"))
+				return 0;
+
 			if (Ais.TryGetValue(ai, out length))
 				return length;
 

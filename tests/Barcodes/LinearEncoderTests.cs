@@ -80,6 +80,7 @@ namespace Tests.Barcodes
         [InlineData("(10)ABCDEFGHIJKLMNOPQRSTU")]
         [InlineData("0112345678901231")]
         [InlineData("(01)12345678901231(")]
+        [InlineData("(31nn)123456")]
         public void Gs1128RejectsBadIdentifiersAndValues(string data)
         {
             Assert.Equal(string.Empty, Code128Algorithm.VerifyUccValue(data, Code128CodeType.Ucc));
