@@ -22,12 +22,6 @@ namespace Infragistics.Windows.Licensing
 
         public UltraLicenseAttribute(string name, WpfProductType productType)
         {
-            Name = name;
-            ProductType = productType;
         }
-
-        public string Name { get; private set; }
-
-        public WpfProductType ProductType { get; private set; }
     }
 }
