@@ -122,8 +122,8 @@ namespace Infragistics.Controls.Barcodes
                 data += Interleaved2Of5Algorithm.GenerateCheckDigit(data);
             }
 
-            // Digits are drawn from prediv in pairs; with an odd length the last digit is never
-            // drawn.
+            // Digits are drawn from prediv in pairs; VerifyI25Code pads an odd length with a
+            // leading '0', so no digit is left out.
             string prediv = Interleaved2Of5Algorithm.VerifyI25Code(data);
             AddHorizontalQuietZone(LeftQuietZoneWidth);
 
