@@ -365,9 +365,9 @@ namespace Infragistics.Controls.Barcodes
 				FillBars(bars, false, 0, 1, gridColumnCount);
 
 				columnIndex = this.BarcodeGrid.ColumnsDefinition.Count;
-				// Only the first digit's text is kept in TextBlock, and only if no text block has
-				// been assigned yet.
-				if (this.TextBlock == null)
+				// Only the first digit's text is kept in TextBlock; it is taken anew on every draw,
+				// as the grid was cleared of the previous one.
+				if (index == 0)
 					this.TextBlock = this.AddText(c.ToString(), gridColumnCount, columnIndex - gridColumnCount, 1, 2);
 				else
 					this.AddText(c.ToString(), gridColumnCount, columnIndex - gridColumnCount, 1, 2);
