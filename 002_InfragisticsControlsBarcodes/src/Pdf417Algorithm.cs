@@ -122,6 +122,12 @@ namespace Infragistics.Controls.Barcodes
             }
 
             int capacity = Math.Min(MaxCodewords, (rows ?? MaxRows) * (columns ?? MaxColumns));
+            if (rows.HasValue != columns.HasValue && capacity > 0)
+            {
+                // Only whole rows (or columns) fit: 30 columns take at most 30 rows, 900 codewords.
+                capacity -= capacity % (rows ?? columns.Value);
+            }
+
             int dataCount = codewords.Count;
             int levelValue = (int)level;
             if (useMinimumLevel)

@@ -109,10 +109,11 @@ namespace Tests.Barcodes
         [InlineData(10, 0, 2)]
         [InlineData(100, 0, 3)]
         [InlineData(100, 4, 4)]
-        public void MinimumLevelRaisesTheLevel(int length, int level, int expected)
+        [InlineData(1693, 4, 4, 30)] // level 5 would need 31 rows of 30 columns, above 928 codewords
+        public void MinimumLevelRaisesTheLevel(int length, int level, int expected, int? columns = null)
         {
             string data = new string('a', length);
-            var (algorithm, message, raised) = Encode(data, CompactionMode.Text, level, true);
+            var (algorithm, message, raised) = Encode(data, CompactionMode.Text, level, true, columns);
 
             Assert.Equal(expected, (int)raised);
             Assert.Equal(data, Read(algorithm, message, expected));
