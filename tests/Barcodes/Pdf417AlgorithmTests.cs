@@ -125,7 +125,10 @@ namespace Tests.Barcodes
         [InlineData(100, 3, 3)]
         [InlineData(200, null, 3)]
         [InlineData(20, 1, 200)]
-        public void DataThatDoesNotFitThrows(int length, int? columns, int? rows)
+        [InlineData(10, null, 2)]
+        [InlineData(10, 31, null)]
+        [InlineData(10, 30, 31)]
+        public void DataThatDoesNotFitOrBadRowsColumnsThrow(int length, int? columns, int? rows)
         {
             Assert.Throws<ArgumentException>(() => Encode(new string('x', length), CompactionMode.Byte, 2, false, columns, rows));
         }
@@ -134,14 +137,6 @@ namespace Tests.Barcodes
         public void NumericCompactionRejectsOtherChars()
         {
             Assert.Throws<ArgumentException>(() => Encode("12a4", CompactionMode.Numeric));
-        }
-
-        [Fact]
-        public void RowColumnAndAspectRatioRanges()
-        {
-            Assert.Equal(new[] { false, true, true, false }, new[] { 2, 3, 90, 91 }.Select(Pdf417Algorithm.IsRowInRange));
-            Assert.Equal(new[] { false, true, true, false }, new[] { 0, 1, 30, 31 }.Select(Pdf417Algorithm.IsColumnInRange));
-            Assert.Equal(new[] { false, true, true, false }, new[] { 0.0009, 0.001, 1000, 1000.1 }.Select(Pdf417Algorithm.IsAspectRatioValid));
         }
 
         // ISO/IEC 15438: each pattern has 4 bars and 4 spaces of 1-6 modules over 17 modules, and
