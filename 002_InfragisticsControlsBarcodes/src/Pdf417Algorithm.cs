@@ -203,7 +203,7 @@ namespace Infragistics.Controls.Barcodes
         /// </summary>
         private void ChooseSize(int needed, double aspectRatio, double xDimension, out int rowCount, out int columnCount)
         {
-            double rowHeight = this.YDimension > 0 && xDimension > 0 ? this.YDimension / xDimension : 3;
+            double rowHeight = this.YDimension / xDimension;
             double bestDistance = double.MaxValue;
             rowCount = 0;
             columnCount = 0;
