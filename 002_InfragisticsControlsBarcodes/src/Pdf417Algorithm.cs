@@ -122,6 +122,12 @@ namespace Infragistics.Controls.Barcodes
             }
 
             int capacity = Math.Min(MaxCodewords, (rows ?? MaxRows) * (columns ?? MaxColumns));
+            if (rows.HasValue != columns.HasValue && capacity > 0)
+            {
+                // Only whole rows (or columns) fit: 30 columns take at most 30 rows, 900 codewords.
+                capacity -= capacity % (rows ?? columns.Value);
+            }
+
             int dataCount = codewords.Count;
             int levelValue = (int)level;
             if (useMinimumLevel)
@@ -197,7 +203,7 @@ namespace Infragistics.Controls.Barcodes
         /// </summary>
         private void ChooseSize(int needed, double aspectRatio, double xDimension, out int rowCount, out int columnCount)
         {
-            double rowHeight = this.YDimension > 0 && xDimension > 0 ? this.YDimension / xDimension : 3;
+            double rowHeight = this.YDimension / xDimension;
             double bestDistance = double.MaxValue;
             rowCount = 0;
             columnCount = 0;
