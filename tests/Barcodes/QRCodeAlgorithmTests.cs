@@ -38,12 +38,19 @@ namespace Tests.Barcodes
             return new QRCodeReader().decode(bitmap, hints);
         }
 
+        // The runner drops pre-enumerated rows holding enum values of the WPF assembly, so rows
+        // with them are read when the theory runs.
+        public static TheoryData<string, EncodingMode, QRCodeErrorCorrectionLevel, string> ModesAndLevels => new TheoryData<string, EncodingMode, QRCodeErrorCorrectionLevel, string>
+        {
+            { "01234567890123", EncodingMode.Numeric, QRCodeErrorCorrectionLevel.Low, "L" },
+            { "HELLO WORLD $%*+-./:", EncodingMode.Alphanumeric, QRCodeErrorCorrectionLevel.Medium, "M" },
+            { "Grüße, 12 ½", EncodingMode.Byte, QRCodeErrorCorrectionLevel.Quartile, "Q" },
+            { "点茗", EncodingMode.Kanji, QRCodeErrorCorrectionLevel.High, "H" },
+            { "http://barcode.example", EncodingMode.Undefined, QRCodeErrorCorrectionLevel.Medium, "M" },
+        };
+
         [Theory]
-        [InlineData("01234567890123", EncodingMode.Numeric, QRCodeErrorCorrectionLevel.Low, "L")]
-        [InlineData("HELLO WORLD $%*+-./:", EncodingMode.Alphanumeric, QRCodeErrorCorrectionLevel.Medium, "M")]
-        [InlineData("Grüße, 12 ½", EncodingMode.Byte, QRCodeErrorCorrectionLevel.Quartile, "Q")]
-        [InlineData("点茗", EncodingMode.Kanji, QRCodeErrorCorrectionLevel.High, "H")]
-        [InlineData("http://barcode.example", EncodingMode.Undefined, QRCodeErrorCorrectionLevel.Medium, "M")]
+        [MemberData(nameof(ModesAndLevels), DisableDiscoveryEnumeration = true)]
         public void EncodeData_EachModeAndLevel_ReadsBack(string data, EncodingMode mode, QRCodeErrorCorrectionLevel level, string levelName)
         {
             Result result = Read(Encode(data, mode, level));
@@ -91,24 +98,34 @@ namespace Tests.Barcodes
             Assert.Equal("]Q5", result.ResultMetadata[ResultMetadataType.SYMBOLOGY_IDENTIFIER]);
         }
 
+        public static TheoryData<string, EncodingMode, SizeVersion, Fnc1Mode, string> Unencodable => new TheoryData<string, EncodingMode, SizeVersion, Fnc1Mode, string>
+        {
+            { "12A4", EncodingMode.Numeric, SizeVersion.Undefined, Fnc1Mode.None, "" },
+            { "abc", EncodingMode.Alphanumeric, SizeVersion.Undefined, Fnc1Mode.None, "" },
+            { "€", EncodingMode.Byte, SizeVersion.Undefined, Fnc1Mode.None, "" },
+            { "ABC", EncodingMode.Kanji, SizeVersion.Undefined, Fnc1Mode.None, "" },
+            { "123456789012345678", EncodingMode.Numeric, SizeVersion.Version1, Fnc1Mode.None, "" },
+            { "123", EncodingMode.Numeric, SizeVersion.Undefined, Fnc1Mode.Industry, "1" },
+        };
+
         [Theory]
-        [InlineData("12A4", EncodingMode.Numeric, SizeVersion.Undefined, Fnc1Mode.None, "")]
-        [InlineData("abc", EncodingMode.Alphanumeric, SizeVersion.Undefined, Fnc1Mode.None, "")]
-        [InlineData("€", EncodingMode.Byte, SizeVersion.Undefined, Fnc1Mode.None, "")]
-        [InlineData("ABC", EncodingMode.Kanji, SizeVersion.Undefined, Fnc1Mode.None, "")]
-        [InlineData("123456789012345678", EncodingMode.Numeric, SizeVersion.Version1, Fnc1Mode.None, "")]
-        [InlineData("123", EncodingMode.Numeric, SizeVersion.Undefined, Fnc1Mode.Industry, "1")]
+        [MemberData(nameof(Unencodable), DisableDiscoveryEnumeration = true)]
         public void EncodeData_DataThatCannotBeEncoded_Throws(string data, EncodingMode mode, SizeVersion version, Fnc1Mode fnc1, string indicator)
         {
             Assert.ThrowsAny<ArgumentException>(() => Encode(data, mode, QRCodeErrorCorrectionLevel.High, version: version, fnc1: fnc1, indicator: indicator));
         }
 
+        public static TheoryData<EncodingMode, QRCodeErrorCorrectionLevel, string> Capacities => new TheoryData<EncodingMode, QRCodeErrorCorrectionLevel, string>
+        {
+            { EncodingMode.Numeric, QRCodeErrorCorrectionLevel.Low, "1" },
+            { EncodingMode.Alphanumeric, QRCodeErrorCorrectionLevel.Medium, "A" },
+            { EncodingMode.Byte, QRCodeErrorCorrectionLevel.Quartile, "a" },
+            { EncodingMode.Kanji, QRCodeErrorCorrectionLevel.High, "点" },
+        };
+
         // The version-40 capacities fit and one character more does not.
         [Theory]
-        [InlineData(EncodingMode.Numeric, QRCodeErrorCorrectionLevel.Low, "1")]
-        [InlineData(EncodingMode.Alphanumeric, QRCodeErrorCorrectionLevel.Medium, "A")]
-        [InlineData(EncodingMode.Byte, QRCodeErrorCorrectionLevel.Quartile, "a")]
-        [InlineData(EncodingMode.Kanji, QRCodeErrorCorrectionLevel.High, "点")]
+        [MemberData(nameof(Capacities), DisableDiscoveryEnumeration = true)]
         public void MaxDataLength_IsTheVersion40Capacity(EncodingMode mode, QRCodeErrorCorrectionLevel level, string character)
         {
             int length = QRCodeAlgorithm.MaxDataLength[(int)mode][(int)level];
