@@ -33,6 +33,19 @@ namespace Tests.Barcodes
                 }
             }
 
+            // ZXing.Net also reads a mirrored (transposed) symbol and only its decoder says so; the
+            // module grid is decoded as well so that the [column][row] order is checked.
+            BitMatrix modules = new BitMatrix(matrix.Length);
+            for (int col = 0; col < matrix.Length; col++)
+            {
+                for (int row = 0; row < matrix.Length; row++)
+                {
+                    modules[col, row] = matrix[col][row] == 1;
+                }
+            }
+
+            Assert.False(((QRCodeDecoderMetaData)new Decoder().decode(modules, null).Other).IsMirrored);
+
             var bitmap = new BinaryBitmap(new HybridBinarizer(new RGBLuminanceSource(pixels, size, size, RGBLuminanceSource.BitmapFormat.Gray8)));
             var hints = new Dictionary<DecodeHintType, object> { { DecodeHintType.PURE_BARCODE, true } };
             return new QRCodeReader().decode(bitmap, hints);
