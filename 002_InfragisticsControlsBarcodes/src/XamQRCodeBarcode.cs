@@ -58,7 +58,7 @@ namespace Infragistics.Controls.Barcodes
 				? QRCodeAlgorithm.MaxDataLength[(int)this.EncodingMode][(int)this.ErrorCorrectionLevel]
 				: 0;
 
-			if (this.EncodingMode != EncodingMode.Undefined && data.Length > maxDataLength)
+			if (result && this.EncodingMode != EncodingMode.Undefined && data.Length > maxDataLength)
 			{
 				result = false;
 			}
