@@ -20,10 +20,10 @@ namespace Infragistics.Controls.Barcodes
         internal static readonly double HeightInModules = 25 * 2 / Math.Sqrt(3);
 
         /// <summary>
-        /// Ascending bull's-eye radii in module pitches: three dark rings half a pitch wide, the
-        /// outermost just inside the orientation modules five pitches from the centre.
+        /// Ascending bull's-eye radii in module pitches: a light centre, then dark and light rings 0.78 of a
+        /// pitch wide, as the finder of the standard is drawn by zint 2.11 (measured from its SVG output).
         /// </summary>
-        private static readonly double[] Radii = { 1.03, 1.53, 2.47, 2.97, 3.9, 4.4 };
+        private static readonly double[] Radii = { 0.577, 1.362, 2.146, 2.931, 3.715, 4.5 };
 
         internal Dimensions(double width, double height)
         {
