@@ -8,7 +8,8 @@ namespace Tests.Barcodes
 {
     /// <summary>
     /// MaxiCode symbols from GenerateEncodingData, placed with ModulesSequence as XamMaxiCodeBarcode places them, read
-    /// back by ZXing.Net's MaxiCode decoder; the primary message rules and their errors.
+    /// back by ZXing.Net's MaxiCode decoder (mode 6, which it does not read, against a symbol of another encoder); the primary
+    /// message rules and their errors.
     /// </summary>
     public class MaxiCodeAlgorithmTests
     {
@@ -16,6 +17,11 @@ namespace Tests.Barcodes
         const string CarrierPrefix = "[)>\u001E01" + GS;
 
         static string Read(byte[] codewords)
+        {
+            return new Decoder().decode(Place(codewords)).Text;
+        }
+
+        static BitMatrix Place(byte[] codewords)
         {
             var matrix = new BitMatrix(30, 33);
             for (int y = 0; y < 33; y++)
@@ -28,7 +34,7 @@ namespace Tests.Barcodes
                         matrix[x, y] = true;
                 }
 
-            return new Decoder().decode(matrix).Text;
+            return matrix;
         }
 
         static byte[] Encode(MaxiCodeAlgorithm algorithm, string data, ModeIndicator mode, string postalCode = "", int serviceClass = 0, int country = 0)
@@ -47,6 +53,55 @@ namespace Tests.Barcodes
         public void ModesFourAndFiveReadBack(string data, int mode)
         {
             Assert.Equal(data, Read(Encode(new MaxiCodeAlgorithm(), data, (ModeIndicator)mode)));
+        }
+
+        // ZXing.Net reads no mode 6 symbol, so this one is compared with the symbol made by another encoder, zint 2.11
+        // (zint -b 57 --mode=6 -d "MODE SIX READER"), one string a row, '1' for a dark module.
+        static readonly string[] ModeSixSymbol =
+        {
+            "100000000010010101010101010111",
+            "001000101000000000000000000010",
+            "011010001001101010101010101011",
+            "010101010101010101010101010110",
+            "000000000000000000000000000010",
+            "101010101010101010101010101010",
+            "010101010101010101010101010100",
+            "000000000000000000000000000010",
+            "101010101010101010101010101000",
+            "010101011111001000101101010100",
+            "000000001111110010001100000010",
+            "101010100010000001100010101000",
+            "010101000110000000000101010111",
+            "000000110000000000011000000000",
+            "101010110000000000000110101000",
+            "010101011000000000000001010100",
+            "000000101000000000001000000011",
+            "101010010000000000001010101010",
+            "010101101100000000000001010100",
+            "000000110100000000010100000010",
+            "101010001010000000011110101011",
+            "010101010100000000010101010110",
+            "000000001110000011101100000011",
+            "101010101010110001000110101000",
+            "010101010101010101011010001011",
+            "000000000000000000001100111100",
+            "101010101010101010101100100011",
+            "000001100110101110000111011100",
+            "101111110000111101111100000100",
+            "011010101001000010100101111100",
+            "111101100011001001110110011111",
+            "100010010010110101100001000110",
+            "001101101011011111101000001101"
+        };
+
+        [Fact]
+        public void ModeSixMatchesAnIndependentEncoder()
+        {
+            BitMatrix matrix = Place(Encode(new MaxiCodeAlgorithm(), "MODE SIX READER", ModeIndicator.Mode6));
+
+            for (int y = 0; y < 33; y++)
+                for (int x = 0; x < 30; x++)
+                    Assert.True(matrix[x, y] == (ModeSixSymbol[y][x] == '1'), $"module {x} of row {y}");
         }
 
         [Fact]
@@ -112,7 +167,6 @@ namespace Tests.Barcodes
         [InlineData(2, 1000, false)]
         [InlineData(3, -1, false)]
         [InlineData(4, 1000, true)]
-        [InlineData(6, -1, true)]
         public void CountryAndServiceClassRules(int mode, int value, bool isValid)
         {
             var algorithm = new MaxiCodeAlgorithm();
