@@ -2,6 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
 using Infragistics.Olap;
 using Infragistics.Olap.Data;
 using Infragistics.Olap.Xmla;
@@ -198,10 +200,21 @@ namespace Tests.Olap
 		[Fact]
 		public void CancelledBuildReportsCancellation()
 		{
-			var e = Build(new XmlaSapDataSource(_provider), true);
-			Assert.True(e.Cancelled);
-			Assert.Null(e.Error);
-			Assert.Null(e.Result);
+			// A server that takes the connection and never answers, so the cancel always comes first.
+			var silent = new TcpListener(IPAddress.Loopback, 0);
+			silent.Start();
+			try
+			{
+				var settings = new XmlaSapConnectionSettings { ServerUri = new Uri("http://127.0.0.1:" + ((IPEndPoint)silent.LocalEndpoint).Port + "/xmla/") };
+				var e = Build(new XmlaSapDataSource((XmlaDataProvider)OlapContainer<IDataProvider>.Instance.Resolve(settings)), true);
+				Assert.True(e.Cancelled);
+				Assert.Null(e.Error);
+				Assert.Null(e.Result);
+			}
+			finally
+			{
+				silent.Stop();
+			}
 		}
 	}
 }
