@@ -83,7 +83,8 @@ namespace Tests.Barcodes
         }
 
         // (01)15012345678907 is the GS1 DataBar Limited example of ISO/IEC 24724; the expected widths are those that
-        // BWIPP (bwip-js 4.11.4), an independent encoder, draws for both inputs.
+        // BWIPP (bwip-js 4.11.4), an independent encoder, draws for both inputs, and that zxing-cpp's Limited reader
+        // reads back as (01)15012345678907 and (01)00123456789012.
         [Theory]
         [InlineData("1501234567890", "3,2,2,2,3,2,1,2,1,1,1,1,2,3,1,1,2,1,1,1,1,2,1,1,2,2,1,1,2,1,2,1,1,2,3,2,1,3,2,2,2,2")]
         [InlineData("12345678901", "1,3,1,1,2,1,3,1,5,1,1,1,4,1,1,2,1,1,1,1,1,1,3,1,1,2,1,1,1,1,4,1,2,3,1,3,3,1,1,3,1,1")]
