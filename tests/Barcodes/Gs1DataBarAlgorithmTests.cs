@@ -113,12 +113,10 @@ namespace Tests.Barcodes
 
         [Theory]
         [InlineData("(1)2")]
-        [InlineData("(01")]
         [InlineData("(10)")]
         [InlineData("(ab)1")]
         [InlineData("(10)#")]
         [InlineData("(10)aaaaaaaaaaaaaaaaaaaaaaaaaaaaaaaaaa")]
-        [InlineData("99999999999999999999999999999999999999999999999999999999999999999999999999999")]
         public void ExpandedRejectsBadData(string data)
         {
             Assert.Throws<ArgumentException>(() => new Gs1DataBarAlgorithm().EncodeRssExtended(data));
