@@ -552,10 +552,10 @@ namespace Infragistics.Controls.Barcodes
                     break;
                 case GS1CodeType.StackedOmnidirectional:
                     // The middle separator row is a 5-unit lead followed by alternating
-                    // single-unit widths across all columns except the two guards.
+                    // single-unit widths, the last dark one leaving 4 light units at the row's end.
                     byte[] separatorFixGuard = new byte[this.BarcodeGrid.ColumnsDefinition.Count - 2];
                     separatorFixGuard[0] = 5;
-                    for (int i = 1; i < this.BarcodeGrid.ColumnsDefinition.Count - 2; i++)
+                    for (int i = 1; i < this.BarcodeGrid.ColumnsDefinition.Count - 9; i++)
                     {
                         separatorFixGuard[i] = 1;
                     }
