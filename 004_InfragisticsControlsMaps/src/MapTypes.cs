@@ -98,13 +98,10 @@ namespace Infragistics.Controls.Maps
 	}
 
 	/// <summary>
-	/// Steps of a layer import.
+	/// Steps of a layer import. No import exists here and no file names a step, so none is declared.
 	/// </summary>
 	public enum MapLayerImportAction
 	{
-		Begin,
-		Progress,
-		End,
 	}
 
 	/// <summary>
