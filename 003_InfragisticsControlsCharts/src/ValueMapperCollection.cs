@@ -102,16 +102,6 @@ namespace Infragistics.Controls.Charts
 				Treemap.MappersGrid.Children.Add(item);
 		}
 
-		/// <inheritdoc />
-		protected override void SetItem(int index, ValueMapper item)
-		{
-			// A mapper put in by index is attached as one inserted.
-			item.Treemap = this.Treemap;
-			base.SetItem(index, item);
-			if (Treemap != null && Treemap.MappersGrid != null && !Treemap.MappersGrid.Children.Contains(item))
-				Treemap.MappersGrid.Children.Add(item);
-		}
-
 
 	}
 }
