@@ -144,7 +144,7 @@ namespace Tests.Olap
 			var accessories = result.RowAxis.Tuples[1].Members.Single();
 			Assert.Equal("[Product].[Category].[Accessories]", accessories.UniqueName);
 			Assert.Equal(2, accessories.ChildCount);
-			Assert.Equal(new[] { 2 }, result.RowAxis.MaxDepthAxis);
+			Assert.Equal(new[] { 2 }, ((Infragistics.Olap.Data.Base.ResultAxis)result.RowAxis).MaxDepthAxis);
 			Assert.Equal(new[] { "300", "150", "30", "30" }, Values(result));
 		}
 

@@ -4,7 +4,6 @@ namespace Infragistics.Olap.Data
 	public interface ITuple
 	{
 		OlapElementCollection<IMember> Members { get; }
-		bool IsTotal { get; set; }
 	}
 
 	public interface IQuerySet
@@ -30,7 +29,6 @@ namespace Infragistics.Olap.Data
 	public interface IQueryAxis
 	{
 		ReadOnlyCollection<IQuerySet> Sets { get; }
-		ReadOnlyCollection<ITuple> Tuples { get; }
 	}
 
 	public interface IQuery
@@ -44,7 +42,6 @@ namespace Infragistics.Olap.Data
 	public interface IResultAxis
 	{
 		ReadOnlyCollection<ITuple> Tuples { get; }
-		int[] MaxDepthAxis { get; }
 	}
 
 	public interface ICell

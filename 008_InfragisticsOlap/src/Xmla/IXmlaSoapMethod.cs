@@ -19,7 +19,6 @@ namespace Infragistics.Olap.Xmla
 	/// </summary>
 	public interface IXmlaMethodResult
 	{
-		XElement Return { get; }
 	}
 
 	public static class XmlaResources
