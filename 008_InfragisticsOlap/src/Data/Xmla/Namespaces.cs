@@ -5,7 +5,7 @@ namespace Infragistics.Olap.Data.Xmla
 		/// <summary>
 		/// The namespace of the rows of a Discover response.
 		/// </summary>
-		public const string Rowset = "urn:schemas-microsoft-com:xml-analysis:rowset";
+		public const string Rowset = Provider.SqlAnalysisServices2008.Deserializer.XmlaNamespaceRowSet;
 	}
 
 	/// <summary>
