@@ -13,8 +13,6 @@ namespace XmlaServer
 		public CubeMember Parent;
 		public int LevelNumber;
 
-		public string Dimension { get { return Hierarchy.Substring(0, Hierarchy.IndexOf(']') + 1); } }
-
 		public bool IsSelfOrAncestorOf(CubeMember member)
 		{
 			for (var m = member; m != null; m = m.Parent)

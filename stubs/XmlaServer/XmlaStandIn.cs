@@ -189,7 +189,7 @@ namespace XmlaServer
 
 		private static Dictionary<string, string> MemberRow(CubeMember m)
 		{
-			return Row("DIMENSION_UNIQUE_NAME", m.Dimension, "HIERARCHY_UNIQUE_NAME", m.Hierarchy,
+			return Row("DIMENSION_UNIQUE_NAME", DimensionOf(m.Hierarchy), "HIERARCHY_UNIQUE_NAME", m.Hierarchy,
 				"LEVEL_UNIQUE_NAME", CubeData.LevelUniqueName(m.Hierarchy, m.LevelNumber), "LEVEL_NUMBER", m.LevelNumber.ToString(),
 				"MEMBER_NAME", m.Caption, "MEMBER_UNIQUE_NAME", m.UniqueName, "MEMBER_CAPTION", m.Caption,
 				"PARENT_UNIQUE_NAME", m.Parent == null ? null : m.Parent.UniqueName,
