@@ -29,12 +29,7 @@ namespace Tests.Olap
 			_fixture = fixture;
 			_settings = new XmlaSapConnectionSettings { ServerUri = fixture.Server.Address };
 			_provider = (XmlaDataProvider)OlapContainer<IDataProvider>.Instance.Resolve(_settings);
-			var cubes = StandInFixture.Await<LoadCubesCompletedEventArgs>(t =>
-			{
-				_provider.LoadCubesCompleted += (s, a) => t.TrySetResult(a);
-				_provider.LoadCubesAsync("SalesDB");
-			});
-			_cube = (S2008.Cube)((S2008.OlapSchema)cubes.Result).Cubes.Single();
+			_cube = StandInFixture.LoadCube(_provider);
 			Load(h => _provider.LoadDimensionsCompleted += h, () => _provider.LoadDimensionsAsync(_cube));
 			Load(h => _provider.LoadMeasuresCompleted += h, () => _provider.LoadMeasuresAsync(_cube));
 			Load(h => _provider.LoadMembersCompleted += h, () => _provider.LoadMembersAsync(_cube, Level("[Product]", 1)));
@@ -43,12 +38,7 @@ namespace Tests.Olap
 
 		private static void Load(Action<EventHandler<AsyncCompletedEventArgs>> subscribe, Action load)
 		{
-			var e = StandInFixture.Await<AsyncCompletedEventArgs>(t =>
-			{
-				subscribe((s, a) => t.TrySetResult(a));
-				load();
-			});
-			Assert.Null(e.Error);
+			Assert.Null(StandInFixture.Load(subscribe, load).Error);
 		}
 
 		private S2008.Level Level(string dimension, int depth)

@@ -1,11 +1,14 @@
 using System;
 using System.ComponentModel;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Threading.Tasks;
+using Infragistics.Olap;
 using Infragistics.Olap.Xmla;
 using Xunit;
 using XmlaServer;
+using S2008 = Infragistics.Olap.Data.Xmla.SqlAnalysisServices2008;
 
 namespace Tests.Olap
 {
@@ -50,6 +53,28 @@ namespace Tests.Olap
 			start(completion);
 			Assert.True(completion.Task.Wait(TimeSpan.FromSeconds(20)), "no completion");
 			return completion.Task.Result;
+		}
+
+		/// <summary>
+		/// Attaches a handler through subscribe, runs load and waits for the completed event.
+		/// </summary>
+		public static AsyncCompletedEventArgs Load(Action<EventHandler<AsyncCompletedEventArgs>> subscribe, Action load)
+		{
+			return Await<AsyncCompletedEventArgs>(t =>
+			{
+				subscribe((s, a) => t.TrySetResult(a));
+				load();
+			});
+		}
+
+		public static S2008.Cube LoadCube(XmlaDataProvider provider)
+		{
+			var e = Await<LoadCubesCompletedEventArgs>(t =>
+			{
+				provider.LoadCubesCompleted += (s, a) => t.TrySetResult(a);
+				provider.LoadCubesAsync("SalesDB");
+			});
+			return (S2008.Cube)((S2008.OlapSchema)e.Result).Cubes.Single();
 		}
 	}
 }

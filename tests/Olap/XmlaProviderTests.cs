@@ -26,29 +26,10 @@ namespace Tests.Olap
 			return new XmlaDataProvider(new XmlaConnection(StandInFixture.Settings(address ?? _address)));
 		}
 
-		private S2008.Cube LoadCube(XmlaDataProvider provider)
-		{
-			var e = StandInFixture.Await<LoadCubesCompletedEventArgs>(t =>
-			{
-				provider.LoadCubesCompleted += (s, a) => t.TrySetResult(a);
-				provider.LoadCubesAsync("SalesDB");
-			});
-			return (S2008.Cube)((S2008.OlapSchema)e.Result).Cubes.Single();
-		}
-
-		private static AsyncCompletedEventArgs Load(Action<EventHandler<AsyncCompletedEventArgs>> subscribe, Action load)
-		{
-			return StandInFixture.Await<AsyncCompletedEventArgs>(t =>
-			{
-				subscribe((s, a) => t.TrySetResult(a));
-				load();
-			});
-		}
-
 		private S2008.Cube LoadDimensions(XmlaDataProvider provider)
 		{
-			var cube = LoadCube(provider);
-			var e = Load(h => provider.LoadDimensionsCompleted += h, () => provider.LoadDimensionsAsync(cube));
+			var cube = StandInFixture.LoadCube(provider);
+			var e = StandInFixture.Load(h => provider.LoadDimensionsCompleted += h, () => provider.LoadDimensionsAsync(cube));
 			Assert.Null(e.Error);
 			return cube;
 		}
@@ -69,7 +50,7 @@ namespace Tests.Olap
 		[Fact]
 		public void LoadCubesListsTheCubesOfACatalog()
 		{
-			var cube = LoadCube(Provider());
+			var cube = StandInFixture.LoadCube(Provider());
 			Assert.Equal("Sales", cube.Name);
 			Assert.Equal("SalesDB", cube.CatalogName);
 			Assert.Equal(S2008.CubeType.Cube, cube.CubeType);
@@ -80,8 +61,8 @@ namespace Tests.Olap
 		public void LoadMeasuresAddsThemToTheCube()
 		{
 			var provider = Provider();
-			var cube = LoadCube(provider);
-			var e = Load(h => provider.LoadMeasuresCompleted += h, () => provider.LoadMeasuresAsync(cube));
+			var cube = StandInFixture.LoadCube(provider);
+			var e = StandInFixture.Load(h => provider.LoadMeasuresCompleted += h, () => provider.LoadMeasuresAsync(cube));
 			Assert.Null(e.Error);
 			var amount = (S2008.Measure)cube.Measures["[Measures].[Amount]"];
 			Assert.Equal(MeasureAggregator.Sum, amount.Aggregator);
@@ -106,9 +87,9 @@ namespace Tests.Olap
 		public void LoadMeasureGroupsAndTheirDimensions()
 		{
 			var provider = Provider();
-			var cube = LoadCube(provider);
-			Load(h => provider.LoadMeasureGroupsCompleted += h, () => provider.LoadMeasureGroupsAsync(cube));
-			var e = Load(h => provider.LoadMeasureGroupDimensionsCompleted += h, () => provider.LoadMeasureGroupDimensionsAsync(cube));
+			var cube = StandInFixture.LoadCube(provider);
+			StandInFixture.Load(h => provider.LoadMeasureGroupsCompleted += h, () => provider.LoadMeasureGroupsAsync(cube));
+			var e = StandInFixture.Load(h => provider.LoadMeasureGroupDimensionsCompleted += h, () => provider.LoadMeasureGroupDimensionsAsync(cube));
 			Assert.Same(cube.MeasureGroups, e.UserState);
 			Assert.Equal(new[] { "All", "Sales" }, cube.MeasureGroups.Select(g => g.Caption));
 			Assert.Equal(new[] { "[Product]", "[Region]" }, cube.MeasureGroups[1].DimensionUniqueNames);
@@ -120,12 +101,12 @@ namespace Tests.Olap
 			var provider = Provider();
 			var cube = LoadDimensions(provider);
 			var level = (S2008.Level)cube.Dimensions["[Product]"].Hierarchies["[Product].[Category]"].Levels[1];
-			Load(h => provider.LoadMembersCompleted += h, () => provider.LoadMembersAsync(cube, level));
+			StandInFixture.Load(h => provider.LoadMembersCompleted += h, () => provider.LoadMembersAsync(cube, level));
 			Assert.Equal(new[] { "Bikes", "Accessories" }, level.Members.Select(m => m.Caption));
 
 			var bikes = level.Members["[Product].[Category].[Bikes]"];
 			Assert.Equal(2, bikes.ChildCount);
-			var e = Load(h => provider.LoadMembersCompleted += h, () => provider.LoadMembersAsync(cube, bikes));
+			var e = StandInFixture.Load(h => provider.LoadMembersCompleted += h, () => provider.LoadMembersAsync(cube, bikes));
 			Assert.Null(e.Error);
 			Assert.Equal(new[] { "[Product].[Category].[Bikes].[Road]", "[Product].[Category].[Bikes].[Mountain]" },
 				bikes.Members.Select(m => m.UniqueName));
@@ -137,7 +118,7 @@ namespace Tests.Olap
 		public void PrefilteredMemberGetsItsAncestorChain()
 		{
 			var provider = Provider();
-			var cube = LoadCube(provider);
+			var cube = StandInFixture.LoadCube(provider);
 			var head = StandInFixture.Await<PrefilteredMemberInfo>(t =>
 				provider.LoadMembers(cube, null, "[Product].[Category].[Bikes].[Road]", 32, (vm, info) => t.TrySetResult(info)));
 			Assert.Equal("[Product].[Category].[All]", head.UniqueName);
@@ -166,10 +147,10 @@ namespace Tests.Olap
 		public void RefusedConnectionReachesTheCompletedEvents()
 		{
 			var provider = Provider();
-			var cube = LoadCube(provider);
+			var cube = StandInFixture.LoadCube(provider);
 			var refused = Provider(new Uri("http://127.0.0.1:" + StandInFixture.FreePort() + "/xmla/"));
 
-			var e = Load(h => refused.LoadDimensionsCompleted += h, () => refused.LoadDimensionsAsync(cube));
+			var e = StandInFixture.Load(h => refused.LoadDimensionsCompleted += h, () => refused.LoadDimensionsAsync(cube));
 			Assert.IsType<WebException>(e.Error);
 
 			var chain = StandInFixture.Await<Tuple<PrefilteredMemberInfo>>(t =>
