@@ -97,8 +97,8 @@ namespace Infragistics.Controls.Barcodes
 			if (Ais.TryGetValue(ai, out length))
 				return length;
 
-			if (ai.Length == 4 && char.IsDigit(ai[3]) && (Ais.TryGetValue(ai.Substring(0, 3) + "n", out length)
-				|| (char.IsDigit(ai[2]) && Ais.TryGetValue(ai.Substring(0, 2) + "nn", out length))))
+			if (ai.Length == 4 && (Ais.TryGetValue(ai.Substring(0, 3) + "n", out length)
+				|| Ais.TryGetValue(ai.Substring(0, 2) + "nn", out length)))
 				return length;
 
 			return 0;
