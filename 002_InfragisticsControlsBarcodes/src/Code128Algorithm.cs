@@ -189,9 +189,9 @@ namespace Infragistics.Controls.Barcodes
 					break;
 
 				i += ai.Length;
-				int end = verifiedData.IndexOf(Fnc1, i);
-				if (length > 0 || end < 0)
-					end = length > 0 ? i + length : verifiedData.Length;
+				int end = length > 0 ? i + length : verifiedData.IndexOf(Fnc1, i);
+				if (end < 0)
+					end = verifiedData.Length;
 
 				text.Append('(').Append(ai).Append(')').Append(verifiedData, i, end - i);
 				i = end;
