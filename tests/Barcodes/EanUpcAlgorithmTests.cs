@@ -3,6 +3,7 @@ using System.Linq;
 using Infragistics.Controls.Barcodes;
 using Xunit;
 using ZXing.OneD;
+using static Tests.Barcodes.LinearEncoderTests;
 
 namespace Tests.Barcodes
 {
@@ -13,15 +14,6 @@ namespace Tests.Barcodes
     public class EanUpcAlgorithmTests
     {
         static readonly EanUpcAlgorithm Algorithm = new EanUpcAlgorithm();
-
-        static void Add(List<bool> modules, byte[] widths, bool isDark)
-        {
-            foreach (byte width in widths)
-            {
-                modules.AddRange(Enumerable.Repeat(isDark, width));
-                isDark = !isDark;
-            }
-        }
 
         static byte[] Digit(char c, bool isEven)
         {

@@ -14,7 +14,7 @@ namespace Tests.Barcodes
     /// </summary>
     public class LinearEncoderTests
     {
-        static void Add(List<bool> modules, byte[] widths, bool isDark)
+        internal static void Add(List<bool> modules, byte[] widths, bool isDark)
         {
             foreach (byte width in widths)
             {
