@@ -97,8 +97,8 @@ namespace Infragistics.Controls.Barcodes
 			if (Ais.TryGetValue(ai, out length))
 				return length;
 
-			if (ai.Length == 4 && char.IsDigit(ai[3]) && (Ais.TryGetValue(ai.Substring(0, 3) + "n", out length)
-				|| (char.IsDigit(ai[2]) && Ais.TryGetValue(ai.Substring(0, 2) + "nn", out length))))
+			if (ai.Length == 4 && (Ais.TryGetValue(ai.Substring(0, 3) + "n", out length)
+				|| Ais.TryGetValue(ai.Substring(0, 2) + "nn", out length)))
 				return length;
 
 			return 0;
@@ -189,9 +189,9 @@ namespace Infragistics.Controls.Barcodes
 					break;
 
 				i += ai.Length;
-				int end = verifiedData.IndexOf(Fnc1, i);
-				if (length > 0 || end < 0)
-					end = length > 0 ? i + length : verifiedData.Length;
+				int end = length > 0 ? i + length : verifiedData.IndexOf(Fnc1, i);
+				if (end < 0)
+					end = verifiedData.Length;
 
 				text.Append('(').Append(ai).Append(')').Append(verifiedData, i, end - i);
 				i = end;
