@@ -390,15 +390,7 @@ namespace Infragistics.Controls.Barcodes
 
         private static bool IsGtin(string digits)
         {
-            int sum = 0;
-            for (int i = 0; i < 14; i++)
-            {
-                if (digits[i] < '0' || digits[i] > '9')
-                    return false;
-                sum += (digits[i] - '0') * (i % 2 == 0 ? 3 : 1);
-            }
-
-            return sum % 10 == 0;
+            return BarcodeAlgorithm.ValidateNumericCodeLength(digits, 14) && Gs1Helper.GenerateCheckDigit(digits.Substring(0, 13)) == digits[13];
         }
 
         /// <summary>
@@ -419,11 +411,8 @@ namespace Infragistics.Controls.Barcodes
                     throw new ArgumentException("The data has a malformed application identifier: " + data);
 
                 string ai = data.Substring(i + 1, close - i - 1);
-                foreach (char c in ai)
-                {
-                    if (c < '0' || c > '9')
-                        throw new ArgumentException("The data has a malformed application identifier: " + data);
-                }
+                if (!BarcodeAlgorithm.AreCharsValid(ai, "0123456789"))
+                    throw new ArgumentException("The data has a malformed application identifier: " + data);
 
                 int next = data.IndexOf('(', close);
                 if (next < 0)
