@@ -255,42 +255,33 @@ namespace Infragistics.Controls.Barcodes
             Interleave(dataBlocks, final);
             Interleave(ecBlocksData, final);
 
+            // The matrix is taken in the [column][row] order the control reads; the penalty of a
+            // square matrix is the same in either order.
             int[][] best = null;
             int bestPenalty = int.MaxValue;
             for (int mask = 0; mask < 8; mask++)
             {
                 ByteMatrix matrix = new ByteMatrix(version.DimensionForVersion, version.DimensionForVersion);
                 MatrixUtil.buildMatrix(final, level, version, mask, matrix);
-                int[][] rows = new int[matrix.Height][];
-                for (int y = 0; y < matrix.Height; y++)
+                int[][] columns = new int[matrix.Width][];
+                for (int x = 0; x < matrix.Width; x++)
                 {
-                    rows[y] = new int[matrix.Width];
-                    for (int x = 0; x < matrix.Width; x++)
+                    columns[x] = new int[matrix.Height];
+                    for (int y = 0; y < matrix.Height; y++)
                     {
-                        rows[y][x] = matrix[x, y];
+                        columns[x][y] = matrix[x, y];
                     }
                 }
 
-                int penalty = QRMask.GetPenalty(rows);
+                int penalty = QRMask.GetPenalty(columns);
                 if (penalty < bestPenalty)
                 {
                     bestPenalty = penalty;
-                    best = rows;
+                    best = columns;
                 }
             }
 
-            // The rows are transposed to the [column][row] order the control reads.
-            int[][] columns = new int[best.Length][];
-            for (int x = 0; x < best.Length; x++)
-            {
-                columns[x] = new int[best.Length];
-                for (int y = 0; y < best.Length; y++)
-                {
-                    columns[x][y] = best[y][x];
-                }
-            }
-
-            return columns;
+            return best;
         }
 
         private static void Interleave(List<int[]> blocks, BitArray bits)
