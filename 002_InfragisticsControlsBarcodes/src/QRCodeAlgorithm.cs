@@ -235,6 +235,7 @@ namespace Infragistics.Controls.Barcodes
             List<int[]> dataBlocks = new List<int[]>();
             List<int[]> ecBlocksData = new List<int[]>();
             int offset = 0;
+            ReedSolomonEncoder encoder = new ReedSolomonEncoder(GenericGF.QR_CODE_FIELD_256);
             foreach (Version.ECB ecb in ecBlocks.getECBlocks())
             {
                 for (int b = 0; b < ecb.Count; b++)
@@ -245,7 +246,7 @@ namespace Infragistics.Controls.Barcodes
                         block[i] = codewords[offset++];
                     }
 
-                    new ReedSolomonEncoder(GenericGF.QR_CODE_FIELD_256).encode(block, ecLength);
+                    encoder.encode(block, ecLength);
                     dataBlocks.Add(block[..ecb.DataCodewords]);
                     ecBlocksData.Add(block[ecb.DataCodewords..]);
                 }
