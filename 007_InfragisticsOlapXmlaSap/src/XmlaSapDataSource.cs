@@ -61,10 +61,11 @@ namespace Infragistics.Olap.Xmla.Sap
             {
                 if (backgroundWorker.CancellationPending)
                 {
-                    // On cancel the work is marked cancelled and the wait ends at once; the late
-                    // completion may still write into the stale event arguments.
+                    // On cancel the work is marked cancelled and the wait ends at once; the command
+                    // no longer reports here, so its late completion can't write into the next build.
                     e.Cancel = true;
                     _buildDataWorking = false;
+                    command.ExecuteCommandCompleted -= XmlaSapCommandExecuteCompleted;
                     command.ExecuteCommandCancelAsync();
 
                     return;

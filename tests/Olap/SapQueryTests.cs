@@ -1,9 +1,13 @@
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
+using System.IO;
 using System.Linq;
 using System.Net;
+using System.Net.Http;
 using System.Net.Sockets;
+using System.Text;
+using System.Threading;
 using Infragistics.Olap;
 using Infragistics.Olap.Data;
 using Infragistics.Olap.Xmla;
@@ -162,24 +166,29 @@ namespace Tests.Olap
 			Assert.Equal(new[] { "9", "15" }, Values(sliced));
 		}
 
-		private ExecuteCommandCompletedEventArgs Build(XmlaSapDataSource dataSource, bool cancel)
+		private XmlaSapDataSource DataSource(XmlaDataProvider provider)
 		{
-			dataSource.Cube = _cube;
+			var dataSource = new XmlaSapDataSource(provider) { Cube = _cube };
 			dataSource.Rows.Add(Filter("[Product]"));
 			dataSource.Measures.Add(Measure(1));
+			return dataSource;
+		}
+
+		/// <summary>Starts a build, runs started, and waits for the build's completion.</summary>
+		private static ExecuteCommandCompletedEventArgs Build(XmlaSapDataSource dataSource, Action started)
+		{
 			return StandInFixture.Await<ExecuteCommandCompletedEventArgs>(t =>
 			{
 				dataSource.BuildDataCompleted += (s, a) => t.TrySetResult(a);
 				dataSource.BuildDataAsync();
-				if (cancel)
-					dataSource.CancelBuildData();
+				started();
 			});
 		}
 
 		[Fact]
 		public void SapDataSourceBuildsAResultWithNoColumnAxisOnItsWorker()
 		{
-			var e = Build(new XmlaSapDataSource(_provider), false);
+			var e = Build(DataSource(_provider), () => { });
 			Assert.Null(e.Error);
 			Assert.Equal(new[] { "Bikes", "Accessories" }, e.Result.RowAxis.Tuples.Select(t => t.Members.Single().Caption));
 			Assert.Single(e.Result.ColumnAxis.Tuples);
@@ -196,7 +205,8 @@ namespace Tests.Olap
 			try
 			{
 				var settings = new XmlaSapConnectionSettings { ServerUri = new Uri("http://127.0.0.1:" + ((IPEndPoint)silent.LocalEndpoint).Port + "/xmla/") };
-				var e = Build(new XmlaSapDataSource((XmlaDataProvider)OlapContainer<IDataProvider>.Instance.Resolve(settings)), true);
+				var dataSource = DataSource((XmlaDataProvider)OlapContainer<IDataProvider>.Instance.Resolve(settings));
+				var e = Build(dataSource, dataSource.CancelBuildData);
 				Assert.True(e.Cancelled);
 				Assert.Null(e.Error);
 				Assert.Null(e.Result);
@@ -205,6 +215,66 @@ namespace Tests.Olap
 			{
 				silent.Stop();
 			}
+		}
+
+		/// <summary>Posts the request's body to the stand-in and answers the request with its reply.</summary>
+		private void Forward(HttpListenerContext context)
+		{
+			using (var client = new HttpClient())
+			{
+				string body = new StreamReader(context.Request.InputStream).ReadToEnd();
+				var reply = client.PostAsync(_fixture.Server.Address, new StringContent(body, Encoding.UTF8, "text/xml")).Result;
+				byte[] bytes = reply.Content.ReadAsByteArrayAsync().Result;
+				context.Response.StatusCode = (int)reply.StatusCode;
+				context.Response.ContentType = "text/xml";
+				context.Response.OutputStream.Write(bytes, 0, bytes.Length);
+				context.Response.Close();
+			}
+		}
+
+		[Fact]
+		public void BuildStartedRightAfterACancelledOneReturnsItsResult()
+		{
+			// A relay to the stand-in that answers the cancelled build's request only once the next
+			// build's request has come, and that one a second later (past the data source's 300 ms
+			// poll), so the late reply always falls into the next build's wait.
+			var relay = new HttpListener();
+			var address = new Uri("http://127.0.0.1:" + StandInFixture.FreePort() + "/xmla/");
+			relay.Prefixes.Add(address.AbsoluteUri);
+			relay.Start();
+			try
+			{
+				var dataSource = DataSource((XmlaDataProvider)OlapContainer<IDataProvider>.Instance.Resolve(new XmlaSapConnectionSettings { ServerUri = address }));
+				HttpListenerContext first = null;
+				Assert.True(Build(dataSource, () => { first = relay.GetContext(); dataSource.CancelBuildData(); }).Cancelled);
+
+				var e = Build(dataSource, () =>
+				{
+					var second = relay.GetContext();
+					Forward(first);
+					Thread.Sleep(1000);
+					Forward(second);
+				});
+				Assert.False(e.Cancelled);
+				Assert.Equal(new[] { "9", "15" }, Values(e.Result));
+			}
+			finally
+			{
+				relay.Close();
+			}
+		}
+
+		[Fact]
+		public void ChildrenOfAResultMemberLoad()
+		{
+			var all = Level("[Product]", 0);
+			Load(h => _provider.LoadMembersCompleted += h, () => _provider.LoadMembersAsync(_cube, all));
+			var rows = Filter("[Product]", true, new[] { new FilterMember(all.Members.Single(), true, false, null) });
+			var member = Run(XmlaDataProvider.CreateQuery(Items(), Items(rows), Items(), Items(Measure(0)), _cube)).RowAxis.Tuples[0].Members[0];
+			Assert.Equal("[Product].[Category].[All]", member.UniqueName);
+
+			Load(h => _provider.LoadMembersCompleted += h, () => _provider.LoadMembersAsync(_cube, member));
+			Assert.Equal(new[] { "Bikes", "Accessories" }, member.Members.Select(m => m.Caption));
 		}
 	}
 }

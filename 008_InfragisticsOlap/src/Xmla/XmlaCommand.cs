@@ -84,8 +84,9 @@ namespace Infragistics.Olap.Xmla
 		private static IResult CreateResult(XElement root, IQuery query)
 		{
 			var axes = Deserializer.GetAxes(root).AxesCollection.ToList();
-			ResultAxis axis0 = CreateAxis(axes.FirstOrDefault(a => a.Name == ColumnAxisName));
-			ResultAxis axis1 = CreateAxis(axes.FirstOrDefault(a => a.Name == RowAxisName));
+			var cube = query == null ? null : query.Cube as Data.Base.Cube;
+			ResultAxis axis0 = CreateAxis(axes.FirstOrDefault(a => a.Name == ColumnAxisName), cube);
+			ResultAxis axis1 = CreateAxis(axes.FirstOrDefault(a => a.Name == RowAxisName), cube);
 			bool rowsOnAxis0 = query != null && query.ColumnAxis == null;
 			IResultAxis rowAxis = rowsOnAxis0 ? axis0 : axis1;
 			IResultAxis columnAxis = rowsOnAxis0 ? axis1 : axis0;
@@ -115,7 +116,7 @@ namespace Infragistics.Olap.Xmla
 		/// <summary>
 		/// A missing axis stands as one empty position, so the cell grid keeps one row or column.
 		/// </summary>
-		private static ResultAxis CreateAxis(Axis axis)
+		private static ResultAxis CreateAxis(Axis axis, Data.Base.Cube cube)
 		{
 			if (axis == null)
 				return ResultAxis.Empty;
@@ -123,7 +124,7 @@ namespace Infragistics.Olap.Xmla
 			var tuples = new List<ITuple>();
 			foreach (var tuple in axis.SetTypes.OfType<Tuples>().SelectMany(t => t.Children))
 			{
-				var members = tuple.Members.Select(m => (IMember)CreateMember(m)).ToList();
+				var members = tuple.Members.Select(m => (IMember)CreateMember(m, cube)).ToList();
 				tuples.Add(new Data.Base.Tuple(new OlapElementCollection<IMember>(members)));
 			}
 
@@ -137,19 +138,24 @@ namespace Infragistics.Olap.Xmla
 			return new ResultAxis(new ReadOnlyCollection<ITuple>(tuples), maxDepth);
 		}
 
-		private static SqlAnalysisServices2008.Member CreateMember(Mddataset.Member member)
+		/// <summary>
+		/// The member's level is the queried cube's level of that unique name, so its children
+		/// load as those of any member of the cube.
+		/// </summary>
+		private static SqlAnalysisServices2008.Member CreateMember(Mddataset.Member member, Data.Base.Cube cube)
 		{
 			var values = member.Properties.ToDictionary(p => p.Name, p => p.Value);
 			int displayInfo = Number(values, Mddataset.Member.PropertyNameDisplayInfo);
 			string caption = Value(values, Mddataset.Member.PropertyNameCaption);
+			string levelName = Value(values, Mddataset.Member.PropertyNameLName);
 
 			return new SqlAnalysisServices2008.Member(caption,
 				Value(values, Mddataset.Member.PropertyNameUniqueName),
 				caption,
 				Value(values, Mddataset.Member.PropertyNameParentUniqueName),
-				Value(values, Mddataset.Member.PropertyNameLName),
+				levelName,
 				Number(values, Mddataset.Member.PropertyNameLNumber),
-				null,
+				cube == null ? null : cube.Dimensions.SelectMany(d => d.Hierarchies).Select(h => h.Levels[levelName]).FirstOrDefault(l => l != null),
 				Number(values, Mddataset.Member.PropertyNameChildrenCardinality),
 				(displayInfo & DrilledDownFlag) != 0,
 				(displayInfo & ParentSameAsPreviousFlag) != 0,
