@@ -103,7 +103,8 @@ namespace Infragistics.Controls.Timelines
         }
 
         /// <summary>
-        /// Takes the entries and spans the axis from the earliest to the latest.
+        /// Takes the entries and spans the axis from the earliest to the latest; entries all at one
+        /// instant get a day, as the values are ticks, beside which a double holds no span of 1.
         /// </summary>
         internal void SetEntries(List<EventEntry> entries)
         {
@@ -112,7 +113,7 @@ namespace Infragistics.Controls.Timelines
             this.InternalMaximum = entries.Count == 0 ? 1 : entries.Max(entry => entry.TimeValue);
             if (this.InternalMaximum <= this.InternalMinimum)
             {
-                this.InternalMaximum = this.InternalMinimum + 1;
+                this.InternalMaximum = this.InternalMinimum + TimeSpan.TicksPerDay;
             }
         }
     }
