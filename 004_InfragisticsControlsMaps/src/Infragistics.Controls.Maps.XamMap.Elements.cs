@@ -2092,9 +2092,10 @@ namespace Infragistics.Controls.Maps
         #region RefreshTextProperties
         internal void RefreshTextProperties()
         {
-            // Text is scaled by 1 over ViewportScale around each block's centre: at ViewportScale
-            // 2 a 40 by 10 block is halved about (20, 5). Hit testing is switched off so text
-            // never receives mouse input.
+            // Text is scaled by 1 over ViewportScale about each block's top-left corner, as the
+            // value viewer is, so the box a block is placed by is the box drawn: at ViewportScale 2
+            // a 40 by 10 block shows 20 by 5. Hit testing is switched off so text never receives
+            // mouse input.
             if (this.Visual != null && this.Visual.TextBlocks != null && this.Layer.ViewportScale > 0)
             {
                 foreach (var block in this.Visual.TextBlocks)
@@ -2110,11 +2111,6 @@ namespace Infragistics.Controls.Maps
                     var transform = new ScaleTransform();
 
                     transform.ScaleX = transform.ScaleY = 1 / this.Layer.ViewportScale;
-
-                    var size = block.GetSmartElementSize();
-
-                    transform.CenterX = size.Width / 2;
-                    transform.CenterY = size.Height / 2;
 
                     block.Element.RenderTransform = transform;
 
@@ -2396,7 +2392,7 @@ namespace Infragistics.Controls.Maps
             {
                 return pi.GetValue(obj, null);
             }
-            else if (this.CustomProperties.TryGetValue(propertyName, out obj))
+            else if (this.customProperties != null && this.customProperties.TryGetValue(propertyName, out obj))
             {
                 return obj;
             }

@@ -22,7 +22,8 @@ namespace Infragistics.Controls.Maps {
     public virtual SmartPosition[] GetSmartPositions() { return smartPositions; }
 
     /// <summary>
-    /// Gets the callout size.
+    /// Gets the callout size as drawn, in world units: the element's size times the scale of its
+    /// RenderTransform (1 over ViewportScale), as MapValueViewer divides its size by ViewportScale.
     /// </summary>
     /// <returns>A <see cref="Size"/> corresponding roughly to the extents of the "Element".</returns>
     internal Size GetSmartElementSize() {
@@ -37,6 +38,12 @@ namespace Infragistics.Controls.Maps {
         FormattedText ft = new FormattedText(tb.Text, CultureInfoHelper.CultureToUse, tb.FlowDirection, new Typeface(tb.FontFamily.Source), tb.FontSize, tb.Foreground);
         w = ft.Width;
         h = ft.Height;
+      }
+
+      ScaleTransform scale = Element.RenderTransform as ScaleTransform;
+      if (scale != null) {
+        w *= scale.ScaleX;
+        h *= scale.ScaleY;
       }
 
       return new Size(w, h);

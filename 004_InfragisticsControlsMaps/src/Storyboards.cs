@@ -175,6 +175,7 @@ namespace Infragistics.Controls.Maps
 		private Brush fillStore;
 		private Brush fillBegin;
 		private Brush fillEnd;
+		private double strokeThicknessStore;
 		private double strokeThicknessBegin;
 		private double strokeThicknessEnd;
 
@@ -193,9 +194,10 @@ namespace Infragistics.Controls.Maps
 
 		protected override void Store()
 		{
-			// The raw Fill, possibly null, is saved so Restore returns any inherited or default
-			// value, not the resolved ActualFill.
+			// The raw Fill and StrokeThickness, possibly null or 0, are saved so Restore returns
+			// any inherited or default value, not the resolved ActualFill or ActualStrokeThickness.
 			this.fillStore = this.Element.Fill;
+			this.strokeThicknessStore = this.Element.StrokeThickness;
 			this.fillBegin = BrushUtil.Duplicate(this.Element.ActualFill);
 			// Hover target is the fill lightened by 0.5 with a stroke thickness of 4.
 			this.fillEnd = BrushUtil.GetLightened(this.fillBegin, 0.5);
@@ -213,7 +215,7 @@ namespace Infragistics.Controls.Maps
 		protected override void Restore()
 		{
 			this.Element.SetValue(MapElement.FillProperty, this.fillStore);
-			this.Element.SetValue(MapElement.StrokeThicknessProperty, this.strokeThicknessBegin);
+			this.Element.SetValue(MapElement.StrokeThicknessProperty, this.strokeThicknessStore);
 		}
 
 		#endregion // Methods (Overridden Protected)
