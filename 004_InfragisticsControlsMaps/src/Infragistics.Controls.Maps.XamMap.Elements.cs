@@ -1924,8 +1924,8 @@ namespace Infragistics.Controls.Maps
 					this.Layer.TextCanvas.Children.Add(block.Element);
 				}
 
-				// Caption text is assigned before RefreshTextProperties reads each block's size
-				// for the scale centre.
+				// Caption text is assigned here, so each block holds its text when the placer
+				// measures it later.
 				this.RefreshCaptionText();
 			}
 
@@ -2163,8 +2163,8 @@ namespace Infragistics.Controls.Maps
                     foreach (var block in this.Visual.TextBlocks)
                     {
                         // The shadow text block is created on first need and takes the main
-                        // block's current font and text. Later RefreshTextProperties and
-                        // RefreshCaptionText calls keep those in step.
+                        // block's current font, text and scale transform. RefreshTextProperties
+                        // and RefreshCaptionText keep those in step when they run again.
                         if (block.ShadowElement == null)
                         {
                             block.ShadowElement = new TextBlock();
@@ -2177,6 +2177,7 @@ namespace Infragistics.Controls.Maps
 
                             block.ShadowElement.Text = block.Element.Text;
                             block.ShadowElement.FontSize = block.Element.FontSize;
+                            block.ShadowElement.RenderTransform = block.Element.RenderTransform;
 
                             this.Layer.TextCanvas.Children.Add(block.ShadowElement);
                         }
