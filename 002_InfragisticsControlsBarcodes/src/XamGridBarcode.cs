@@ -117,9 +117,9 @@ namespace Infragistics.Controls.Barcodes
 		{
 			Size result = base.ArrangeOverride(finalSize);
 
-			// A zero or negative arrange area leaves the grid unarranged, so no clip is set for
-			// it.
-			if (finalSize.Width <= 0 || finalSize.Height <= 0)
+			// A zero or negative arrange area, or a template without the grid part, leaves the grid
+			// unarranged, so no clip is set for it.
+			if (finalSize.Width <= 0 || finalSize.Height <= 0 || null == BarcodeGrid)
 				return result;
 
 			// The grid is placed at its own desired size rather than finalSize; the offset only
@@ -273,9 +273,9 @@ namespace Infragistics.Controls.Barcodes
 				height += TextBlock.DesiredSize.Height;
 			}
 
-			// add whole pixel size to be min size required to draw barcode in proper way
-			width = Math.Round(width - 0.5);
-			height = Math.Round(height - 0.5);
+			// round up to whole pixels, the min size required to draw barcode in proper way
+			width = Math.Ceiling(width);
+			height = Math.Ceiling(height);
 
 			return new Size(width, height);
 		} 

@@ -374,9 +374,11 @@ namespace Infragistics.Controls.Barcodes
                     // bounds.
                     rect.Intersect(new Rect(0, 0, finalSize.Width, finalSize.Height));
 
-                    // Clip is assigned only when the symbol overflows.
+                    // Clip is assigned only when the symbol overflows, and cleared when it fits again.
                     this.Clip = new RectangleGeometry { Rect = rect };
                 }
+                else
+                    this.Clip = null;
             }
             return result;
         }

@@ -170,7 +170,12 @@ namespace Infragistics.Controls.Charts
 
 			foreach (TreemapNodeInfo nodeInfo in mappedValues)
 			{
-				// A child with a null DataContext throws here.
+				// A child with a null DataContext has no value to map and is skipped.
+				if (nodeInfo.DataContext == null)
+				{
+					continue;
+				}
+
 				Type dataType = nodeInfo.DataContext.GetType();
 				if (!string.IsNullOrEmpty(ValueTypeName) && dataType.Name != ValueTypeName)
 				{

@@ -165,11 +165,20 @@ namespace Tests.Garretra
             language.add_ProcStart(n => Log("start", n));
             language.add_StepError(() => Log("error"));
             ods.add_HTMLMark(m => Log("mark", m));
+            CIDataServiceEvents_Event data = server.Events<CIDataServiceEvents_Event>();
+            CILibrefEvents_Event libref = server.Events<CILibrefEvents_Event>();
+            data.add_LibraryAssign(l => Log("assign", l));
+            libref.add_MemberCreate((p, n) => Log("create", p, n));
             ((IDisposable)language).Dispose();
             ((IDisposable)ods).Dispose();
-            Assert.Equal(0, server.Advised<CILanguageEvents>() + server.Advised<CIODSEvents>());
+            ((IDisposable)data).Dispose();
+            ((IDisposable)libref).Dispose();
+            Assert.Equal(0, server.Advised<CILanguageEvents>() + server.Advised<CIODSEvents>()
+                + server.Advised<CIDataServiceEvents>() + server.Advised<CILibrefEvents>());
             server.Raise<CILanguageEvents>(s => { s.ProcStart("P"); s.StepError(); });
             server.Raise<CIODSEvents>(s => s.HTMLMark("m"));
+            server.Raise<CIDataServiceEvents>(s => s.LibraryAssign("WORK"));
+            server.Raise<CILibrefEvents>(s => s.MemberCreate("/d", "a"));
             Assert.Empty(log);
             ods.add_HTMLMark(m => Log("mark", m));
             server.Raise<CIODSEvents>(s => s.HTMLMark("again"));
