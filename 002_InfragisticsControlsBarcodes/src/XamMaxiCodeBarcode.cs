@@ -355,7 +355,8 @@ namespace Infragistics.Controls.Barcodes
         protected override Size ArrangeOverride(Size finalSize)
         {
             var result = base.ArrangeOverride(finalSize);
-            if (IsValid)
+            // A template without the modules panel leaves nothing to arrange.
+            if (IsValid && ModulesPanel != null)
             {
                 Size desiredSize = ModulesPanel.DesiredSize;
 
