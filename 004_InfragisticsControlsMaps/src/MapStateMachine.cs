@@ -204,7 +204,7 @@ namespace Infragistics.Controls.Maps
 
 							if (hasMouseCapture)
 							{
-								arm = this.hover;
+								arm = element;
 
 								mouseButtonEventArgs.Handled = true;
 
@@ -418,9 +418,9 @@ namespace Infragistics.Controls.Maps
 
 				case MapStateTrigger.Element_MouseLeave:
 					{
-						// Here hover is set to the leaving element, not cleared, so a release
-						// after leaving still matches arm and still raises a click.
-						hover = element;
+						// Hover is cleared, so a release after leaving no longer matches arm and
+						// raises no click.
+						hover = null;
 						Map.OnElementUnhover(new MapElementHoverEventArgs(element));
 
 						return State.Arm;
