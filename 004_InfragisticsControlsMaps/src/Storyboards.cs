@@ -45,15 +45,17 @@ namespace Infragistics.Controls.Maps
 		#region Methods (Public)
 
 		/// <summary>
-		/// Restarts in the forward direction; Store runs only when the timer is idle, so original
-		/// values saved mid-animation are not overwritten by an animated state.
+		/// Restarts in the forward direction; Store runs only when the timer is idle at progress 0,
+		/// so original values are not overwritten by an animated state, whether mid-animation or
+		/// held at full progress.
 		/// </summary>
 		public void Begin()
 		{
 			this.D = 0.2;
 			if (!this.Timer.IsEnabled)
 			{
-				this.Store();
+				if (this.P == 0.0)
+					this.Store();
 				this.Timer.Start();
 			}
 		}
@@ -64,7 +66,8 @@ namespace Infragistics.Controls.Maps
 				this.D = -this.D;
 			if (!this.Timer.IsEnabled)
 			{
-				this.Store();
+				if (this.P == 0.0)
+					this.Store();
 				this.Timer.Start();
 			}
 		}
