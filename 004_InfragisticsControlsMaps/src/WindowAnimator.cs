@@ -76,10 +76,10 @@ namespace Infragistics.Controls.Maps
 			var map = Viewport.Map;
 			var windowAnimationMode = (map != null) ? map.WindowAnimationMode : MapWindowAnimationMode.None;
 
-			// The previous target becomes the new start, so a Start call during an animation
-			// begins from the old target and not from the frame currently shown.
-			CenterMin = CenterMax;
-			ScaleMin = ScaleMax;
+			// The frame currently shown becomes the new start, so a Start call during an animation
+			// goes on from there; after a finished animation that frame is the old target.
+			CenterMin = CenterCurrent;
+			ScaleMin = ScaleCurrent;
 
 			CenterMax = centerMax;
 			ScaleMax = scaleMax;
