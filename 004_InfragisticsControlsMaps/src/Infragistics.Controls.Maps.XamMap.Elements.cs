@@ -2460,17 +2460,18 @@ namespace Infragistics.Controls.Maps
                     }
                     else if (v2 is DataTemplate)
                     {
-                        // A ContentControl already on the shape is kept as it is. A new one is
-                        // built from the template, with this element as its DataContext, only when
-                        // none is there.
+                        // A ContentControl already on the shape is kept, and takes this element as
+                        // its DataContext again, since the step above cleared it. A new one is
+                        // built from the template only when none is there.
                         var contentControl = System.Windows.Controls.ToolTipService.GetToolTip(this.Visual.Shape) as ContentControl;
 
                         if (contentControl == null)
                         {
                             contentControl = new ContentControl();
-                            contentControl.DataContext = this;
                             contentControl.Content = (v2 as DataTemplate).LoadContent();
                         }
+
+                        contentControl.DataContext = this;
 
                         System.Windows.Controls.ToolTipService.SetToolTip(this.Visual.Shape, contentControl);
                     }
