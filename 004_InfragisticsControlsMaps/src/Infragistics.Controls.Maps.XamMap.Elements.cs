@@ -504,7 +504,7 @@ namespace Infragistics.Controls.Maps
 			get
 			{
 
-				object local = null;
+				object local = this.ReadLocalValue(MapElement.ValueTemplateProperty);
 
 				if (local == null || local == DependencyProperty.UnsetValue)
 				{
