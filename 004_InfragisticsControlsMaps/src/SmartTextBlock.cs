@@ -35,7 +35,7 @@ namespace Infragistics.Controls.Maps {
       TextBlock tb = Element as TextBlock;
       if (tb != null) {
         // TextBlocks are measured from their text directly, so the size is known before layout.
-        FormattedText ft = new FormattedText(tb.Text, CultureInfoHelper.CultureToUse, tb.FlowDirection, new Typeface(tb.FontFamily.Source), tb.FontSize, tb.Foreground);
+        FormattedText ft = new FormattedText(tb.Text, CultureInfoHelper.CultureToUse, tb.FlowDirection, new Typeface(tb.FontFamily, tb.FontStyle, tb.FontWeight, tb.FontStretch), tb.FontSize, tb.Foreground);
         w = ft.Width;
         h = ft.Height;
       }
