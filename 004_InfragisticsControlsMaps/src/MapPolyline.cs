@@ -87,8 +87,9 @@ namespace Infragistics.Controls.Maps {
         }
         if (value != null && typeof(ICollection<Point>).IsAssignableFrom(destinationType)) {
           // The destination type must have a public parameterless constructor, so a concrete type
-          // such as List<Point> works. The points are copied one by one into the new instance.
-          ICollection<Point> collection = destinationType.GetConstructor(Type.EmptyTypes).Invoke(null) as ICollection<Point>;
+          // such as List<Point> works; one without (an interface, say) goes to the base converter.
+          // The points are copied one by one into the new instance.
+          ICollection<Point> collection = destinationType.GetConstructor(Type.EmptyTypes)?.Invoke(null) as ICollection<Point>;
           if (collection != null) {
             foreach (Point pt in value as MapPolyline) {
               collection.Add(pt);
@@ -123,7 +124,12 @@ namespace Infragistics.Controls.Maps {
           }
           return polyline;
         }
-        // Non-string input goes to the base converter, which throws NotSupportedException when it
+        if (value is IEnumerable<Point>) {
+          MapPolyline polyline = new MapPolyline();
+          polyline.AddRange(value as IEnumerable<Point>);
+          return polyline;
+        }
+        // Other input goes to the base converter, which throws NotSupportedException when it
         // cannot convert.
         return base.ConvertFrom(context, culture, value);
       }
