@@ -98,12 +98,12 @@ namespace XmlaServer
 				new XElement(Soap + "Body", content)).ToString();
 		}
 
-		/// <summary>Child elements of the named list, by local name.</summary>
+		/// <summary>Child elements of the named list that are in the XMLA namespace, by local name.</summary>
 		private static Dictionary<string, string> List(XElement method, string listName)
 		{
 			var list = method.Descendants().FirstOrDefault(e => e.Name.LocalName == listName);
 			return list == null ? new Dictionary<string, string>()
-				: list.Elements().ToDictionary(e => e.Name.LocalName, e => e.Value);
+				: list.Elements().Where(e => e.Name.Namespace == Xmla).ToDictionary(e => e.Name.LocalName, e => e.Value);
 		}
 
 		#region Discover

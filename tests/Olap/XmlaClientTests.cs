@@ -53,7 +53,7 @@ namespace Tests.Olap
 			Assert.NotNull(envelope.Element(Soap + "Header"));
 			Assert.Equal(new[] { "RequestType", "Restrictions", "Properties" }, method.Elements().Select(e => e.Name.LocalName));
 			Assert.Equal("MDSCHEMA_CUBES", method.Element(Xmla + "RequestType").Value);
-			Assert.Equal("SalesDB", method.Descendants("CATALOG_NAME").Single().Value);
+			Assert.Equal("SalesDB", method.Descendants(Xmla + "CATALOG_NAME").Single().Value);
 			Assert.Equal("SalesDB", method.Descendants(Xmla + "Catalog").Single().Value);
 
 			var execute = new XmlaSoapMethodExecute("SELECT {[Measures].[Amount]} ON COLUMNS FROM [Sales]");

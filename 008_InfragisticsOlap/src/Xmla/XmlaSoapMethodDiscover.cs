@@ -71,8 +71,8 @@ namespace Infragistics.Olap.Xmla
 
 			foreach (KeyValuePair<string, object> pair in _restrictions)
 			{
-				// Restriction elements are created without a namespace, unlike property elements.
-				restrictionListElement.Add(new XElement(XName.Get(pair.Key), pair.Value));
+				// Restriction elements take the XMLA namespace, as property elements do.
+				restrictionListElement.Add(new XElement(XName.Get(pair.Key, "urn:schemas-microsoft-com:xml-analysis"), pair.Value));
 			}
 
 			// Parameters are added as RequestType, Restrictions, then Properties, and that order
