@@ -68,7 +68,7 @@ namespace Tests.Olap
 			Assert.Throws<InvalidOperationException>(() => new XmlaSoapMessageBuilder { XmlaMethod = discover }.Build());
 
 			discover = new XmlaSoapMethodDiscover("DBSCHEMA_CATALOGS") { HeaderType = XmlaSoapMessageHeader.Session, SessionId = "s1" };
-			var header = XElement.Parse(new XmlaSoapMessageBuilder { XmlaMethod = discover }.Build()).Element(Soap + "Header").Element(Soap + "Session");
+			var header = XElement.Parse(new XmlaSoapMessageBuilder { XmlaMethod = discover }.Build()).Element(Soap + "Header").Element(Xmla + "Session");
 			Assert.Equal("s1", (string)header.Attribute("SessionId"));
 		}
 

@@ -21,7 +21,7 @@ namespace Infragistics.Olap.Xmla
                 throw new InvalidOperationException("XmlaMethod is not specified.");
             }
 
-			XNamespace headerNamespace = XmlnsEnvelope;
+			XNamespace headerNamespace = "urn:schemas-microsoft-com:xml-analysis";
 
 			// Construct must run before CreateEnvelope reads the method's Headers and Parameters
 			// lists.
