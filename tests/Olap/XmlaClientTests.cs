@@ -92,6 +92,25 @@ namespace Tests.Olap
 		}
 
 		[Fact]
+		public void OverlappingRequestsOnOneClientEachComplete()
+		{
+			var client = new XmlaConnection(StandInFixture.Settings(_address)).GetXmlaSoapWebClient<DiscoverResponseResult>();
+			var states = new System.Collections.Concurrent.ConcurrentQueue<object>();
+			StandInFixture.Await<bool>(t =>
+			{
+				client.RequestCompleted += (s, a) =>
+				{
+					states.Enqueue(a.Error == null ? a.UserState : a.Error);
+					if (states.Count == 2)
+						t.TrySetResult(true);
+				};
+				client.RequestAsync(new XmlaSoapMethodDiscover("DBSCHEMA_CATALOGS"), "first");
+				client.RequestAsync(new XmlaSoapMethodDiscover("MDSCHEMA_CUBES"), "second");
+			});
+			Assert.Equal(new object[] { "first", "second" }, states.OrderBy(s => s.ToString()));
+		}
+
+		[Fact]
 		public void RequestReportsFaultsAndUnexpectedReplies()
 		{
 			var fault = Request<DiscoverResponseResult>(new XmlaSoapMethodDiscover("MDSCHEMA_NOTHING"));

@@ -80,6 +80,14 @@ namespace Infragistics.Olap.Xmla
 			// RequestCompleted is never raised.
 			if (RegisterPrefix(ServerUri.AbsoluteUri))
 			{
+				// A WebClient runs one request at a time, so a request made while the last one is
+				// still running takes a new one; the busy one still reports to this client.
+				if (_webClient.IsBusy)
+				{
+					_webClient = new WebClient();
+					_webClient.UploadStringCompleted += RequestAsyncCompleted;
+				}
+
 				if (Credentials != null)
 				{
 					_webClient.Credentials = Credentials;
