@@ -210,7 +210,7 @@ namespace Infragistics.Olap.Xmla
 
 							var element = new XElement(ns + localName);
 
-							if (localName == "Fault")
+							if (localName == "Fault" && fault == null)
 							{
 								// Only the first element named Fault is kept; isFault flips to
 								// true here, so every element after it (its detail children) is
