@@ -458,12 +458,20 @@ namespace Infragistics.Olap.Xmla.Sap
                     commandText.Append("(");
                 }
 
-                // Several tuples are appended one after another with no separator between them.
+                // Several tuples are joined by the set union operator, e.g. "A+B", into one set.
+                bool needsPlus = false;
                 foreach (var tuple in set.Tuples)
                 {
+                    if (needsPlus)
+                    {
+                        commandText.Append("+");
+                    }
+
                     commandText.Append("AddCalculatedMembers").Append("(");
                     RenderTuple(commandText, tuple);
                     commandText.Append(")");
+
+                    needsPlus = true;
                 }
 
                 // Excluded members, and all their expanded descendants, are the second argument of

@@ -164,6 +164,12 @@ namespace Tests.Olap
 				_fixture.Server.LastStatement);
 			Assert.EndsWith(" WHERE ([Region].[Country].[Set0_1],{[Measures].[Quantity]})", _fixture.Server.LastStatement);
 			Assert.Equal(new[] { "9", "15" }, Values(sliced));
+
+			var tuples = Level("[Product]", 1).Members.Select(m => (ITuple)new S2008.Tuple(new OlapElementCollection<IMember>(new List<IMember> { m }))).ToList();
+			var twoTuples = new S2008.QueryMemberSet(tuples.AsReadOnly(), new OlapElementCollection<IMember>(new List<IMember>()), true);
+			Run(new S2008.Query(new S2008.QueryAxis(new List<IQuerySet> { twoTuples }.AsReadOnly(), null), null, null, _cube));
+			Assert.Contains("Hierarchize(AddCalculatedMembers({[Product].[Category].[Bikes]})+AddCalculatedMembers({[Product].[Category].[Accessories]}))",
+				_fixture.Server.LastStatement);
 		}
 
 		private XmlaSapDataSource DataSource(XmlaDataProvider provider)
