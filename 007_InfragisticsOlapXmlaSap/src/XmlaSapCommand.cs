@@ -208,7 +208,7 @@ namespace Infragistics.Olap.Xmla.Sap
 
             foreach (var tuple in memberSet.Tuples)
             {
-                if (needsComma)
+                if (needsComma && tuple.Members.Count > 0)
                 {
                     commandText.Append(",");
                 }
