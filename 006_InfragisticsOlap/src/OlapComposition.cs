@@ -73,10 +73,10 @@ namespace Infragistics.Olap
 					bool matchingTypes = true;
 					for (int i = 0; i < parameters.Length; i++)
 					{
-						// The check runs from connector to parameter, so each connector type must
-						// be the parameter type or one of its bases. Loop continues after a
+						// The check runs from parameter to connector, so each connector type must
+						// be the parameter type or derive from it. Loop continues after a
 						// mismatch but the result is unaffected.
-						if (!interfaceConnectors[i].IsAssignableFrom(parameters[i].ParameterType))
+						if (!parameters[i].ParameterType.IsAssignableFrom(interfaceConnectors[i]))
 						{
 							//no match set ourSelves up for failure
 							matchingTypes = false;
