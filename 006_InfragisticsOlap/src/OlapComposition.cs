@@ -140,7 +140,7 @@ namespace Infragistics.Olap
 						bool failure = false;
 
 						//small optimization - only if the factory method's parameter count does not exceed the passed parameter count
-						if (convertedParameters.Length <= parameters.Length)
+						if (parameters != null && convertedParameters.Length <= parameters.Length)
 						{
 							//we have to fill in our array before passing it on
 							for (int i = 0; i < interfaceConnector.Length; i++)
