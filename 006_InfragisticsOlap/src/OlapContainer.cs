@@ -51,11 +51,13 @@ namespace Infragistics.Olap
 		{
 			if (parameters != null && parameters.Length > 0)
 			{
-				// Lookup uses the exact runtime type of the first parameter, so a subclass of a
-				// registered type does not match. A null first element throws here.
+				// Lookup uses the runtime type of the first parameter, or else its nearest
+				// registered base type. A null first element throws here.
 				Type declaringType = parameters[0].GetType();
+				while (declaringType != null && !_olapCompositions.ContainsKey(declaringType))
+					declaringType = declaringType.BaseType;
 
-				if (_olapCompositions.ContainsKey(declaringType))
+				if (declaringType != null)
 				{
 					IOlapComposition composition = _olapCompositions[declaringType];
 					T resolvedObject = composition.ResolveOlapPart<T>(parameters);
@@ -65,8 +67,8 @@ namespace Infragistics.Olap
 				}
 			}
 
-			// Reached both when no composition is registered for the first parameter's type and
-			// when the composition returns null.
+			// Reached both when no composition is registered for the first parameter's type or its
+			// bases and when the composition returns null.
 			throw new ArgumentOutOfRangeException(ParametersPropertyName, OlapResources.GetString("NotSupportedObjectType"));
 		}
 	} 
