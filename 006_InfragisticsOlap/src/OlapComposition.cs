@@ -73,10 +73,10 @@ namespace Infragistics.Olap
 					bool matchingTypes = true;
 					for (int i = 0; i < parameters.Length; i++)
 					{
-						// The check runs from connector to parameter, so each connector type must
-						// be the parameter type or one of its bases. Loop continues after a
+						// The check runs from parameter to connector, so each connector type must
+						// be the parameter type or derive from it. Loop continues after a
 						// mismatch but the result is unaffected.
-						if (!interfaceConnectors[i].IsAssignableFrom(parameters[i].ParameterType))
+						if (!parameters[i].ParameterType.IsAssignableFrom(interfaceConnectors[i]))
 						{
 							//no match set ourSelves up for failure
 							matchingTypes = false;
@@ -140,7 +140,7 @@ namespace Infragistics.Olap
 						bool failure = false;
 
 						//small optimization - only if the factory method's parameter count does not exceed the passed parameter count
-						if (convertedParameters.Length <= parameters.Length)
+						if (parameters != null && convertedParameters.Length <= parameters.Length)
 						{
 							//we have to fill in our array before passing it on
 							for (int i = 0; i < interfaceConnector.Length; i++)

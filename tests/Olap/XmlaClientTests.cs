@@ -53,7 +53,7 @@ namespace Tests.Olap
 			Assert.NotNull(envelope.Element(Soap + "Header"));
 			Assert.Equal(new[] { "RequestType", "Restrictions", "Properties" }, method.Elements().Select(e => e.Name.LocalName));
 			Assert.Equal("MDSCHEMA_CUBES", method.Element(Xmla + "RequestType").Value);
-			Assert.Equal("SalesDB", method.Descendants("CATALOG_NAME").Single().Value);
+			Assert.Equal("SalesDB", method.Descendants(Xmla + "CATALOG_NAME").Single().Value);
 			Assert.Equal("SalesDB", method.Descendants(Xmla + "Catalog").Single().Value);
 
 			var execute = new XmlaSoapMethodExecute("SELECT {[Measures].[Amount]} ON COLUMNS FROM [Sales]");
@@ -68,7 +68,7 @@ namespace Tests.Olap
 			Assert.Throws<InvalidOperationException>(() => new XmlaSoapMessageBuilder { XmlaMethod = discover }.Build());
 
 			discover = new XmlaSoapMethodDiscover("DBSCHEMA_CATALOGS") { HeaderType = XmlaSoapMessageHeader.Session, SessionId = "s1" };
-			var header = XElement.Parse(new XmlaSoapMessageBuilder { XmlaMethod = discover }.Build()).Element(Soap + "Header").Element(Soap + "Session");
+			var header = XElement.Parse(new XmlaSoapMessageBuilder { XmlaMethod = discover }.Build()).Element(Soap + "Header").Element(Xmla + "Session");
 			Assert.Equal("s1", (string)header.Attribute("SessionId"));
 		}
 
@@ -89,6 +89,25 @@ namespace Tests.Olap
 			Assert.Equal("state", e.UserState);
 			Assert.Equal("root", e.Result.Return.Name.LocalName);
 			Assert.Equal("SalesDB", e.Result.Return.Descendants().Single(x => x.Name.LocalName == "CATALOG_NAME").Value);
+		}
+
+		[Fact]
+		public void OverlappingRequestsOnOneClientEachComplete()
+		{
+			var client = new XmlaConnection(StandInFixture.Settings(_address)).GetXmlaSoapWebClient<DiscoverResponseResult>();
+			var states = new System.Collections.Concurrent.ConcurrentQueue<object>();
+			StandInFixture.Await<bool>(t =>
+			{
+				client.RequestCompleted += (s, a) =>
+				{
+					states.Enqueue(a.Error == null ? a.UserState : a.Error);
+					if (states.Count == 2)
+						t.TrySetResult(true);
+				};
+				client.RequestAsync(new XmlaSoapMethodDiscover("DBSCHEMA_CATALOGS"), "first");
+				client.RequestAsync(new XmlaSoapMethodDiscover("MDSCHEMA_CUBES"), "second");
+			});
+			Assert.Equal(new object[] { "first", "second" }, states.OrderBy(s => s.ToString()));
 		}
 
 		[Fact]
