@@ -1,4 +1,4 @@
-// Stand-in for the COM server whose events 001_GARRETRA carries (a language/data-library server that
+// Stand-in for the COM server whose events GARRETRA carries (a language/data-library server that
 // can't be had here). A plain managed object: it offers a connection point for each source interface it
 // is given, keyed by the interface's IID, keeps the sinks advised on it by cookie, and raises any event of
 // such an interface on every sink advised for it. It also does what the runtime's COM event support does
