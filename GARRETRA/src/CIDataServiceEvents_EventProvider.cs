@@ -66,7 +66,7 @@ namespace GARRETRA
             // container returns.
             Guid gUID = new Guid(new byte[]{96, 68, 21, 166, 131, 147, 210, 17, 185, 77, 0, 192, 79, 129, 152, 198});
             m_ConnectionPointContainer.FindConnectionPoint(ref gUID, out iConnectionPoint);
-            m_ConnectionPoint = (IConnectionPoint)iConnectionPoint;
+            m_ConnectionPoint = iConnectionPoint;
             m_aEventSinkHelpers = new ArrayList();
         }
 

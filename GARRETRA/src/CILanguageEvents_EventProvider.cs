@@ -122,7 +122,7 @@ namespace GARRETRA
             // A failed lookup throws and leaves m_ConnectionPoint null, so the next add retries
             // Init.
             m_ConnectionPointContainer.FindConnectionPoint(ref gUID, out iConnectionPoint);
-            m_ConnectionPoint = (IConnectionPoint)iConnectionPoint;
+            m_ConnectionPoint = iConnectionPoint;
             m_aEventSinkHelpers = new ArrayList();
         }
 

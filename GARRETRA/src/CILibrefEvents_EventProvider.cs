@@ -98,7 +98,7 @@ namespace GARRETRA
             // A failed lookup throws here and leaves m_ConnectionPoint null, so the next add runs
             // Init again.
             m_ConnectionPointContainer.FindConnectionPoint(ref gUID, out iConnectionPoint);
-            m_ConnectionPoint = (IConnectionPoint)iConnectionPoint;
+            m_ConnectionPoint = iConnectionPoint;
             // A new list is made each time the connection point is obtained; the last removal
             // nulls both together.
             m_aEventSinkHelpers = new ArrayList();

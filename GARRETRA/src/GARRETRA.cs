@@ -107,7 +107,7 @@ namespace GARRETRA
 			// exception and leaves m_ConnectionPoint null, so the next add tries again.
 			Guid guid = new Guid(new byte[] { 100, 68, 21, 166, 131, 147, 210, 17, 185, 77, 0, 192, 79, 129, 152, 198 });
 			m_ConnectionPointContainer.FindConnectionPoint(ref guid, out ppCP);
-			m_ConnectionPoint = (System.Runtime.InteropServices.ComTypes.IConnectionPoint)ppCP;
+			m_ConnectionPoint = ppCP;
 			// Recreated here because the last remove sets the list to null.
 			m_aEventSinkHelpers = new ArrayList();
 		}
@@ -485,7 +485,7 @@ namespace GARRETRA
 			// IID of the outgoing language-events interface, passed as exactly 16 bytes.
 			Guid guid = new Guid(new byte[] { 2, 7, 102, 102, 90, 139, 208, 17, 159, 62, 0, 160, 36, 187, 131, 12 });
 			m_ConnectionPointContainer.FindConnectionPoint(ref guid, out ppCP);
-			m_ConnectionPoint = (System.Runtime.InteropServices.ComTypes.IConnectionPoint)ppCP;
+			m_ConnectionPoint = ppCP;
 			m_aEventSinkHelpers = new ArrayList();
 		}
 

@@ -175,7 +175,7 @@ namespace GARRETRA {
       // A failure HRESULT surfaces as an exception before m_ConnectionPoint is set, so it stays
       // null and the next add tries again.
       this.m_ConnectionPointContainer.FindConnectionPoint(ref tempRiid, out tempConnectionPoint);
-      this.m_ConnectionPoint = ((System.Runtime.InteropServices.ComTypes.IConnectionPoint)(tempConnectionPoint));
+      this.m_ConnectionPoint = tempConnectionPoint;
       // Each Init starts a fresh, empty list, so sinks from before a release are never seen again.
       this.m_aEventSinkHelpers = new System.Collections.ArrayList();
     }
