@@ -64,8 +64,8 @@ namespace GARRETRA
             IConnectionPoint iConnectionPoint = null;
             // Event interface ID in Guid(byte[]) layout. It selects which connection point the
             // container returns.
-            Guid gUID = new Guid(new byte[]{96, 68, 21, 166, 131, 147, 210, 17, 185, 77, 0, 192, 79, 129, 152, 198});
-            m_ConnectionPointContainer.FindConnectionPoint(ref gUID, out iConnectionPoint);
+            Guid guid = new Guid(new byte[]{96, 68, 21, 166, 131, 147, 210, 17, 185, 77, 0, 192, 79, 129, 152, 198});
+            m_ConnectionPointContainer.FindConnectionPoint(ref guid, out iConnectionPoint);
             m_ConnectionPoint = iConnectionPoint;
             m_aEventSinkHelpers = new ArrayList();
         }

@@ -118,10 +118,10 @@ namespace GARRETRA
             IConnectionPoint iConnectionPoint = null;
             // Event interface ID in Guid(byte[]) layout. Any change makes FindConnectionPoint
             // request a different interface.
-            Guid gUID = new Guid(new byte[]{2, 7, 191, 237, 90, 139, 208, 17, 159, 62, 0, 160, 36, 187, 131, 12});
+            Guid guid = new Guid(new byte[]{2, 7, 191, 237, 90, 139, 208, 17, 159, 62, 0, 160, 36, 187, 131, 12});
             // A failed lookup throws and leaves m_ConnectionPoint null, so the next add retries
             // Init.
-            m_ConnectionPointContainer.FindConnectionPoint(ref gUID, out iConnectionPoint);
+            m_ConnectionPointContainer.FindConnectionPoint(ref guid, out iConnectionPoint);
             m_ConnectionPoint = iConnectionPoint;
             m_aEventSinkHelpers = new ArrayList();
         }

@@ -94,10 +94,10 @@ namespace GARRETRA
             // Interface ID of the event interface whose connection point is requested, in the byte
             // layout the Guid(byte[]) constructor takes. Changing any byte asks the container for
             // a different interface.
-            Guid gUID = new Guid(new byte[]{24, 90, 0, 4, 158, 164, 209, 17, 159, 130, 0, 96, 151, 14, 119, 233});
+            Guid guid = new Guid(new byte[]{24, 90, 0, 4, 158, 164, 209, 17, 159, 130, 0, 96, 151, 14, 119, 233});
             // A failed lookup throws here and leaves m_ConnectionPoint null, so the next add runs
             // Init again.
-            m_ConnectionPointContainer.FindConnectionPoint(ref gUID, out iConnectionPoint);
+            m_ConnectionPointContainer.FindConnectionPoint(ref guid, out iConnectionPoint);
             m_ConnectionPoint = iConnectionPoint;
             // A new list is made each time the connection point is obtained; the last removal
             // nulls both together.
