@@ -39,12 +39,12 @@ namespace GARRETRA
             }
         }
 
-        public void SubmitComplete(int num)
+        public void SubmitComplete(int returnCode)
         {
-            // num is passed to the handler unchanged.
+            // returnCode is passed to the handler unchanged.
             if (m_SubmitCompleteDelegate != null)
             {
-                m_SubmitCompleteDelegate(num);
+                m_SubmitCompleteDelegate(returnCode);
             }
         }
 

@@ -24,7 +24,7 @@ namespace GARRETRA
     public interface CILanguageEvents
     {
         void ProcStart(string name);
-        void SubmitComplete(int num);
+        void SubmitComplete(int returnCode);
         void ProcComplete(string name);
         void DatastepStart();
         void DatastepComplete();
@@ -87,7 +87,7 @@ namespace GARRETRA
     public delegate void CIDataServiceMemEvents_MemberReplaceEventHandler(string library, string member);
     public delegate void CIDataServiceMemEvents_MemberRenameEventHandler(string library, string member);
     public delegate void CILanguageEvents_ProcStartEventHandler(string name);
-    public delegate void CILanguageEvents_SubmitCompleteEventHandler(int num);
+    public delegate void CILanguageEvents_SubmitCompleteEventHandler(int returnCode);
     public delegate void CILanguageEvents_ProcCompleteEventHandler(string name);
     public delegate void CILanguageEvents_DatastepStartEventHandler();
     public delegate void CILanguageEvents_DatastepCompleteEventHandler();
