@@ -107,23 +107,23 @@ namespace Infragistics.Controls.Barcodes
         /// </summary>
         public static char GenerateCheckSum(string code)
         {
-            int r = 0;
-            int c = 0;
+            int row = 0;
+            int column = 0;
             foreach (char ch in code)
             {
-                r += GetRow(ch);
-                c += GetCol(ch);
+                row += GetRow(ch);
+                column += GetCol(ch);
             }
-            r %= 6;
-            c %= 6;
-            return GetCheckSum(r * 10 + c);
+            row %= 6;
+            column %= 6;
+            return GetCheckSum(row * 10 + column);
         }
 
-        private static char GetCheckSum(int p)
+        private static char GetCheckSum(int value)
         {
             foreach (char ch in ValidRoyalMailChars)
             {
-                if (ErrorCheckTable[ch] == p)
+                if (ErrorCheckTable[ch] == value)
                 {
                     return ch;
                 }
@@ -133,14 +133,14 @@ namespace Infragistics.Controls.Barcodes
             return ' ';
         }
 
-        private static int GetRow(char p)
+        private static int GetRow(char character)
         {
-            return ErrorCheckTable[p] / 10;
+            return ErrorCheckTable[character] / 10;
         }
 
-        private static int GetCol(char p)
+        private static int GetCol(char character)
         {
-            return ErrorCheckTable[p] % 10;
+            return ErrorCheckTable[character] % 10;
         }
     }
 }
