@@ -561,39 +561,39 @@ namespace Infragistics.Controls.Barcodes
         #region CreateModules
 
         /// <summary>
-        /// Walks a 33 by 30 grid column by column. data must hold at least as many codewords as the
+        /// Walks a 33 by 30 grid row by row. data must hold at least as many codewords as the
         /// highest bit number in ModulesSequence needs.
         /// </summary>
         private void CreateModules(Byte[] data)
         {
             bool isDataRow = true;
-            for (int columnIndex = 0; columnIndex < 33; columnIndex++)
+            for (int rowIndex = 0; rowIndex < 33; rowIndex++)
             {
-                for (int rowIndex = 0; rowIndex < 30; rowIndex++)
+                for (int columnIndex = 0; columnIndex < 30; columnIndex++)
                 {
-                    // Row 29 is filled only in columns where isDataRow is true: column 0, 2, 4 and
-                    // so on. In the other columns it is skipped.
-                    if (isDataRow || rowIndex != 29)
+                    // Column 29 is filled only in rows where isDataRow is true: row 0, 2, 4 and
+                    // so on. In the other rows it is skipped.
+                    if (isDataRow || columnIndex != 29)
                     {
                         // -1 marks a module that is drawn whatever the data is. Zero and other
                         // negative entries draw nothing.
-                        if (MaxiCodeAlgorithm.ModulesSequence[rowIndex][columnIndex] == -1)
+                        if (MaxiCodeAlgorithm.ModulesSequence[columnIndex][rowIndex] == -1)
                         {
-                            AddModule(columnIndex, rowIndex);
+                            AddModule(rowIndex, columnIndex);
                         }
-                        else if (MaxiCodeAlgorithm.ModulesSequence[rowIndex][columnIndex] > 0)
+                        else if (MaxiCodeAlgorithm.ModulesSequence[columnIndex][rowIndex] > 0)
                         {
                             // Each positive entry in ModulesSequence is a 1-based bit number, with
                             // six bits per codeword. The codeword index is (value - 1) / 6, so
                             // value 8 gives codeword 1.
-                            int codewordNumber = (int)Math.Floor((MaxiCodeAlgorithm.ModulesSequence[rowIndex][columnIndex] - 1) / 6.0);
+                            int codewordNumber = (int)Math.Floor((MaxiCodeAlgorithm.ModulesSequence[columnIndex][rowIndex] - 1) / 6.0);
                             // The remainder is 1 to 6 and picks a bit within the codeword. Value 8
                             // gives 8 - 6 = 2.
-                            int reminder = MaxiCodeAlgorithm.ModulesSequence[rowIndex][columnIndex] - codewordNumber * 6;
+                            int remainder = MaxiCodeAlgorithm.ModulesSequence[columnIndex][rowIndex] - codewordNumber * 6;
                             Byte mask = 0;
                             // Remainder 1 is the most significant of the six bits (0x20) and 6 is
                             // the least (0x01). Value 8 therefore tests 0x10 of data[1].
-                            switch (reminder)
+                            switch (remainder)
                             {
                                 case 1:
                                     mask = 0x20;
@@ -616,12 +616,12 @@ namespace Infragistics.Controls.Barcodes
                             }
                             if ((data[codewordNumber] & mask) > 0)
                             {
-                                AddModule(columnIndex, rowIndex);
+                                AddModule(rowIndex, columnIndex);
                             }
                         }
                     }
                 }
-                // Toggled once per column, so the short columns alternate.
+                // Toggled once per row, so the short rows alternate.
                 isDataRow = !isDataRow;
             }
         }
