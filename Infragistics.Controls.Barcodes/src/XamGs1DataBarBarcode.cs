@@ -34,7 +34,7 @@ namespace Infragistics.Controls.Barcodes
         /// Holds the per-segment pattern rows produced for the Expanded type, indexed by segment
         /// pair; it stays null until an Expanded barcode has been encoded.
         /// </summary>
-        private byte[][] dblPattern;
+        private byte[][] expandedRows;
 
         #endregion Fields
 
@@ -54,7 +54,7 @@ namespace Infragistics.Controls.Barcodes
             Gs1DataBarAlgorithm = new Gs1DataBarAlgorithm();
             // Quiet zones and the width to height ratio depend on CodeType, so they are set here
             // for the default type and again whenever CodeType changes.
-            SetQueitZonesAndDimensionsValues();
+            SetQuietZonesAndDimensionsValues();
             // This should be the LAST statement in the constructor!!!!!!
             Utilities.ValidateLicense(typeof(XamGs1DataBarBarcode), this);
         }
@@ -81,7 +81,7 @@ namespace Infragistics.Controls.Barcodes
         {
             // The dimensions must be reset before the grid is rebuilt, otherwise the new layout
             // would use the previous type's ratio.
-            SetQueitZonesAndDimensionsValues();
+            SetQuietZonesAndDimensionsValues();
             ArrangeBarcode();
         }
         #endregion
@@ -179,13 +179,13 @@ namespace Infragistics.Controls.Barcodes
                     {
                         // A null result stops drawing without reporting an error. An
                         // ArgumentException is reported, the grid is cleared and drawing stops.
-                        dblPattern = Gs1DataBarAlgorithm.EncodeRssExtended(data);
-                        if (dblPattern == null)
+                        expandedRows = Gs1DataBarAlgorithm.EncodeRssExtended(data);
+                        if (expandedRows == null)
                             return;
                     }
-                    catch (ArgumentException arg)
+                    catch (ArgumentException exception)
                     {
-                        ErrorMessage(arg.Message);
+                        ErrorMessage(exception.Message);
                         ClearBarcodeGrid();
                         return;
                     }
@@ -198,13 +198,13 @@ namespace Infragistics.Controls.Barcodes
                     {
                         int position = 0;
                         int index;
-                        // Each full pair of segments contributes 21 widths from one dblPattern
+                        // Each full pair of segments contributes 21 widths from one expandedRows
                         // row. With 5 segments, rows 0 and 1 give 42 widths and the loop exits
                         // with index 4.
                         for (index = 0; index < Gs1DataBarAlgorithm.Segments - 1; index = index + 2)
                         {
                             for (int j = 0; j < 21; j++)
-                                dataPattern[position++] = dblPattern[index / 2][j];
+                                dataPattern[position++] = expandedRows[index / 2][j];
                         }
 
                         // An odd segment count leaves a last unpaired segment, of which only the
@@ -213,7 +213,7 @@ namespace Infragistics.Controls.Barcodes
                         if (index == Gs1DataBarAlgorithm.Segments - 1)
                         {
                             for (int j = 0; j < 13; j++)
-                                dataPattern[position++] = dblPattern[index / 2][j];
+                                dataPattern[position++] = expandedRows[index / 2][j];
                         }
 
                         dataPattern = CompactData(dataPattern);
@@ -319,8 +319,8 @@ namespace Infragistics.Controls.Barcodes
             for (int j = 0; j < Gs1DataBarAlgorithm.ExpandedStackedRows; j++)
             {
                 // Each stacked row joins two segment rows after their zero padding is removed.
-                byte[] firstPatternRow = CompactData(dblPattern[2 * j]);
-                byte[] secondPatternRow = CompactData(dblPattern[2 * j + 1]);
+                byte[] firstPatternRow = CompactData(expandedRows[2 * j]);
+                byte[] secondPatternRow = CompactData(expandedRows[2 * j + 1]);
                 int length = firstPatternRow.Length + secondPatternRow.Length;
                 patterns[j] = new byte[length];
                 for (int i = 0; i < firstPatternRow.Length; i++)
@@ -438,13 +438,13 @@ namespace Infragistics.Controls.Barcodes
             
             // The pattern is split evenly into upper and lower halves, so its length is expected
             // to be even. With an odd length the last element is dropped.
-            int rowCount = dataPattern.Length / 2;
-            byte[] firstPattern = new byte[rowCount];
-            byte[] secondPattern = new byte[rowCount];
-            for (int j = 0; j < rowCount; j++)
+            int rowLength = dataPattern.Length / 2;
+            byte[] firstPattern = new byte[rowLength];
+            byte[] secondPattern = new byte[rowLength];
+            for (int j = 0; j < rowLength; j++)
             {
                 firstPattern[j] = dataPattern[j];
-                secondPattern[j] = dataPattern[rowCount + j];
+                secondPattern[j] = dataPattern[rowLength + j];
             }
 
             // The finder columns are added right after the first pattern's start, so the upper row
@@ -485,12 +485,12 @@ namespace Infragistics.Controls.Barcodes
             FillSeparatorPattern(dataPattern, firstPattern, secondPattern, startColFirstPattern, startColFirstPattern, 1);
 
             // The lower row uses the last bar row, which is the row just above the text row.
-            int rowFill = BarcodeGrid.RowsDefinition.Count - 2;
-            FillBars(Gs1DataBarAlgorithm.FinderPattern, true, rowFill, 1, startColFirstPattern);
+            int lowerRow = BarcodeGrid.RowsDefinition.Count - 2;
+            FillBars(Gs1DataBarAlgorithm.FinderPattern, true, lowerRow, 1, startColFirstPattern);
             // The lower half starts with a bar when its width count is odd, so its colours line up
             // with the finder that follows.
-            FillBars(secondPattern, rowCount % 2 != 0, rowFill, 1, startColFirstPattern + 2);
-            FillBars(Gs1DataBarAlgorithm.FinderPattern, false, rowFill, 1, startColThirdPattern);
+            FillBars(secondPattern, rowLength % 2 != 0, lowerRow, 1, startColFirstPattern + 2);
+            FillBars(Gs1DataBarAlgorithm.FinderPattern, false, lowerRow, 1, startColThirdPattern);
         }
 
         /// <summary>
@@ -857,9 +857,9 @@ namespace Infragistics.Controls.Barcodes
         }
 
         /// <summary>
-        /// Sets the <see cref="QueitZonesAndDimensionsValues"/> based on the current <see cref="CodeType"/>.
+        /// Sets the quiet zones and dimensions values based on the current <see cref="CodeType"/>.
         /// </summary>
-        private void SetQueitZonesAndDimensionsValues()
+        private void SetQuietZonesAndDimensionsValues()
         {
             // Every GS1 type uses a one-unit quiet zone on each side; only the height ratio
             // varies.
