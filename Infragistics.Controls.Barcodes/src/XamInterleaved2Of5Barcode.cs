@@ -122,9 +122,9 @@ namespace Infragistics.Controls.Barcodes
                 data += Interleaved2Of5Algorithm.GenerateCheckDigit(data);
             }
 
-            // Digits are drawn from prediv in pairs; VerifyI25Code pads an odd length with a
+            // Digits are drawn in pairs; VerifyI25Code pads an odd length with a
             // leading '0', so no digit is left out.
-            string prediv = Interleaved2Of5Algorithm.VerifyI25Code(data);
+            string digits = Interleaved2Of5Algorithm.VerifyI25Code(data);
             AddHorizontalQuietZone(LeftQuietZoneWidth);
 
             int columnCount = BarcodeGrid.ColumnsDefinition.Count;
@@ -134,29 +134,29 @@ namespace Infragistics.Controls.Barcodes
             AddBarsColumns(startPattern);
             FillBars(startPattern, true, 0, 1, columnCount);
 
-            int patternsCount = prediv.Length / 2;
+            int patternsCount = digits.Length / 2;
             for (int i = 0; i < patternsCount; i++)
             {
                 int newColumnCount = BarcodeGrid.ColumnsDefinition.Count;
 
-                int pattern = prediv[i * 2] - '0';
-                int interleavedPattern = prediv[i * 2 + 1] - '0';
-                byte[] chars1 = Interleaved2Of5Algorithm.I25Chars[pattern];
-                byte[] chars2 = Interleaved2Of5Algorithm.I25Chars[interleavedPattern];
+                int barDigit = digits[i * 2] - '0';
+                int spaceDigit = digits[i * 2 + 1] - '0';
+                byte[] barWidths = Interleaved2Of5Algorithm.I25Chars[barDigit];
+                byte[] spaceWidths = Interleaved2Of5Algorithm.I25Chars[spaceDigit];
                 // The five elements interleave: the first digit's widths become bars and the
                 // second digit's widths become the spaces that follow.
                 for (int j = 0; j < 5; j++)
                 {
                     columnCount = BarcodeGrid.ColumnsDefinition.Count;
-                    AddColumns(chars1[j]);
-                    FillCell(columnCount, chars1[j], 0, 1, true);
-                    AddColumns(chars2[j]);
+                    AddColumns(barWidths[j]);
+                    FillCell(columnCount, barWidths[j], 0, 1, true);
+                    AddColumns(spaceWidths[j]);
                 }
 
                 // Each digit's text spans 7 columns, which assumes each digit pattern adds up to 7
                 // units. TextBlock keeps the first digit's label of the last pair.
-                TextBlock = AddText(pattern.ToString(CultureInfoHelper.CultureToUse), newColumnCount, 7, 1, 1);
-                AddText(interleavedPattern.ToString(CultureInfoHelper.CultureToUse), newColumnCount + 7, 7, 1, 1);
+                TextBlock = AddText(barDigit.ToString(CultureInfoHelper.CultureToUse), newColumnCount, 7, 1, 1);
+                AddText(spaceDigit.ToString(CultureInfoHelper.CultureToUse), newColumnCount + 7, 7, 1, 1);
             }
 
             columnCount = BarcodeGrid.ColumnsDefinition.Count;
