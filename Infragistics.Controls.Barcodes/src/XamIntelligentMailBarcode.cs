@@ -86,22 +86,22 @@ namespace Infragistics.Controls.Barcodes
             string dataRangeB = Data.Substring(2, 3);
             // A '9' at position 5 gives a 9-digit third range instead of 6. The fourth range is
             // whatever is left up to position 20, so it has 6 or 9 digits.
-            int DataRangeCLength = Data[5].Equals('9') ? 9 : 6;
-            string dataRangeC = Data.Substring(5, DataRangeCLength);
-            string dataRangeD = Data.Substring(5 + DataRangeCLength, 20 - (5 + DataRangeCLength));
-            // Everything after the first 20 digits forms the fifth range, which is empty for
-            // 20-digit data.
-            string dataRangeE = Data.Substring(20);
-            string imb = dataRangeA + dataRangeB + dataRangeC + dataRangeD;
-            string barcodeLetters = IntelligentMailAlgorithm.GetBarcodeLetters(dataRangeE, imb);
+            int dataRangeCLength = Data[5].Equals('9') ? 9 : 6;
+            string dataRangeC = Data.Substring(5, dataRangeCLength);
+            string dataRangeD = Data.Substring(5 + dataRangeCLength, 20 - (5 + dataRangeCLength));
+            // Everything after the first 20 digits forms the fifth range, the routing code, which
+            // is empty for 20-digit data.
+            string routingCode = Data.Substring(20);
+            string trackingCode = dataRangeA + dataRangeB + dataRangeC + dataRangeD;
+            string barcodeLetters = IntelligentMailAlgorithm.GetBarcodeLetters(routingCode, trackingCode);
             AddHorizontalQuietZone(LeftQuietZoneWidth);
-            foreach (int chr in barcodeLetters)
+            foreach (int letter in barcodeLetters)
             {
                 AddColumns(1);
                 // Each letter gets a blank spacer column, then a bar column. A fills rows 2-3, D
                 // fills 3-4, F and any other letter fill 2-4, and T fills row 3 only.
                 FillCell(BarcodeGrid.ColumnsDefinition.Count - 1, 1, 0, 7, false);
-                switch (chr)
+                switch (letter)
                 {
                     case 'A':
                         AddColumns(1);
