@@ -61,8 +61,8 @@ namespace Infragistics.Controls.Barcodes
 			if (CodeType == Code128CodeType.Ucc)
 			{
 				// An empty result means the UCC/EAN application identifiers were rejected.
-				string testValue = Code128Algorithm.VerifyUccValue(data, CodeType);
-				if (testValue.Length == 0)
+				string verifiedData = Code128Algorithm.VerifyUccValue(data, CodeType);
+				if (verifiedData.Length == 0)
 					return false;
 			}
 
@@ -102,9 +102,9 @@ namespace Infragistics.Controls.Barcodes
 
 			// FNC1 markers are converted into the code characters; the readable text is built
 			// separately without them.
-			string tempCode = Code128Algorithm.ConvertCode(verifiedData, CodeType == Code128CodeType.Ucc);
+			string code = Code128Algorithm.ConvertCode(verifiedData, CodeType == Code128CodeType.Ucc);
 
-			if (tempCode.Length == 0)
+			if (code.Length == 0)
 			{
 				IsValid = false;
 				return;
@@ -112,11 +112,11 @@ namespace Infragistics.Controls.Barcodes
 
 			// The check character is appended before drawing, so the loop below draws it as the
 			// last character.
-			tempCode = tempCode + Code128Algorithm.GenerateCheckDigit(tempCode);
+			code = code + Code128Algorithm.GenerateCheckDigit(code);
 
 			AddHorizontalQuietZone(LeftQuietZoneWidth);
 
-			char[] codeCharacters = tempCode.ToCharArray();
+			char[] codeCharacters = code.ToCharArray();
 			int columnCount = BarcodeGrid.ColumnsDefinition.Count;
 
 			// Each character's columns are added before its bars are filled, because FillBars only

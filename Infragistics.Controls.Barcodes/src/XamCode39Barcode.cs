@@ -93,31 +93,31 @@ namespace Infragistics.Controls.Barcodes
 			AddRow(WidthToHeightRatio, GridUnitType.Star);
 			AddRow(FontSize + 2 * XDimension, GridUnitType.Auto);
 
-            string tempCode = Data;
-            // The readable text keeps the original data, while tempCode may hold the extended
+            string code = Data;
+            // The readable text keeps the original data, while code may hold the extended
             // pairs that are actually encoded.
-            string toDraw = tempCode;
+            string humanReadableText = code;
 
             if (Extended)
 			{
-				tempCode = Code39Algorithm.ConvertCode39ExCode(tempCode);
+				code = Code39Algorithm.ConvertCode39ExCode(code);
 			}
 
 			// Generate the checksum
 			if (ShouldGenerateChecksum)
 			{
-				string checkDigit = Code39Algorithm.GenerateCheckDigit(tempCode);
+				string checkDigit = Code39Algorithm.GenerateCheckDigit(code);
 				// An empty check digit ends drawing with only the two rows added and no bars.
 				if (string.IsNullOrEmpty(checkDigit))
 					return;
 
-				tempCode = tempCode + checkDigit;
-				toDraw = toDraw + checkDigit;
+				code = code + checkDigit;
+				humanReadableText = humanReadableText + checkDigit;
 			}
 
 			AddHorizontalQuietZone(LeftQuietZoneWidth);
 
-			char[] codeCharacters = tempCode.ToCharArray();
+			char[] codeCharacters = code.ToCharArray();
 
 			int columnCount = BarcodeGrid.ColumnsDefinition.Count;
 
@@ -149,7 +149,7 @@ namespace Infragistics.Controls.Barcodes
 			// The text spans the symbol columns only, leaving both quiet zones blank.
 			columnCount = BarcodeGrid.ColumnsDefinition.Count - RightQuietZoneWidth - LeftQuietZoneWidth;
 
-			TextBlock = AddText(toDraw, LeftQuietZoneWidth, columnCount, 1, 1);
+			TextBlock = AddText(humanReadableText, LeftQuietZoneWidth, columnCount, 1, 1);
         }
 
         #endregion //DrawBarcode
