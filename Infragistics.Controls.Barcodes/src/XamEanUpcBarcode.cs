@@ -405,7 +405,7 @@ namespace Infragistics.Controls.Barcodes
 			// True whenever the leading digit is anything but '0'. The test below compares against
 			// 1 or 0 depending on this flag, so number system 0 and number system 1 produce
 			// mirror-image parity patterns from the same table entry.
-			bool numberSystemIsZero = characters[0] != '0';
+			bool numberSystemIsNotZero = characters[0] != '0';
 
 			this.TextBlock = this.AddText(characters[0].ToString(), 0, this.LeftQuietZoneWidth, 1, 2);
 
@@ -427,7 +427,7 @@ namespace Infragistics.Controls.Barcodes
 				char c = characters[index];
 
 				byte[] bars = EanUpcAlgorithm.GetUpcBars(c);
-				if (parities[index - 1] == (numberSystemIsZero ? 1 : 0))
+				if (parities[index - 1] == (numberSystemIsNotZero ? 1 : 0))
 				{
 					this.AddBarsColumns(bars);
 					FillBars(bars, false, 0, 1, gridColumnCount);
