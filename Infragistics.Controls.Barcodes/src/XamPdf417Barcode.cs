@@ -320,8 +320,8 @@ namespace Infragistics.Controls.Barcodes
 			// Error correction codewords reduce the room for data out of the 925 usable codewords;
 			// for example with 16 of them 909 remain, allowing 1088 bytes, 2663 digits or 1818
 			// text characters.
-			int bitsSeq = Pdf417Algorithm.GetErrorCorrectionCodewordCount((int)this.ErrorCorrectionLevel);
-			int adjustedMaxCharacters = 925 - bitsSeq;
+			int errorCorrectionCodewordCount = Pdf417Algorithm.GetErrorCorrectionCodewordCount((int)this.ErrorCorrectionLevel);
+			int adjustedMaxCharacters = 925 - errorCorrectionCodewordCount;
 			int maxCharacters = 0;
 
 			switch (EncodingMode)
@@ -546,7 +546,7 @@ namespace Infragistics.Controls.Barcodes
 		private void EncodeCodewordsIntoBars(string codewords)
 		{
 			int codewordIndex = 0;
-			int errorCorrectionCodewords = (int)this.ErrorCorrectionLevel;
+			int errorCorrectionLevel = (int)this.ErrorCorrectionLevel;
 
 			areColumnsAdded = false;
 
@@ -593,7 +593,7 @@ namespace Infragistics.Controls.Barcodes
 					case 1:
 						// Cluster 1 carries on the left the error correction level times 3 plus
 						// (rows - 1) % 3, and on the right the row count term used by cluster 0.
-						leftCodeWordIndex = (30 * (rowIndex / 3)) + errorCorrectionCodewords * 3 + (this.Pdf417Algorithm.CodeRowsNumber - 1) % 3;
+						leftCodeWordIndex = (30 * (rowIndex / 3)) + errorCorrectionLevel * 3 + (this.Pdf417Algorithm.CodeRowsNumber - 1) % 3;
 						rightCodeWordIndex = (30 * (rowIndex / 3)) + (this.Pdf417Algorithm.CodeRowsNumber - 1) / 3;
 						break;
 					case 2:
@@ -601,7 +601,7 @@ namespace Infragistics.Controls.Barcodes
 						// Cluster 2 swaps the two values of cluster 0 and cluster 1: the column
 						// count term goes left and the error correction term goes right.
 						leftCodeWordIndex = (30 * (rowIndex / 3)) + this.Pdf417Algorithm.CodeColumnsNumber - 1;
-						rightCodeWordIndex = (30 * (rowIndex / 3)) + errorCorrectionCodewords * 3 + (this.Pdf417Algorithm.CodeRowsNumber - 1) % 3;
+						rightCodeWordIndex = (30 * (rowIndex / 3)) + errorCorrectionLevel * 3 + (this.Pdf417Algorithm.CodeRowsNumber - 1) % 3;
 						break;
 				}
 
@@ -642,32 +642,32 @@ namespace Infragistics.Controls.Barcodes
             // Starts true so the first module never counts as a colour change; a run only ends
             // when the next module differs.
             bool toColorF = !(isBlack ^ black);
-			int skew = 0;
+			int runLength = 0;
             
 			for (int x = 0; x < len;  ++x)
 			{
 				isBlack = ((pattern & bitmask) != 0);
 				toColor = !(isBlack ^ black);
-				// A colour change closes the current run: it is filled as one cell spanning skew
+				// A colour change closes the current run: it is filled as one cell spanning runLength
 				// modules, ending just before module x, and a new run of length 1 begins at x.
 				if (toColor != toColorF)
 				{
-					this.FillCell(startColumn + x - skew, skew, startRow, 1, toColorF);
-					skew = 1;
+					this.FillCell(startColumn + x - runLength, runLength, startRow, 1, toColorF);
+					runLength = 1;
 				}
 				else
 				{
-					skew++;
+					runLength++;
 				}
 
 				bitmask >>= 1;	
 				toColorF = toColor;
 			}
 			// The last run is never closed inside the loop, so it is filled here; it covers the
-			// final skew modules ending at startColumn + len.
-			if (skew > 0)
+			// final runLength modules ending at startColumn + len.
+			if (runLength > 0)
 			{
-				this.FillCell(startColumn + len - skew, skew, startRow, 1, toColorF);
+				this.FillCell(startColumn + len - runLength, runLength, startRow, 1, toColorF);
 			}
 		}
 		#endregion
