@@ -97,7 +97,7 @@ namespace Infragistics.Controls.Barcodes
 
 			try
 			{
-				int[][] bitStream = this.QRCodeAlgorithm.EncodeData(
+				int[][] matrix = this.QRCodeAlgorithm.EncodeData(
 									this.Data,
 									this.EciNumber,
 									this.SizeVersion,
@@ -106,7 +106,7 @@ namespace Infragistics.Controls.Barcodes
 									this.Fnc1Mode,
 									this.ApplicationIndicator);
 
-				this.TransformBitsIntoBars(bitStream);
+				this.TransformBitsIntoBars(matrix);
 			}
 			catch (ArgumentException ae)
 			{
@@ -148,17 +148,17 @@ namespace Infragistics.Controls.Barcodes
 			return 1;
 		}
 
-		private void TransformBitsIntoBars(int[][] bitStream)
+		private void TransformBitsIntoBars(int[][] matrix)
 		{
 			bool areColumnsAdded = false;
 
-			for (int rowIndex = 0; rowIndex < bitStream.Length; rowIndex++)
+			for (int rowIndex = 0; rowIndex < matrix.Length; rowIndex++)
 			{
 				this.AddRow(1, GridUnitType.Star);
 				if (!areColumnsAdded)
 				{
 					// The symbol is square, so the column count is taken from the row count.
-					for (int colIndex = 0; colIndex < bitStream.Length; colIndex++)
+					for (int colIndex = 0; colIndex < matrix.Length; colIndex++)
 					{
 						this.AddColumns(1);
 					}
@@ -166,13 +166,13 @@ namespace Infragistics.Controls.Barcodes
 				}
 			}
 
-			for (int rowIndex = 0; rowIndex < bitStream.Length; rowIndex++)
+			for (int rowIndex = 0; rowIndex < matrix.Length; rowIndex++)
 			{
-				for (int colIndex = 0; colIndex < bitStream.Length; colIndex++)
+				for (int colIndex = 0; colIndex < matrix.Length; colIndex++)
 				{
-					// The matrix is indexed column first, so bitStream[colIndex][rowIndex] is the
+					// The matrix is indexed column first, so matrix[colIndex][rowIndex] is the
 					// module at that column and row; the offset of 4 skips the quiet zone.
-					if (bitStream[colIndex][rowIndex] != 0)
+					if (matrix[colIndex][rowIndex] != 0)
 					{
 						this.FillCell(colIndex + 4, 1, rowIndex + 4, 1, true);
 					}
