@@ -43,10 +43,10 @@ namespace Infragistics.Controls.Barcodes
         protected override Size MeasureOverride(Size availableSize)
         {
             // Children are measured without limits so the caption's natural size can be read.
-            var tempBounderyAvailableSpace = new Size(Double.MaxValue, Double.MaxValue);
+            var unboundedSize = new Size(Double.MaxValue, Double.MaxValue);
             foreach (UIElement child in Children)
             {
-                child.Measure(tempBounderyAvailableSpace);
+                child.Measure(unboundedSize);
                 var textBlock = child as TextBlock;
                 if (textBlock != null)
                 {
@@ -389,7 +389,7 @@ namespace Infragistics.Controls.Barcodes
             double height = totalHeight / rowStarsNumber;
             double lastValue = 0;
             double currentValue = 0;
-            var autoIndeces = new List<int>();
+            var autoRowIndices = new List<int>();
 
             for (int i = 0; i < RowsDefinition.Count; i++)
             {
@@ -424,7 +424,7 @@ namespace Infragistics.Controls.Barcodes
                 {
                     calculatedHeight = 0;
                     AutoRowsNumber++;
-                    autoIndeces.Add(i);
+                    autoRowIndices.Add(i);
                 }
 
                 RowPixelHeights.Add(calculatedHeight);
@@ -432,7 +432,7 @@ namespace Infragistics.Controls.Barcodes
 
             for (int i = 0; i < AutoRowsNumber; i++)
             {
-                RowPixelHeights[autoIndeces[i]] = TextSize.Height / AutoRowsNumber;
+                RowPixelHeights[autoRowIndices[i]] = TextSize.Height / AutoRowsNumber;
             }
         }
 

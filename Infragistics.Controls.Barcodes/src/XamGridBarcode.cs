@@ -517,16 +517,16 @@ namespace Infragistics.Controls.Barcodes
 
 			double actualWidth = BarcodeGrid.GetSumOfColumnsWidth();
 			double actualHeight = BarcodeGrid.GetSumOfRowsHeight();
-			Size BarcodeGridSize = new Size(actualWidth, actualHeight);
+			Size barcodeGridSize = new Size(actualWidth, actualHeight);
 
 			// A grid with zero total width or height cannot be scaled to whole pixels, so the
 			// error names the row or column count and the available size.
-			if (BarcodeGridSize.Height == 0 || BarcodeGridSize.Width == 0)
+			if (barcodeGridSize.Height == 0 || barcodeGridSize.Width == 0)
 			{
 				string widthHeight;
 
 				// Show the exception only if Data is set. In design-time when user enters a value for DesignModeFakeData and an invalid Data string, first the validation message should be shown.
-				if (BarcodeGridSize.Height == 0 && IsValid)
+				if (barcodeGridSize.Height == 0 && IsValid)
 					widthHeight = string.Format(CultureInfoHelper.CultureToUse, SR.GetString("InvalidHeight"), BarcodeGrid.RowsDefinition.Count.ToString(CultureInfoHelper.CultureToUse), finalSize.Height.ToString(CultureInfoHelper.CultureToUse));
 				else
 					widthHeight = string.Format(CultureInfoHelper.CultureToUse, SR.GetString("InvalidWidth"), BarcodeGrid.ColumnsDefinition.Count.ToString(CultureInfoHelper.CultureToUse), finalSize.Width.ToString(CultureInfoHelper.CultureToUse));
@@ -543,7 +543,7 @@ namespace Infragistics.Controls.Barcodes
 
 			// Fitting requires at least one pixel per column and per auto row in the available
 			// size, with UniformToFill checking only the axis that limits scaling.
-			bool isArrangeRequired = CheckDoesFit(finalSize, BarcodeGridSize);
+			bool isArrangeRequired = CheckDoesFit(finalSize, barcodeGridSize);
 
 			#region Validation Tests
 			if (!isArrangeRequired
@@ -561,7 +561,7 @@ namespace Infragistics.Controls.Barcodes
 			// room again, so the validation message is not hidden by a size error.
 			if (!IsValid)
 			{
-				bool shouldClear = CheckShouldClear(finalSize, BarcodeGridSize);
+				bool shouldClear = CheckShouldClear(finalSize, barcodeGridSize);
 
 				if (shouldClear)
 				{
