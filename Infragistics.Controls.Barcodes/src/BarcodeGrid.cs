@@ -458,8 +458,7 @@ namespace Infragistics.Controls.Barcodes
             // Drops the remainder so every column gets a whole, equal width. Example: 103 px over
             // 10 columns gives 100.
             double rest = totalWidth % ColumnsDefinition.Count;
-            double resultWidth = totalWidth - rest;
-            return resultWidth;
+            return totalWidth - rest;
         }
 
         private void SaveColumnsWidths(double totalWidth, double columnStarsNumber)

@@ -62,7 +62,7 @@ namespace Infragistics.Controls.Barcodes
                 {
                     // Extended mode accepts any 7-bit ASCII character, which is later mapped to
                     // pairs of standard characters.
-                    if ((int)character > 127)
+                    if (character > 127)
                         return false;
                 }
             }

@@ -294,9 +294,7 @@ namespace Infragistics.Controls.Barcodes
 				return 2d;
 
 			// Columns per ratio unit; for example 100 columns at ratio 30 give about 3.33.
-			Double cells = BarcodeGrid.ColumnsDefinition.Count;
-			Double ratio = WidthToHeightRatio;
-			return cells / ratio;
+			return BarcodeGrid.ColumnsDefinition.Count / WidthToHeightRatio;
 		}
 		#endregion // CalculateAspectRatio
 
@@ -588,9 +586,7 @@ namespace Infragistics.Controls.Barcodes
 			if (controlSize.Width == 0 || controlSize.Height == 0)
 				return true;
 
-			Stretch sizing = Stretch;
-
-			if (sizing == Stretch.UniformToFill)
+			if (Stretch == Stretch.UniformToFill)
 			{
 				if (finalSize.Width <= controlSize.Width)
 				{

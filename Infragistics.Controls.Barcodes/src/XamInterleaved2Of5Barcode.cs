@@ -99,8 +99,7 @@ namespace Infragistics.Controls.Barcodes
         /// <returns>Whether the input was valid. For digits check returns <c>true</c> also when the <c>string</c> is <c>null</c> or empty.</returns>
         protected override bool ValidateData(string data)
         {
-            bool valid = BarcodeAlgorithm.AreCharsValid(data, "0123456789") && base.ValidateData(data);
-            return valid;
+            return BarcodeAlgorithm.AreCharsValid(data, "0123456789") && base.ValidateData(data);
         }
 
         /// <summary>
@@ -109,10 +108,8 @@ namespace Infragistics.Controls.Barcodes
         /// </summary>
         protected override void DrawBarcode()
         {
-            double fontSize = FontSize + 2 * XDimension;
-
             AddRow(WidthToHeightRatio, GridUnitType.Star);
-            AddRow(fontSize, GridUnitType.Auto);
+            AddRow(FontSize + 2 * XDimension, GridUnitType.Auto);
 
             string data = Data;
             // The check digit is appended before verification, so it is encoded and printed like
