@@ -72,7 +72,7 @@ namespace Infragistics.Controls.Barcodes
                 {
                     // Standard mode accepts only these 43 characters; the asterisk is excluded
                     // because it marks start and stop.
-                    int charValue = "0123456789ABCDEFGHIJKLMNOPQRSTUVWXYZ-. $/+%".IndexOf(data[i]);
+                    int charValue = Code39Algorithm.Code39CharSet.IndexOf(data[i]);
                     if (charValue < 0)
                         return false;
                 }

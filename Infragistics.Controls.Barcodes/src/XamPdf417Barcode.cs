@@ -609,10 +609,10 @@ namespace Infragistics.Controls.Barcodes
 				// Drawing starts at column 2 and row rowIndex + 2 to skip the two-module quiet
 				// zones added before this method.
 				int column = 2;
-				EncodeChar(Pdf417Algorithm.STARTPATTERN_TOP_BOTTOM, 17, rowIndex + 2, column);
+				EncodeChar(Pdf417Algorithm.STARTPATTERN_TOP_BOTTOM, Pdf417Algorithm.STARTPATTERN_LENGTH, rowIndex + 2, column);
 				column += Pdf417Algorithm.STARTPATTERN_LENGTH;
-				EncodeChar(currentCluster[leftCodeWordIndex], 17, rowIndex + 2, column);
-				column += 17;
+				EncodeChar(currentCluster[leftCodeWordIndex], Pdf417Algorithm.LEFTROWINDICATOR_LENGTH, rowIndex + 2, column);
+				column += Pdf417Algorithm.LEFTROWINDICATOR_LENGTH;
 
 				for (int colIndex = 0; colIndex < this.Pdf417Algorithm.CodeColumnsNumber; colIndex++)
 				{
