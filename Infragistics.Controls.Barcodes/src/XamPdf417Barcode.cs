@@ -641,7 +641,7 @@ namespace Infragistics.Controls.Barcodes
               
             // Starts true so the first module never counts as a colour change; a run only ends
             // when the next module differs.
-            bool toColorF = !(isBlack ^ black);
+            bool previousToColor = !(isBlack ^ black);
 			int runLength = 0;
             
 			for (int x = 0; x < len;  ++x)
@@ -650,9 +650,9 @@ namespace Infragistics.Controls.Barcodes
 				toColor = !(isBlack ^ black);
 				// A colour change closes the current run: it is filled as one cell spanning runLength
 				// modules, ending just before module x, and a new run of length 1 begins at x.
-				if (toColor != toColorF)
+				if (toColor != previousToColor)
 				{
-					this.FillCell(startColumn + x - runLength, runLength, startRow, 1, toColorF);
+					this.FillCell(startColumn + x - runLength, runLength, startRow, 1, previousToColor);
 					runLength = 1;
 				}
 				else
@@ -661,13 +661,13 @@ namespace Infragistics.Controls.Barcodes
 				}
 
 				bitmask >>= 1;	
-				toColorF = toColor;
+				previousToColor = toColor;
 			}
 			// The last run is never closed inside the loop, so it is filled here; it covers the
 			// final runLength modules ending at startColumn + len.
 			if (runLength > 0)
 			{
-				this.FillCell(startColumn + len - runLength, runLength, startRow, 1, toColorF);
+				this.FillCell(startColumn + len - runLength, runLength, startRow, 1, previousToColor);
 			}
 		}
 		#endregion
