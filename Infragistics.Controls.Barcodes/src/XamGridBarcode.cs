@@ -294,9 +294,7 @@ namespace Infragistics.Controls.Barcodes
 				return 2d;
 
 			// Columns per ratio unit; for example 100 columns at ratio 30 give about 3.33.
-			Double cells = BarcodeGrid.ColumnsDefinition.Count;
-			Double ratio = WidthToHeightRatio;
-			return cells / ratio;
+			return BarcodeGrid.ColumnsDefinition.Count / WidthToHeightRatio;
 		}
 		#endregion // CalculateAspectRatio
 
@@ -517,16 +515,16 @@ namespace Infragistics.Controls.Barcodes
 
 			double actualWidth = BarcodeGrid.GetSumOfColumnsWidth();
 			double actualHeight = BarcodeGrid.GetSumOfRowsHeight();
-			Size BarcodeGridSize = new Size(actualWidth, actualHeight);
+			Size barcodeGridSize = new Size(actualWidth, actualHeight);
 
 			// A grid with zero total width or height cannot be scaled to whole pixels, so the
 			// error names the row or column count and the available size.
-			if (BarcodeGridSize.Height == 0 || BarcodeGridSize.Width == 0)
+			if (barcodeGridSize.Height == 0 || barcodeGridSize.Width == 0)
 			{
 				string widthHeight;
 
 				// Show the exception only if Data is set. In design-time when user enters a value for DesignModeFakeData and an invalid Data string, first the validation message should be shown.
-				if (BarcodeGridSize.Height == 0 && IsValid)
+				if (barcodeGridSize.Height == 0 && IsValid)
 					widthHeight = string.Format(CultureInfoHelper.CultureToUse, SR.GetString("InvalidHeight"), BarcodeGrid.RowsDefinition.Count.ToString(CultureInfoHelper.CultureToUse), finalSize.Height.ToString(CultureInfoHelper.CultureToUse));
 				else
 					widthHeight = string.Format(CultureInfoHelper.CultureToUse, SR.GetString("InvalidWidth"), BarcodeGrid.ColumnsDefinition.Count.ToString(CultureInfoHelper.CultureToUse), finalSize.Width.ToString(CultureInfoHelper.CultureToUse));
@@ -543,7 +541,7 @@ namespace Infragistics.Controls.Barcodes
 
 			// Fitting requires at least one pixel per column and per auto row in the available
 			// size, with UniformToFill checking only the axis that limits scaling.
-			bool isArrangeRequired = CheckDoesFit(finalSize, BarcodeGridSize);
+			bool isArrangeRequired = CheckDoesFit(finalSize, barcodeGridSize);
 
 			#region Validation Tests
 			if (!isArrangeRequired
@@ -561,7 +559,7 @@ namespace Infragistics.Controls.Barcodes
 			// room again, so the validation message is not hidden by a size error.
 			if (!IsValid)
 			{
-				bool shouldClear = CheckShouldClear(finalSize, BarcodeGridSize);
+				bool shouldClear = CheckShouldClear(finalSize, barcodeGridSize);
 
 				if (shouldClear)
 				{
@@ -588,9 +586,7 @@ namespace Infragistics.Controls.Barcodes
 			if (controlSize.Width == 0 || controlSize.Height == 0)
 				return true;
 
-			Stretch sizing = Stretch;
-
-			if (sizing == Stretch.UniformToFill)
+			if (Stretch == Stretch.UniformToFill)
 			{
 				if (finalSize.Width <= controlSize.Width)
 				{
