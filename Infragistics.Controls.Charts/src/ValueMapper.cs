@@ -283,15 +283,15 @@ namespace Infragistics.Controls.Charts
 			if (target != null && !string.IsNullOrEmpty(this.TargetProperty))
 			{
 				PropertyInfo targetProp = FindTargetProperty(target);
-				object oldValue = value;
-				oldValue = ConstructTypedValue(targetProp, value);
-				object oldValueActual = targetProp.GetValue(target, null);
+				object typedValue = value;
+				typedValue = ConstructTypedValue(targetProp, value);
+				object oldValue = targetProp.GetValue(target, null);
 				// A typed value of null leaves the property alone but is still recorded.
-				if (oldValue != null)
+				if (typedValue != null)
 				{
-					targetProp.SetValue(target, oldValue, null);
+					targetProp.SetValue(target, typedValue, null);
 				}
-				node.NodeInfo.MappingInfos.Add(new MappingInfo{ TargetElement = target, PropInfo = targetProp, OldValue = oldValueActual, Value = oldValue, Mapper = this });
+				node.NodeInfo.MappingInfos.Add(new MappingInfo{ TargetElement = target, PropInfo = targetProp, OldValue = oldValue, Value = typedValue, Mapper = this });
 			}
 		}
 
