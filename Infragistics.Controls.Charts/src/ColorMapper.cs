@@ -120,8 +120,7 @@ namespace Infragistics.Controls.Charts
 						(byte)(this.From.B + range * (this.To.B - this.From.B))
 					);
 
-				object targetMapping = new SolidColorBrush(result);
-				SetTargetValue(node, targetMapping);
+				SetTargetValue(node, new SolidColorBrush(result));
 				return;
 			}
 

@@ -283,8 +283,7 @@ namespace Infragistics.Controls.Charts
 			if (target != null && !string.IsNullOrEmpty(this.TargetProperty))
 			{
 				PropertyInfo targetProp = FindTargetProperty(target);
-				object typedValue = value;
-				typedValue = ConstructTypedValue(targetProp, value);
+				object typedValue = ConstructTypedValue(targetProp, value);
 				object oldValue = targetProp.GetValue(target, null);
 				// A typed value of null leaves the property alone but is still recorded.
 				if (typedValue != null)
