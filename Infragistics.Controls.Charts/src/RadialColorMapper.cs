@@ -112,7 +112,7 @@ namespace Infragistics.Controls.Charts
 
 				// This is the edge colour, at stop offset 1, placed a fraction "range" of the way
 				// from From to To.
-				Color fellIn = Color.FromArgb(
+				Color edgeColor = Color.FromArgb(
 						(byte)(this.From.A + range * (this.To.A - this.From.A)),
 						(byte)(this.From.R + range * (this.To.R - this.From.R)),
 						(byte)(this.From.G + range * (this.To.G - this.From.G)),
@@ -122,24 +122,24 @@ namespace Infragistics.Controls.Charts
 				// This is the centre colour, at stop offset 0, using the mirrored fraction 1 -
 				// range. For example, a range of 0.25 puts the centre 75% of the way toward To and
 				// the edge 25%. At a range of 0.5 the brush is a single flat colour.
-				Color fellOut = Color.FromArgb(
+				Color centerColor = Color.FromArgb(
 						(byte)(this.From.A + (1 - range) * (this.To.A - this.From.A)),
 						(byte)(this.From.R + (1 - range) * (this.To.R - this.From.R)),
 						(byte)(this.From.G + (1 - range) * (this.To.G - this.From.G)),
 						(byte)(this.From.B + (1 - range) * (this.To.B - this.From.B))
 					);
 
-				RadialGradientBrush rgb = new RadialGradientBrush();
+				RadialGradientBrush brush = new RadialGradientBrush();
 				// The origin, centre and radii are relative to the node's bounds, so the gradient
 				// fills the node from its middle out to its sides.
-				rgb.GradientOrigin = new System.Windows.Point(0.5, 0.5);
-				rgb.Center = new System.Windows.Point(0.5, 0.5);
-				rgb.RadiusX = 0.5;
-				rgb.RadiusY = 0.5;
-				rgb.GradientStops.Add(new GradientStop() { Color = fellOut, Offset = 0 });
-				rgb.GradientStops.Add(new GradientStop() { Color = fellIn, Offset = 1 });
+				brush.GradientOrigin = new System.Windows.Point(0.5, 0.5);
+				brush.Center = new System.Windows.Point(0.5, 0.5);
+				brush.RadiusX = 0.5;
+				brush.RadiusY = 0.5;
+				brush.GradientStops.Add(new GradientStop() { Color = centerColor, Offset = 0 });
+				brush.GradientStops.Add(new GradientStop() { Color = edgeColor, Offset = 1 });
 
-				SetTargetValue(node, rgb);
+				SetTargetValue(node, brush);
 				return;
 			}
 
