@@ -160,7 +160,7 @@ namespace Infragistics.Controls.Charts
 		/// MappedValues is shared working state and is cleared on entry and on every exit after
 		/// filling, so each call starts empty, also after a call that threw.
 		/// </summary>
-		private void MapElementValues(IList<TreemapNodeInfo> mappedValues)
+		private void MapElementValues(IList<TreemapNodeInfo> children)
 		{
 			MappedValues.Clear();
 			if (string.IsNullOrEmpty(ValuePath))
@@ -168,7 +168,7 @@ namespace Infragistics.Controls.Charts
 				return;
 			}
 
-			foreach (TreemapNodeInfo nodeInfo in mappedValues)
+			foreach (TreemapNodeInfo nodeInfo in children)
 			{
 				// A child with a null DataContext has no value to map and is skipped.
 				if (nodeInfo.DataContext == null)
