@@ -357,11 +357,11 @@ namespace Infragistics.Controls.Charts
 			return targetProp;
 		}
 
-		private FrameworkElement FindNameRecursively(FrameworkElement obj, string name)
+		private FrameworkElement FindNameRecursively(FrameworkElement parent, string name)
 		{
-			for (int i = 0, count = VisualTreeHelper.GetChildrenCount(obj); i < count; i++)
+			for (int i = 0, count = VisualTreeHelper.GetChildrenCount(parent); i < count; i++)
 			{
-				FrameworkElement child = VisualTreeHelper.GetChild(obj, i) as FrameworkElement;
+				FrameworkElement child = VisualTreeHelper.GetChild(parent, i) as FrameworkElement;
 				// The search does not go into NodesPanel, so it never matches elements in child
 				// nodes.
 				if (child != null && !(child is NodesPanel))
