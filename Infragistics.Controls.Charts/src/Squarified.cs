@@ -56,8 +56,7 @@ namespace Infragistics.Controls.Charts
 			double sizeCoef = (container.Width * container.Height / remainingArea);
 			List<TreemapNodeInfo> sortedItemsList = new List<TreemapNodeInfo>();
 			sortedItemsList.AddRange(node.Children);
-			var sortedItems = sortedItemsList.OrderByDescending(el => el.Area);
-			sortedItemsList = sortedItems.ToList();
+			sortedItemsList = sortedItemsList.OrderByDescending(el => el.Area).ToList();
 			foreach (TreemapNodeInfo item in sortedItemsList)
 			{
 				if (item.DisplayMode == TreemapNodeDisplayMode.TooSmall)
