@@ -46,10 +46,10 @@ namespace Infragistics.Controls.Timelines
         public override void MouseMove()
         {
             Point mousePoint = this.LastInput.DocMousePosition;
-            double pixel = this.Timeline.Axis.GetWindowBasedPixelValue(mousePoint.X);
+            double mouseTime = this.Timeline.Axis.GetWindowBasedPixelValue(mousePoint.X);
             // Snaps the thumb to the nearest visible entry's time rather than following the mouse
             // freely.
-            double time = GetClosestEntryTime(pixel);
+            double time = GetClosestEntryTime(mouseTime);
 
             if (!this.Timeline.Axis.IsPointVisible(time))
             {
@@ -82,10 +82,10 @@ namespace Infragistics.Controls.Timelines
             }
             foreach (EventEntry entry in this.Timeline.Axis.VisibleEntries)
             {
-                double diff1 = Math.Abs(time - entry.TimeValue);
-                if (diff > diff1)
+                double entryDiff = Math.Abs(time - entry.TimeValue);
+                if (diff > entryDiff)
                 {
-                    diff = diff1;
+                    diff = entryDiff;
                     closestValue = entry.TimeValue;
                 }
                 
