@@ -67,21 +67,21 @@ namespace Infragistics.Controls.Timelines
 
             // Scrollable extent is the full axis size minus the visible width. Under one pixel
             // there is nothing to scroll.
-            double axisSizeInPixels = this.Timeline.Axis.SizeInPixels - this.Timeline.Axis.Width;
+            double scrollableSize = this.Timeline.Axis.SizeInPixels - this.Timeline.Axis.Width;
 
-            if (axisSizeInPixels < 1)
+            if (scrollableSize < 1)
             {
                 return;
             }
 
             // Converts pixel travel into a fraction of the scrollable extent. For example, 50 px
             // over 1000 px adds 0.05 to Scroll.
-            double newValue = movementInPixels / axisSizeInPixels;
+            double scrollDelta = movementInPixels / scrollableSize;
 
-            double Scroll = this.Timeline.Zoombar.Range.Scroll + newValue;
-            double Scale = this.Timeline.Zoombar.Range.Scale;
+            double scroll = this.Timeline.Zoombar.Range.Scroll + scrollDelta;
+            double scale = this.Timeline.Zoombar.Range.Scale;
 
-            this.Timeline.Zoombar.Range.FromScaleScroll(Scale, Scroll);
+            this.Timeline.Zoombar.Range.FromScaleScroll(scale, scroll);
             
             // PrevPoint is updated only after a step, so small movements accumulate until they
             // reach the threshold.
