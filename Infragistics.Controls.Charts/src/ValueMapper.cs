@@ -283,15 +283,14 @@ namespace Infragistics.Controls.Charts
 			if (target != null && !string.IsNullOrEmpty(this.TargetProperty))
 			{
 				PropertyInfo targetProp = FindTargetProperty(target);
-				object oldValue = value;
-				oldValue = ConstructTypedValue(targetProp, value);
-				object oldValueActual = targetProp.GetValue(target, null);
+				object typedValue = ConstructTypedValue(targetProp, value);
+				object oldValue = targetProp.GetValue(target, null);
 				// A typed value of null leaves the property alone but is still recorded.
-				if (oldValue != null)
+				if (typedValue != null)
 				{
-					targetProp.SetValue(target, oldValue, null);
+					targetProp.SetValue(target, typedValue, null);
 				}
-				node.NodeInfo.MappingInfos.Add(new MappingInfo{ TargetElement = target, PropInfo = targetProp, OldValue = oldValueActual, Value = oldValue, Mapper = this });
+				node.NodeInfo.MappingInfos.Add(new MappingInfo{ TargetElement = target, PropInfo = targetProp, OldValue = oldValue, Value = typedValue, Mapper = this });
 			}
 		}
 
@@ -358,11 +357,11 @@ namespace Infragistics.Controls.Charts
 			return targetProp;
 		}
 
-		private FrameworkElement FindNameRecursively(FrameworkElement obj, string name)
+		private FrameworkElement FindNameRecursively(FrameworkElement parent, string name)
 		{
-			for (int i = 0, count = VisualTreeHelper.GetChildrenCount(obj); i < count; i++)
+			for (int i = 0, count = VisualTreeHelper.GetChildrenCount(parent); i < count; i++)
 			{
-				FrameworkElement child = VisualTreeHelper.GetChild(obj, i) as FrameworkElement;
+				FrameworkElement child = VisualTreeHelper.GetChild(parent, i) as FrameworkElement;
 				// The search does not go into NodesPanel, so it never matches elements in child
 				// nodes.
 				if (child != null && !(child is NodesPanel))
