@@ -148,9 +148,9 @@ namespace Infragistics.Olap.Xmla
 					var messageFault = MessageFault.CreateFault(message, int.MaxValue);
 
 					// we can retrieve soap fault detail now and create an adequate excption.
-					XmlSerializer xml_serializer = new XmlSerializer(typeof(XmlaSoapFault));
+					XmlSerializer serializer = new XmlSerializer(typeof(XmlaSoapFault));
 					string detailXml = fault.ToString();
-					var soapFault = (XmlaSoapFault)xml_serializer.Deserialize(new StringReader(detailXml));
+					var soapFault = (XmlaSoapFault)serializer.Deserialize(new StringReader(detailXml));
 					exception = new FaultException<XmlaSoapFault>(soapFault, messageFault.Reason, messageFault.Code);
 				}
 				else
@@ -158,8 +158,8 @@ namespace Infragistics.Olap.Xmla
 					var rowset = FindRowsetElement(e.Result);
 
 					// we have get here if result is not faulted,
-					var xml_serializer = new XmlSerializer(typeof(T));
-					result = (T)xml_serializer.Deserialize(new StringReader(rowset.ToString()));
+					var serializer = new XmlSerializer(typeof(T));
+					result = (T)serializer.Deserialize(new StringReader(rowset.ToString()));
 				}
 				}
 				catch (Exception parseException)
@@ -291,11 +291,11 @@ namespace Infragistics.Olap.Xmla
 			// must declare one with ElementName.
 			foreach (var attr in resultType.GetCustomAttributes(false))
 			{
-				var myTypeAl = attr as XmlRootAttribute;
+				var rootAttribute = attr as XmlRootAttribute;
 
-				if (myTypeAl != null)
+				if (rootAttribute != null)
 				{
-					rowsetElementName = myTypeAl.ElementName;
+					rowsetElementName = rootAttribute.ElementName;
 					break;
 				}
 			}
