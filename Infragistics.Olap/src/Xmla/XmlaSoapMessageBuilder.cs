@@ -34,10 +34,10 @@ namespace Infragistics.Olap.Xmla
 
         private XElement CreateEnvelope()
         {
-			XNamespace headerNamespace = XmlnsEnvelope;            
+			XNamespace envelopeNamespace = XmlnsEnvelope;            
             XElement envelopeElement = new XElement(XName.Get(EnvelopeConstant, XmlnsEnvelope));
             // Declares the soap prefix so the output uses soap: instead of a default namespace.
-            envelopeElement.Add(new XAttribute((XNamespace.Xmlns + SoapPrefixConstant), headerNamespace));
+            envelopeElement.Add(new XAttribute((XNamespace.Xmlns + SoapPrefixConstant), envelopeNamespace));
             // Header comes before Body, as SOAP requires; AddHeader always adds a Header, even
             // when empty.
             AddHeader(envelopeElement);
