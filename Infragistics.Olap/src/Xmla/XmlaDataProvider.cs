@@ -529,8 +529,7 @@ namespace Infragistics.Olap.Xmla
 						if (members.Count > 0)
 						{
 							// All selected members of one filter form a single tuple.
-							Tuple tmpTuple = new Tuple(new OlapElementCollection<IMember>(members));
-							tuples.Add(tmpTuple);
+							tuples.Add(new Tuple(new OlapElementCollection<IMember>(members)));
 						}
 
                         if (tuples.Count > 0)
@@ -556,8 +555,7 @@ namespace Infragistics.Olap.Xmla
 
 						members.Add(new SqlAnalysisServices2008.Member(null, measure.Measure.UniqueName, null, null, null, 0, null, 0, false, false,false));
 
-                        Tuple tmpTuple = new Tuple(new OlapElementCollection<IMember>(members));
-                        tuples.Add(tmpTuple);
+                        tuples.Add(new Tuple(new OlapElementCollection<IMember>(members)));
 
 						// The measure is wrapped as a member with only its unique name. All other
 						// fields are null, 0 or false.
@@ -605,8 +603,7 @@ namespace Infragistics.Olap.Xmla
 
 						if (members.Count > 0)
 						{
-							Tuple tmpTuple = new Tuple(new OlapElementCollection<IMember>(members));
-							tuples.Add(tmpTuple);
+							tuples.Add(new Tuple(new OlapElementCollection<IMember>(members)));
 						}
 
                         if (tuples.Count > 0)

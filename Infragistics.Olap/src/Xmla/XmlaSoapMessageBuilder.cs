@@ -27,9 +27,7 @@ namespace Infragistics.Olap.Xmla
 			// lists.
 			XmlaMethod.Construct(headerNamespace);
 
-            XElement soapResult = CreateEnvelope();
-
-            return soapResult.ToString();
+            return CreateEnvelope().ToString();
         }
 
         private XElement CreateEnvelope()

@@ -307,9 +307,7 @@ namespace Infragistics.Olap.Xmla
 
 			// Matched by local name only, depth-first, first hit wins. A null return makes the
 			// Deserialize call on rowset throw, and the caller reports that as the error.
-			var element = FindElement(doc.Elements(), rowsetElementName);
-
-			return element;
+			return FindElement(doc.Elements(), rowsetElementName);
 		}
 
 		/// <summary>
