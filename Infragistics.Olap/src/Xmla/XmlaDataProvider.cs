@@ -250,16 +250,16 @@ namespace Infragistics.Olap.Xmla
         /// <param name="member">Member to use</param>
         public override void LoadMembersAsync(ICube cube, IMember member)
         {
-            var member2 = member as SqlAnalysisServices2008.Member;
-            const int treeOpChilds = 1;
-            if (member2 == null) return;
+            var xmlaMember = member as SqlAnalysisServices2008.Member;
+            const int treeOpChildren = 1;
+            if (xmlaMember == null) return;
             var restrictions = new Dictionary<string, object>
                                    {
-                                       {TreeOpStringConstant, treeOpChilds},
-                                       {MemberUniqueNameStringConstant, member2.UniqueName}
+                                       {TreeOpStringConstant, treeOpChildren},
+                                       {MemberUniqueNameStringConstant, xmlaMember.UniqueName}
                                    };
             // The member is the user state, so the returned children are attached under it.
-            LoadMembersAsyncImpl(cube, member2, restrictions);
+            LoadMembersAsyncImpl(cube, xmlaMember, restrictions);
         }
 
 	    /// <summary>
@@ -307,13 +307,13 @@ namespace Infragistics.Olap.Xmla
     				// requested member. The request's unique name seeds the chain and is the only
     				// item marked selected. For rows A then B the links are B.Child = A and
     				// A.Child = seed, B's Parent is null, and B is what gets passed to the action.
-    				foreach(var mStr in members)
+    				foreach(var uniqueName in members)
 			{
-				var m = new PrefilteredMemberInfo() {UniqueName = mStr, IsSelected = false};
-				m.Child = lastInfoItem;
-				m.Parent = null;
-				lastInfoItem.Parent = m;
-				lastInfoItem = m;
+				var infoItem = new PrefilteredMemberInfo() {UniqueName = uniqueName, IsSelected = false};
+				infoItem.Child = lastInfoItem;
+				infoItem.Parent = null;
+				lastInfoItem.Parent = infoItem;
+				lastInfoItem = infoItem;
 			}
                     action(vm, lastInfoItem);
 				};
@@ -388,7 +388,7 @@ namespace Infragistics.Olap.Xmla
 			return (element == null) ? null : (string)element;
 		}
 
-		private static DateTime DateTimeOrDeafult(XElement element, DateTime defaultDateTime)
+		private static DateTime DateTimeOrDefault(XElement element, DateTime defaultDateTime)
 		{
 			return (element == null) ? defaultDateTime : (DateTime)element;
 		}
@@ -681,11 +681,11 @@ namespace Infragistics.Olap.Xmla
 			var schema = e.UserState as SqlAnalysisServices2008.OlapSchema;
 			if (e.Error == null)
 			{						
-				var r = e.Result;
-				if (r != null)
+				var result = e.Result;
+				if (result != null)
 				{
 					// DATABASES
-					var databases = from c in r.Return.Elements(XName.Get(RowStringConstant, Namespaces.Rowset))
+					var databases = from c in result.Return.Elements(XName.Get(RowStringConstant, Namespaces.Rowset))
 									select new SqlAnalysisServices2008.Database(StringOrNull(c.Element(XName.Get(CatalogNameStringConstant, Namespaces.Rowset))),
 																				StringOrNull(c.Element(XName.Get(CatalogNameStringConstant, Namespaces.Rowset))),
 																				StringOrNull(c.Element(XName.Get(CatalogNameStringConstant, Namespaces.Rowset))),
@@ -705,11 +705,11 @@ namespace Infragistics.Olap.Xmla
 			var schema = e.UserState as SqlAnalysisServices2008.OlapSchema;
 			if (schema != null && e.Error == null)
 			{
-				var r = e.Result;
-				if (r != null)
+				var result = e.Result;
+				if (result != null)
 				{
 					// CUBES
-					var cubes = from c in r.Return.Elements(XName.Get(RowStringConstant, Namespaces.Rowset))
+					var cubes = from c in result.Return.Elements(XName.Get(RowStringConstant, Namespaces.Rowset))
 								select new SqlAnalysisServices2008.Cube(StringOrNull(c.Element(XName.Get(CubeNameStringConstant, Namespaces.Rowset))),
 																		StringOrNull(c.Element(XName.Get(CubeCaptionStringConstant, Namespaces.Rowset))),
 																		StringOrNull(c.Element(XName.Get(DescriptionStringConstant, Namespaces.Rowset))),
@@ -720,8 +720,8 @@ namespace Infragistics.Olap.Xmla
                                                                             SqlAnalysisServices2008.CubeType.Dimension :
                                                                             SqlAnalysisServices2008.CubeType.Generic),
 																		StringOrNull(c.Element(XName.Get(CatalogNameStringConstant, Namespaces.Rowset))),
-																		DateTimeOrDeafult(c.Element(XName.Get(LastDataUpdateStringConstant, Namespaces.Rowset)), DateTime.MinValue),
-																		DateTimeOrDeafult(c.Element(XName.Get(LastSchemaUpdateStringConstant, Namespaces.Rowset)), DateTime.MinValue));
+																		DateTimeOrDefault(c.Element(XName.Get(LastDataUpdateStringConstant, Namespaces.Rowset)), DateTime.MinValue),
+																		DateTimeOrDefault(c.Element(XName.Get(LastSchemaUpdateStringConstant, Namespaces.Rowset)), DateTime.MinValue));
 					// Existing cubes are cleared only on success, so a failed reload keeps the
 					// previous list.
 					ClearCubes(schema);
@@ -747,7 +747,7 @@ namespace Infragistics.Olap.Xmla
 		{
 			if (e.Error == null)
 			{
-				var r = e.Result;
+				var result = e.Result;
 				var cube = e.UserState as SqlAnalysisServices2008.Cube;
 				// A user state that is not a cube returns without raising OnLoadMeasuresCompleted.
 				if (cube == null)
@@ -756,7 +756,7 @@ namespace Infragistics.Olap.Xmla
 				}
 
 				// MEASURES
-				var measures = from c in r.Return.Elements(XName.Get(RowStringConstant, Namespaces.Rowset))
+				var measures = from c in result.Return.Elements(XName.Get(RowStringConstant, Namespaces.Rowset))
 							   select new SqlAnalysisServices2008.Measure(StringOrNull(c.Element(XName.Get(MeasureNameStringConstant, Namespaces.Rowset))),
 																		  StringOrNull(c.Element(XName.Get(MeasureUniqueNameStringConstant, Namespaces.Rowset))),
 																		  StringOrNull(c.Element(XName.Get(MeasureCaptionStringConstant, Namespaces.Rowset))),
@@ -855,14 +855,14 @@ namespace Infragistics.Olap.Xmla
 			object userState = null;
 			if (e.Error == null)
 			{
-				var r = e.Result;
+				var result = e.Result;
                 var cube = e.UserState as SqlAnalysisServices2008.Cube;
                 if (cube == null)
                 {
                     return;
                 }
 				// MEASURE GROUPS
-				var measureGroups = from c in r.Return.Elements(XName.Get(RowStringConstant, Namespaces.Rowset))
+				var measureGroups = from c in result.Return.Elements(XName.Get(RowStringConstant, Namespaces.Rowset))
 									select new Data.Base.MeasureGroup(StringOrNull(c.Element(XName.Get(MeasureGroupNameStringConstant, Namespaces.Rowset))),
 																				StringOrNull(c.Element(XName.Get(MeasureGroupCaptionStringConstant, Namespaces.Rowset))),
                                                                                 StringOrNull(c.Element(XName.Get(DescriptionStringConstant, Namespaces.Rowset))));
