@@ -908,7 +908,7 @@ namespace Infragistics.Olap.Xmla
 							  											   dimensionsCube.Dimensions[StringOrNull(c.Element(XName.Get(DimensionUniqueNameStringConstant, Namespaces.Rowset)))],
 																		   StringOrNull(c.Element(XName.Get(HierarchyDisplayFolderStringConstant, Namespaces.Rowset))),
 							  											   (HierarchyOrigin)
-																		   Enum.Parse(typeof(HierarchyOrigin), (EnumValue(c.Element(XName.Get(HierarchyOriginStringConstant, Namespaces.Rowset)), 1)), true));
+																		   Enum.Parse(typeof(HierarchyOrigin), (EnumValue(c.Element(XName.Get(HierarchyOriginStringConstant, Namespaces.Rowset)), (int)HierarchyOrigin.UserDefined)), true));
 			foreach (var hierarchy in hierarchies)
 			{
                 if (hierarchy.ParentDimension != null)
