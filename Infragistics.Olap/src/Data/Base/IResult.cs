@@ -56,7 +56,7 @@ namespace Infragistics.Olap.Data.Base
 			get
 			{
 				List<ITuple> tuples = new List<ITuple>();
-				tuples.Add((ITuple)Tuple.Empty);
+				tuples.Add(Tuple.Empty);
 				return new ResultAxis(new ReadOnlyCollection<ITuple>(tuples), new int[] { 1 });
 			}
 		}
