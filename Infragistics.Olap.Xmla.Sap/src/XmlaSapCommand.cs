@@ -226,11 +226,11 @@ namespace Infragistics.Olap.Xmla.Sap
                         // The first two dot-separated parts of the first member's unique name
                         // become the prefix of the calculated member; a unique name with fewer
                         // than two parts throws, and dots inside brackets are split too.
-                        var hierarchieName = tuple.Members[0].UniqueName.Split('.');
+                        var uniqueNameParts = tuple.Members[0].UniqueName.Split('.');
                         // Example: setIndex 0 and aggindex 1 on "[Dim].[Hier].[X]" give
                         // "[Dim].[Hier].[Set0_1]"; the two indices keep names unique across sets
                         // and tuples.
-                        string generatedName = string.Format(System.Globalization.CultureInfo.InvariantCulture, "{0}.{1}.[Set{2}_{3}]", hierarchieName[0], hierarchieName[1], setIndex, aggindex);
+                        string generatedName = string.Format(System.Globalization.CultureInfo.InvariantCulture, "{0}.{1}.[Set{2}_{3}]", uniqueNameParts[0], uniqueNameParts[1], setIndex, aggindex);
                         aggindex++;
 
                         // Several members in one slicer tuple are collapsed into one calculated
@@ -261,29 +261,29 @@ namespace Infragistics.Olap.Xmla.Sap
         /// <param name="member">Current member to convert into a statement.</param>
         private static void RenderMember(StringBuilder commandText, IMember member)
         {
-            var member1 = new StringBuilder();
-            member1.Append("{");
+            var memberText = new StringBuilder();
+            memberText.Append("{");
 
             // An expanded member with a level name is written as a DrilldownLevel of that level
             // instead of its own unique name.
             if (member.LevelName != null && member.Members.Count > 0)
             {
                 // If the member is "grown up" we need to do drilldown level.
-                member1.Append("DrilldownLevel");
-                member1.Append("(");
-                member1.Append(member.LevelName);
-                member1.Append(")");
+                memberText.Append("DrilldownLevel");
+                memberText.Append("(");
+                memberText.Append(member.LevelName);
+                memberText.Append(")");
             }
             else
             {
-                member1.Append(member.UniqueName);
+                memberText.Append(member.UniqueName);
             }
 
-            member1.Append("}");
+            memberText.Append("}");
 
-            RenderMembers(member1, member.Members);
+            RenderMembers(memberText, member.Members);
 
-            commandText.Append(member1);
+            commandText.Append(memberText);
         }
 
         /// <summary>
@@ -339,7 +339,7 @@ namespace Infragistics.Olap.Xmla.Sap
         private static void RenderSets(StringBuilder commandText, ReadOnlyCollection<IQuerySet> sets)
         {
             bool needsComma = false;
-            bool needscrossjoin = true;
+            bool needsCrossJoin = true;
             bool addEndParentheses = false;
             var resultSet = new StringBuilder();
 
@@ -347,14 +347,14 @@ namespace Infragistics.Olap.Xmla.Sap
             {
                 if (needsComma)
                 {
-                    if (needscrossjoin)
+                    if (needsCrossJoin)
                     {
                         // From the second set on the whole result is wrapped in a single
                         // CrossJoin(...); the closing parenthesis is added once after the loop,
                         // giving CrossJoin(A,B,C) for three sets.
                         resultSet.Insert(0, "(");
                         resultSet.Insert(0, "CrossJoin");
-                        needscrossjoin = false;
+                        needsCrossJoin = false;
                         addEndParentheses = true;
                     }
 
@@ -535,11 +535,11 @@ namespace Infragistics.Olap.Xmla.Sap
         /// <param name="tuple">The tuple to convert into a statement.</param>
         private static void RenderTuple(StringBuilder commandText, ITuple tuple)
         {
-            bool needscomma = false;
+            bool needsComma = false;
             commandText.Append("{");
             foreach (var member in tuple.Members)
             {
-                if (needscomma)
+                if (needsComma)
                 {
                     commandText.Append(",");
                 }
@@ -567,7 +567,7 @@ namespace Infragistics.Olap.Xmla.Sap
                     commandText.Append(member.UniqueName);
                 }
 
-                needscomma = true;
+                needsComma = true;
             }
 
             commandText.Append("}");
@@ -580,15 +580,15 @@ namespace Infragistics.Olap.Xmla.Sap
         /// <param name="member">Current member to convert into a statement.</param>
         private static void RenderNextLevelMembers(StringBuilder commandText, IMember member)
         {
-            foreach (var member1 in member.Members)
+            foreach (var child in member.Members)
             {
                 // Only descendants that themselves have children are listed, because they are the
                 // ones to drill into; leaves appear through the drilldown of their parent.
-                if (member1.Members.Count > 0)
+                if (child.Members.Count > 0)
                 {
                     commandText.Append(",");
-                    commandText.Append(member1.UniqueName);
-                    RenderNextLevelMembers(commandText, member1);
+                    commandText.Append(child.UniqueName);
+                    RenderNextLevelMembers(commandText, child);
                 }
             }
         }
