@@ -70,7 +70,7 @@ namespace Infragistics.Olap.Xmla.Sap
                 if (query.ColumnAxis.Sets != null)
                 {
                     // If columns set is a measureset, remove the "NON EMPTY " phrase.
-                    var measureSet = query.ColumnAxis.Sets.OfType<IMeasureSet>().Select(querySet => querySet).FirstOrDefault();
+                    var measureSet = query.ColumnAxis.Sets.OfType<IMeasureSet>().FirstOrDefault();
                     if (measureSet != null)
                     {
                         // NON EMPTY was appended just above, so trimming exactly its length from
@@ -100,7 +100,7 @@ namespace Infragistics.Olap.Xmla.Sap
                 if (query.RowAxis.Sets != null)
                 {
                     // If rows set is a measureset, remove the "NON EMPTY " phrase.
-                    var measureSet = query.RowAxis.Sets.OfType<IMeasureSet>().Select(querySet => querySet).FirstOrDefault();
+                    var measureSet = query.RowAxis.Sets.OfType<IMeasureSet>().FirstOrDefault();
                     if (measureSet != null)
                     {
                         // Same trim as for columns; it runs before RenderSets so the removed text
@@ -428,10 +428,7 @@ namespace Infragistics.Olap.Xmla.Sap
         /// <param name="measure">The Measure to convert into a statement.</param>
         private static void RenderMeasure(StringBuilder commandText, IMeasure measure)
         {
-            var hlpCommandText = new StringBuilder();
-            hlpCommandText.Append(measure.UniqueName);
-
-            commandText.Append(hlpCommandText);
+            commandText.Append(measure.UniqueName);
         }
         
         /// <summary>
