@@ -713,7 +713,7 @@ namespace Infragistics.Olap.Xmla
 								select new SqlAnalysisServices2008.Cube(StringOrNull(c.Element(XName.Get(CubeNameStringConstant, Namespaces.Rowset))),
 																		StringOrNull(c.Element(XName.Get(CubeCaptionStringConstant, Namespaces.Rowset))),
 																		StringOrNull(c.Element(XName.Get(DescriptionStringConstant, Namespaces.Rowset))),
-																		(SqlAnalysisServices2008.CubeType)(
+																		(
 																		(StringOrNull(c.Element(XName.Get(CubeTypeStringConstant, Namespaces.Rowset)))) == CubeStringConstant ? 
                                                                         SqlAnalysisServices2008.CubeType.Cube :
                                                                             (string)c.Element(XName.Get(CubeTypeStringConstant, Namespaces.Rowset)) == DimensionStringConstant ?
