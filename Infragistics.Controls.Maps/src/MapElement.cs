@@ -1155,22 +1155,22 @@ namespace Infragistics.Controls.Maps
                 // A local ShadowFill gives a stroke at half its opacity, so 0.8 becomes 0.4,
                 // applied to the brush returned by BrushUtil.Duplicate. Otherwise the layer's
                 // ShadowStroke is used, or null without a layer.
-                var localVal = ReadLocalValue(ShadowFillProperty);
+                var localFill = ReadLocalValue(ShadowFillProperty);
                 
-                Brush local = null;
+                Brush shadowStroke = null;
 
-                if ( localVal != null && localVal != DependencyProperty.UnsetValue)
+                if ( localFill != null && localFill != DependencyProperty.UnsetValue)
                 {
-                    local = BrushUtil.Duplicate(localVal as Brush);
+                    shadowStroke = BrushUtil.Duplicate(localFill as Brush);
 
-                    local.Opacity = local.Opacity * 0.5;
+                    shadowStroke.Opacity = shadowStroke.Opacity * 0.5;
                 }
                 else
                 {
-                    local = this.Layer != null ? this.Layer.ShadowStroke : null;
+                    shadowStroke = this.Layer != null ? this.Layer.ShadowStroke : null;
                 }
 
-                return local;
+                return shadowStroke;
             }
         }
         #endregion //ActualShadowStroke
@@ -1284,10 +1284,10 @@ namespace Infragistics.Controls.Maps
 							return this.Layer.Fill;
 
 						case MapFillMode.RandomInterpolate:
-							return this.Layer.GetRandomInterpolateBrush(this.number);
+							return this.Layer.GetRandomInterpolateBrush(this.randomNumber);
 
 						case MapFillMode.RandomSelect:
-							return this.Layer.GetRandomSelectBrush(this.number);
+							return this.Layer.GetRandomSelectBrush(this.randomNumber);
 
 						case MapFillMode.Choropleth:
 							return this.Layer.GetScaledBrush(this.Value);
@@ -2407,24 +2407,24 @@ namespace Infragistics.Controls.Maps
         {
             if (this.Visual != null && this.Visual.Shape != null)
             {
-                var v1 = System.Windows.Controls.ToolTipService.GetToolTip(this.Visual.Shape);
+                var oldToolTip = System.Windows.Controls.ToolTipService.GetToolTip(this.Visual.Shape);
 
-                var v2 = this.ActualToolTip;
+                var newToolTip = this.ActualToolTip;
 
                 // String tooltips go through StringFormatUtil with ElementPropertyValue, so they
                 // can refer to element and custom properties by name.
-                if (v2 is string)
+                if (newToolTip is string)
                 {
-                    v2 = StringFormatUtil.Format(v2 as string, this, (obj, propertyName) => this.ElementPropertyValue(obj, propertyName));
+                    newToolTip = StringFormatUtil.Format(newToolTip as string, this, (obj, propertyName) => this.ElementPropertyValue(obj, propertyName));
                 }
 
                 // The old tooltip is hidden and its DataContext cleared before the new one is set,
                 // so a replaced tooltip does not stay open or keep pointing at this element.
-                if (v1 != v2)
+                if (oldToolTip != newToolTip)
                 {
-                    if (v1 is FrameworkElement)
+                    if (oldToolTip is FrameworkElement)
                     {
-                        var element = v1 as FrameworkElement;
+                        var element = oldToolTip as FrameworkElement;
 
                         if (element.Parent is System.Windows.Controls.ToolTip)
                         {
@@ -2432,33 +2432,33 @@ namespace Infragistics.Controls.Maps
                         }
                     }
 
-                    if (v1 is System.Windows.Controls.ToolTip)
+                    if (oldToolTip is System.Windows.Controls.ToolTip)
                     {
-                        (v1 as System.Windows.Controls.ToolTip).Visibility = System.Windows.Visibility.Collapsed;
+                        (oldToolTip as System.Windows.Controls.ToolTip).Visibility = System.Windows.Visibility.Collapsed;
                     }
 
-                    if (v1 is ContentControl)
+                    if (oldToolTip is ContentControl)
                     {
-                        (v1 as ContentControl).DataContext = null;
+                        (oldToolTip as ContentControl).DataContext = null;
                     }
 
-                    if (v2 is System.Windows.Controls.ToolTip)
+                    if (newToolTip is System.Windows.Controls.ToolTip)
                     {
-                        (v2 as System.Windows.Controls.ToolTip).Visibility = System.Windows.Visibility.Visible;
+                        (newToolTip as System.Windows.Controls.ToolTip).Visibility = System.Windows.Visibility.Visible;
                     }
 
-                    if (v2 is FrameworkElement)
+                    if (newToolTip is FrameworkElement)
                     {
-                        var element = v2 as FrameworkElement;
+                        var element = newToolTip as FrameworkElement;
 
                         if (element.Parent is System.Windows.Controls.ToolTip)
                         {
                             (element.Parent as System.Windows.Controls.ToolTip).Visibility = System.Windows.Visibility.Visible;
                         }
 
-                        System.Windows.Controls.ToolTipService.SetToolTip(this.Visual.Shape, v2);
+                        System.Windows.Controls.ToolTipService.SetToolTip(this.Visual.Shape, newToolTip);
                     }
-                    else if (v2 is DataTemplate)
+                    else if (newToolTip is DataTemplate)
                     {
                         // A ContentControl already on the shape is kept, and takes this element as
                         // its DataContext again, since the step above cleared it. A new one is
@@ -2468,7 +2468,7 @@ namespace Infragistics.Controls.Maps
                         if (contentControl == null)
                         {
                             contentControl = new ContentControl();
-                            contentControl.Content = (v2 as DataTemplate).LoadContent();
+                            contentControl.Content = (newToolTip as DataTemplate).LoadContent();
                         }
 
                         contentControl.DataContext = this;
@@ -2477,7 +2477,7 @@ namespace Infragistics.Controls.Maps
                     }
                     else
                     {
-                        System.Windows.Controls.ToolTipService.SetToolTip(this.Visual.Shape, v2);
+                        System.Windows.Controls.ToolTipService.SetToolTip(this.Visual.Shape, newToolTip);
                     }
 
                 }
@@ -2490,15 +2490,15 @@ namespace Infragistics.Controls.Maps
         {
             if (this.Visual != null && this.Visual.TextBlocks != null)
             {
-                var str = StringFormatUtil.Format(this.ActualCaption, this, (obj, propertyName) => this.ElementPropertyValue(obj, propertyName));
+                var caption = StringFormatUtil.Format(this.ActualCaption, this, (obj, propertyName) => this.ElementPropertyValue(obj, propertyName));
 
                 foreach (var block in this.Visual.TextBlocks)
                 {
-                    block.Element.Text = str;
+                    block.Element.Text = caption;
 
                     if (block.ShadowElement != null)
                     {
-                        block.ShadowElement.Text = str;
+                        block.ShadowElement.Text = caption;
                     }
                 }
             }
@@ -2623,7 +2623,7 @@ namespace Infragistics.Controls.Maps
         /// and never changed afterwards. RandomInterpolate and RandomSelect therefore pass the same
         /// number to the layer on every render.
         /// </summary>
-        private float number = (float)random.NextDouble();
+        private float randomNumber = (float)random.NextDouble();
         /// <summary>
         /// NaN in either coordinate means no origin was set; ActualSymbolOrigin then falls back to
         /// the centre of WorldRect.
