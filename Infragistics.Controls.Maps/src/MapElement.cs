@@ -2514,7 +2514,7 @@ namespace Infragistics.Controls.Maps
             // Culled elements and elements without visuals take no part in label placement.
             if (this.Visual != null && this.CullFlag != MapCullFlag.Culled)
             {
-                if (this.Visual.ValueViewer != null && this.Visual.ValueViewer != null)
+                if (this.Visual.ValueViewer != null)
                 {
                     placer.Place(this.Visual.ValueViewer);
                 }
