@@ -542,7 +542,7 @@ namespace Infragistics.Controls.Maps
         /// Identifies the <see cref="Value"/> dependency property
         /// </summary>
         public static readonly DependencyProperty ValueProperty = DependencyProperty.Register("Value", typeof(double), typeof(MapElement), new PropertyMetadata(
-        (object)Double.NaN, 
+        Double.NaN, 
         delegate(DependencyObject sender, DependencyPropertyChangedEventArgs e)
         {
             var element = sender as MapElement;
@@ -579,7 +579,7 @@ namespace Infragistics.Controls.Maps
         /// Identifies the <see cref="ScaledValue"/> dependency property
         /// </summary>
         public static readonly DependencyProperty ScaledValueProperty = DependencyProperty.Register("ScaledValue", typeof(double), typeof(MapElement), new PropertyMetadata( 
-		(object)Double.NaN,
+		Double.NaN,
         delegate(DependencyObject sender, DependencyPropertyChangedEventArgs e)
         {
             var element = sender as MapElement;
@@ -697,7 +697,7 @@ namespace Infragistics.Controls.Maps
         /// <summary>
         /// Identifies the <see cref="IsSensitive"/> dependency property
         /// </summary>
-        public static readonly DependencyProperty IsSensitiveProperty = DependencyProperty.Register("IsSensitive", typeof(bool), typeof(MapElement), new PropertyMetadata((object)true,
+        public static readonly DependencyProperty IsSensitiveProperty = DependencyProperty.Register("IsSensitive", typeof(bool), typeof(MapElement), new PropertyMetadata(true,
         delegate(DependencyObject sender, DependencyPropertyChangedEventArgs e)
         {
             var element = sender as MapElement;
@@ -740,7 +740,7 @@ namespace Infragistics.Controls.Maps
         /// <summary>
         /// Identifies the <see cref="IsSelectable"/> dependency property
         /// </summary>
-        public static readonly DependencyProperty IsSelectableProperty = DependencyProperty.Register("IsSelectable", typeof(bool), typeof(MapElement), new PropertyMetadata((object)true,
+        public static readonly DependencyProperty IsSelectableProperty = DependencyProperty.Register("IsSelectable", typeof(bool), typeof(MapElement), new PropertyMetadata(true,
         delegate(DependencyObject sender, DependencyPropertyChangedEventArgs e)
         {
             var element = sender as MapElement;
@@ -782,7 +782,7 @@ namespace Infragistics.Controls.Maps
         /// <summary>
         /// Identifies the <see cref="IsClickable"/> dependency property
         /// </summary>
-        public static readonly DependencyProperty IsClickableProperty = DependencyProperty.Register("IsClickable", typeof(bool), typeof(MapElement), new PropertyMetadata((object)true,
+        public static readonly DependencyProperty IsClickableProperty = DependencyProperty.Register("IsClickable", typeof(bool), typeof(MapElement), new PropertyMetadata(true,
         delegate(DependencyObject sender, DependencyPropertyChangedEventArgs e)
         {
             var element = sender as MapElement;
