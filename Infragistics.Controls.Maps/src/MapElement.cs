@@ -270,11 +270,9 @@ namespace Infragistics.Controls.Maps
         {
             get
             {
-                Point pt = this.SymbolOrigin;
-
                 // Both coordinates must be numbers; with only one of them set, the centre of
                 // WorldRect is used instead.
-                if ( !double.IsNaN( pt.X ) && !double.IsNaN( this.SymbolOrigin.Y ) )
+                if ( !double.IsNaN( this.SymbolOrigin.X ) && !double.IsNaN( this.SymbolOrigin.Y ) )
                 {
                     return this.SymbolOrigin;
                 }

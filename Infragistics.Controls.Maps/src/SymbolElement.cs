@@ -49,8 +49,7 @@ namespace Infragistics.Controls.Maps
 		{
 			get
 			{
-				Point point = this.SymbolOrigin;
-				return new Rect(point.X, this.SymbolOrigin.Y, 0, 0);
+				return new Rect(this.SymbolOrigin.X, this.SymbolOrigin.Y, 0, 0);
 			}
 			set
 			{
