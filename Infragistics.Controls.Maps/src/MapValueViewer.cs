@@ -48,18 +48,18 @@ namespace Infragistics.Controls.Maps
 
 		public Rect GetSmartBounds(SmartPosition position)
 		{
-			var vt1 = this.Content as System.Windows.FrameworkElement;
+			var content = this.Content as System.Windows.FrameworkElement;
 
 			// Content size is divided by the layer's viewport scale, so the label bounds are in
 			// map units and the label keeps a constant on-screen size. At scale 2, a 40-pixel-wide
 			// label spans 20 units.
-			var s = 1.0 / element.Layer.ViewportScale;
+			var scale = 1.0 / element.Layer.ViewportScale;
 
-			var w = Convert.ToDouble(vt1.DesiredSize.Width) * s;
-			var h = Convert.ToDouble(vt1.DesiredSize.Height) * s;
+			var w = Convert.ToDouble(content.DesiredSize.Width) * scale;
+			var h = Convert.ToDouble(content.DesiredSize.Height) * scale;
 
-			var d = GetOffset(position, w, h);
-			var r = new Rect(Origin.X + d.X, Origin.Y + d.Y, w, h);
+			var offset = GetOffset(position, w, h);
+			var r = new Rect(Origin.X + offset.X, Origin.Y + offset.Y, w, h);
 
 			return r;
 		}
@@ -79,17 +79,17 @@ namespace Infragistics.Controls.Maps
 				// Origin and the current desired size, so Origin must be set before this.
 				smartPosition = value;
 
-				var vt1 = this.Content as System.Windows.FrameworkElement;
+				var content = this.Content as System.Windows.FrameworkElement;
 
-				var s = 1.0 / element.Layer.ViewportScale;
+				var scale = 1.0 / element.Layer.ViewportScale;
 
-				var w = Convert.ToDouble(vt1.DesiredSize.Width) * s;
-				var h = Convert.ToDouble(vt1.DesiredSize.Height) * s;
+				var w = Convert.ToDouble(content.DesiredSize.Width) * scale;
+				var h = Convert.ToDouble(content.DesiredSize.Height) * scale;
 
-				var d = GetOffset(smartPosition, w, h);
+				var offset = GetOffset(smartPosition, w, h);
 
-				Canvas.SetLeft(this, Origin.X + d.X);
-				Canvas.SetTop(this, Origin.Y + d.Y);
+				Canvas.SetLeft(this, Origin.X + offset.X);
+				Canvas.SetTop(this, Origin.Y + offset.Y);
 			}
 		}
 
