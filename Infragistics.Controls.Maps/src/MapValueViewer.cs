@@ -55,13 +55,11 @@ namespace Infragistics.Controls.Maps
 			// label spans 20 units.
 			var scale = 1.0 / element.Layer.ViewportScale;
 
-			var w = Convert.ToDouble(content.DesiredSize.Width) * scale;
-			var h = Convert.ToDouble(content.DesiredSize.Height) * scale;
+			var w = content.DesiredSize.Width * scale;
+			var h = content.DesiredSize.Height * scale;
 
 			var offset = GetOffset(position, w, h);
-			var r = new Rect(Origin.X + offset.X, Origin.Y + offset.Y, w, h);
-
-			return r;
+			return new Rect(Origin.X + offset.X, Origin.Y + offset.Y, w, h);
 		}
 
 		/// <summary>
@@ -83,8 +81,8 @@ namespace Infragistics.Controls.Maps
 
 				var scale = 1.0 / element.Layer.ViewportScale;
 
-				var w = Convert.ToDouble(content.DesiredSize.Width) * scale;
-				var h = Convert.ToDouble(content.DesiredSize.Height) * scale;
+				var w = content.DesiredSize.Width * scale;
+				var h = content.DesiredSize.Height * scale;
 
 				var offset = GetOffset(smartPosition, w, h);
 
