@@ -91,7 +91,7 @@ namespace Infragistics.Controls.Maps
 		/// <summary>
 		/// The least area (20 by 20 pixels) a region figure needs for a label.
 		/// </summary>
-		internal double k1
+		internal double MinimumLabelArea
 		{
 			get { return 400.0 * this.Resolution; }
 		}

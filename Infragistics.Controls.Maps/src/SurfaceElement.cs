@@ -107,9 +107,9 @@ namespace Infragistics.Controls.Maps
 				// enough to contain a block deep inside its containing shape in the tree.
 				pointsSet.Add(points);
 
-				// Only figures larger than k1 get a label anchor; smaller ones still get an entry
-				// so the indexes stay aligned.
-				if (figureArea > layer.k1)
+				// Only figures larger than MinimumLabelArea get a label anchor; smaller ones still
+				// get an entry so the indexes stay aligned.
+				if (figureArea > layer.MinimumLabelArea)
 				{
 					Point? origin = PolygonUtil.GetPolygonCentroid(mp);
 					textBlockDataSet.Add(new TextBlockData(origin.HasValue, origin.GetValueOrDefault()));
