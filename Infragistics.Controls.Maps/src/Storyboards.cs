@@ -7,8 +7,8 @@ namespace Infragistics.Controls.Maps
 	#region MapStoryboard
 
 	/// <summary>
-	/// Timer-driven animation with progress P in [0,1] stepped by D every 30 ms; D of 0.2 reaches
-	/// either end in 5 ticks, about 150 ms. The sign of D sets the direction.
+	/// Timer-driven animation with Progress in [0,1] stepped by Step every 30 ms; a Step of 0.2
+	/// reaches either end in 5 ticks, about 150 ms. The sign of Step sets the direction.
 	/// </summary>
 	internal abstract class MapStoryboard
 	{
@@ -22,8 +22,8 @@ namespace Infragistics.Controls.Maps
 
 		protected MapStoryboard(MapElement element)
 		{
-			this.P = 0.0;
-			this.D = 0.2;
+			this.Progress = 0.0;
+			this.Step = 0.2;
 			this.Element = element;
 			this.Timer = new DispatcherTimer();
 			this.Timer.Interval = System.TimeSpan.FromMilliseconds(30);
@@ -51,10 +51,10 @@ namespace Infragistics.Controls.Maps
 		/// </summary>
 		public void Begin()
 		{
-			this.D = 0.2;
+			this.Step = 0.2;
 			if (!this.Timer.IsEnabled)
 			{
-				if (this.P == 0.0)
+				if (this.Progress == 0.0)
 					this.Store();
 				this.Timer.Start();
 			}
@@ -62,11 +62,11 @@ namespace Infragistics.Controls.Maps
 
 		public void Forward()
 		{
-			if (this.D < 0.0)
-				this.D = -this.D;
+			if (this.Step < 0.0)
+				this.Step = -this.Step;
 			if (!this.Timer.IsEnabled)
 			{
-				if (this.P == 0.0)
+				if (this.Progress == 0.0)
 					this.Store();
 				this.Timer.Start();
 			}
@@ -78,8 +78,8 @@ namespace Infragistics.Controls.Maps
 		/// </summary>
 		public void Reverse()
 		{
-			if (this.D > 0.0)
-				this.D = -this.D;
+			if (this.Step > 0.0)
+				this.Step = -this.Step;
 			if (!this.Timer.IsEnabled)
 				this.Timer.Start();
 		}
@@ -134,21 +134,21 @@ namespace Infragistics.Controls.Maps
 		void Timer_Tick(object sender, System.EventArgs e)
 		{
 			// Clamping makes the exact comparisons with 1.0 and 0.0 below reliable.
-			this.P = MathUtil.Clamp(this.P + this.D, 0.0, 1.0);
+			this.Progress = MathUtil.Clamp(this.Progress + this.Step, 0.0, 1.0);
 
 			// Perform a realtime frame evaluation with the new progress value
-			this.Frame(this.P);
+			this.Frame(this.Progress);
 
 			// At full progress the animated state is held; only a return to 0 restores the stored
 			// values.
-			if (this.P == 1.0)
+			if (this.Progress == 1.0)
 			{
 				this.Timer.Stop();
 				this.OnEnd(new MapStoryboardEndEventArgs());
 				return;
 			}
 
-			if (this.P == 0.0)
+			if (this.Progress == 0.0)
 			{
 				this.Timer.Stop();
 				this.Restore();
@@ -161,8 +161,8 @@ namespace Infragistics.Controls.Maps
 		#region Properties (Private)
 
 		private DispatcherTimer Timer { get; set; }
-		private double P { get; set; }
-		private double D { get; set; }
+		private double Progress { get; set; }
+		private double Step { get; set; }
 
 		#endregion // Properties (Private)
 	}
