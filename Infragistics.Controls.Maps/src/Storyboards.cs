@@ -14,7 +14,7 @@ namespace Infragistics.Controls.Maps
 	{
 		#region Private Member Variables
 
-		MapStoryboardEndEventHandler ev;
+		MapStoryboardEndEventHandler storyboardEnd;
 
 		#endregion // Private Member Variables
 
@@ -99,32 +99,32 @@ namespace Infragistics.Controls.Maps
 		{
 			add
 			{
-				MapStoryboardEndEventHandler handler1 = this.ev;
-				MapStoryboardEndEventHandler handler2;
+				MapStoryboardEndEventHandler eventHandler = this.storyboardEnd;
+				MapStoryboardEndEventHandler eventHandlers;
 				do
 				{
-					handler2 = handler1;
-					MapStoryboardEndEventHandler handler3 = (MapStoryboardEndEventHandler)System.Delegate.Combine(handler2, value);
-					handler1 = System.Threading.Interlocked.CompareExchange<MapStoryboardEndEventHandler>(ref this.ev, handler3, handler2);
-				} while (handler1 != handler2);
+					eventHandlers = eventHandler;
+					MapStoryboardEndEventHandler eventHandlerNew = (MapStoryboardEndEventHandler)System.Delegate.Combine(eventHandlers, value);
+					eventHandler = System.Threading.Interlocked.CompareExchange<MapStoryboardEndEventHandler>(ref this.storyboardEnd, eventHandlerNew, eventHandlers);
+				} while (eventHandler != eventHandlers);
 			}
 			remove
 			{
-				MapStoryboardEndEventHandler handler1 = this.ev;
-				MapStoryboardEndEventHandler handler2;
+				MapStoryboardEndEventHandler eventHandler = this.storyboardEnd;
+				MapStoryboardEndEventHandler eventHandlers;
 				do
 				{
-					handler2 = handler1;
-					MapStoryboardEndEventHandler handler3 = (MapStoryboardEndEventHandler)System.Delegate.Remove(handler2, value);
-					handler1 = System.Threading.Interlocked.CompareExchange<MapStoryboardEndEventHandler>(ref this.ev, handler3, handler2);
-				} while (handler1 != handler2);
+					eventHandlers = eventHandler;
+					MapStoryboardEndEventHandler eventHandlerNew = (MapStoryboardEndEventHandler)System.Delegate.Remove(eventHandlers, value);
+					eventHandler = System.Threading.Interlocked.CompareExchange<MapStoryboardEndEventHandler>(ref this.storyboardEnd, eventHandlerNew, eventHandlers);
+				} while (eventHandler != eventHandlers);
 			}
 		}
 
-		protected void OnEnd(MapStoryboardEndEventArgs ea)
+		protected void OnEnd(MapStoryboardEndEventArgs e)
 		{
-			if (this.ev != null)
-				this.ev(this, ea);
+			if (this.storyboardEnd != null)
+				this.storyboardEnd(this, e);
 		}
 
 		#endregion // Methods (Public)
