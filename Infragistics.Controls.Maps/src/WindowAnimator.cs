@@ -29,38 +29,38 @@ namespace Infragistics.Controls.Maps
 		{
 			MapViewport v = Viewport;
 			
-			var mat = new System.Windows.Media.Matrix();
+			var matrix = new System.Windows.Media.Matrix();
 
-			var sc = ScaleMin + p * (ScaleMax - ScaleMin);
+			var scale = ScaleMin + p * (ScaleMax - ScaleMin);
 			var c0 = CenterMax;
 			var c1 = Viewport.Map.ViewportMatrix(CenterMin, ScaleMin).Transform(CenterMax);
 			var c2 = RectUtil.GetCenter(Viewport.Map.ViewportRect);
 			
 			var c3 = new Point(c1.X + p * (c2.X - c1.X), c1.Y + p * (c2.Y - c1.Y));
 
-			double sv = Viewport.Map.ViewportScale * sc;
+			double viewportScale = Viewport.Map.ViewportScale * scale;
 
-			mat.M11 = sv; mat.M12 = 0;
-			mat.M21 = 0; mat.M22 = sv;
+			matrix.M11 = viewportScale; matrix.M12 = 0;
+			matrix.M21 = 0; matrix.M22 = viewportScale;
 
-			mat.OffsetX = -c0.X * sv + c3.X;
-			mat.OffsetY = -c0.Y * sv + c3.Y;
+			matrix.OffsetX = -c0.X * viewportScale + c3.X;
+			matrix.OffsetY = -c0.Y * viewportScale + c3.Y;
 
 			// The visible window rectangle is found by inverting the render matrix; it drives the
 			// clip, the tile image and CenterCurrent and ScaleCurrent.
-			var rc = MatrixUtil.Transform(MatrixUtil.GetInverse(mat), Viewport.Rect);
+			var windowRect = MatrixUtil.Transform(MatrixUtil.GetInverse(matrix), Viewport.Rect);
 
-			CenterCurrent = RectUtil.GetCenter(rc);
-			ScaleCurrent = Viewport.Map.GetWindowScale(rc);
+			CenterCurrent = RectUtil.GetCenter(windowRect);
+			ScaleCurrent = Viewport.Map.GetWindowScale(windowRect);
 			
-			v.RootCanvas.Clip = new System.Windows.Media.RectangleGeometry() { Rect = rc };
-			v.RootCanvas.RenderTransform = new System.Windows.Media.MatrixTransform() { Matrix = mat };
+			v.RootCanvas.Clip = new System.Windows.Media.RectangleGeometry() { Rect = windowRect };
+			v.RootCanvas.RenderTransform = new System.Windows.Media.MatrixTransform() { Matrix = matrix };
 			
 			if (Viewport.MultiScaleImage != null)
 			{
 				if (Viewport.Map.MapTileSource != null)
 				{
-					Viewport.UpdateMultiScaleImageViewport(rc);
+					Viewport.UpdateMultiScaleImageViewport(windowRect);
 				}
 			}
 		}
@@ -154,8 +154,8 @@ namespace Infragistics.Controls.Maps
 				return;
 			}
 						
-			var step = DateTime.Now - StartTime;
-			var time = step.Ticks / TimeSpan.TicksPerMillisecond;
+			var elapsed = DateTime.Now - StartTime;
+			var time = elapsed.Ticks / TimeSpan.TicksPerMillisecond;
 			var duration = map.WindowAnimationDuration.TotalMilliseconds;
 
 			// Durations of 1 ms or less jump straight to the end.
