@@ -27,8 +27,6 @@ namespace Infragistics.Controls.Maps
 		/// </summary>
 		void UpdateTransform(double p)
 		{
-			MapViewport v = Viewport;
-			
 			var matrix = new System.Windows.Media.Matrix();
 
 			var scale = ScaleMin + p * (ScaleMax - ScaleMin);
@@ -53,8 +51,8 @@ namespace Infragistics.Controls.Maps
 			CenterCurrent = RectUtil.GetCenter(windowRect);
 			ScaleCurrent = Viewport.Map.GetWindowScale(windowRect);
 			
-			v.RootCanvas.Clip = new System.Windows.Media.RectangleGeometry() { Rect = windowRect };
-			v.RootCanvas.RenderTransform = new System.Windows.Media.MatrixTransform() { Matrix = matrix };
+			Viewport.RootCanvas.Clip = new System.Windows.Media.RectangleGeometry() { Rect = windowRect };
+			Viewport.RootCanvas.RenderTransform = new System.Windows.Media.MatrixTransform() { Matrix = matrix };
 			
 			if (Viewport.MultiScaleImage != null)
 			{
