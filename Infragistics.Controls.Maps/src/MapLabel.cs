@@ -38,11 +38,11 @@ namespace Infragistics.Controls.Maps
 				// Measured with FormattedText, so the result is the text's natural size regardless
 				// of layout; TextBlock and its inner TextBlock must be set.
 				TextBlock tb = this.TextBlock.TextBlock;
-				FormattedText fe = new FormattedText(tb.Text, Infragistics.CultureInfoHelper.CultureToUse, tb.FlowDirection, new Typeface(tb.FontFamily.Source),
+				FormattedText formattedText = new FormattedText(tb.Text, Infragistics.CultureInfoHelper.CultureToUse, tb.FlowDirection, new Typeface(tb.FontFamily.Source),
 				  tb.FontSize, tb.Foreground);
 
 
-				Size s = new Size(fe.Width, fe.Height);
+				Size s = new Size(formattedText.Width, formattedText.Height);
 
 				return s;
 
