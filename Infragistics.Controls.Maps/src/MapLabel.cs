@@ -42,9 +42,7 @@ namespace Infragistics.Controls.Maps
 				  tb.FontSize, tb.Foreground);
 
 
-				Size s = new Size(formattedText.Width, formattedText.Height);
-
-				return s;
+				return new Size(formattedText.Width, formattedText.Height);
 
 			} // End get
 		}
