@@ -118,8 +118,8 @@ namespace Infragistics.Controls.Maps {
           foreach (string polylineString in polylineStrings) {
             // Blank pieces, such as the one after the trailing "; ", hold no polyline.
             if (polylineString.Trim().Length == 0) continue;
-            MapPolyline pp = (MapPolyline)TypeUtil.ChangeType(typeof(MapPolyline), polylineString);
-            polylines.Add(pp);
+            MapPolyline polyline = (MapPolyline)TypeUtil.ChangeType(typeof(MapPolyline), polylineString);
+            polylines.Add(polyline);
           }
           return polylines;
         }
