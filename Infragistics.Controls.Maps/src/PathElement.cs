@@ -23,7 +23,7 @@ namespace Infragistics.Controls.Maps {
     }
 
     internal override void RenderOverride() {
-      List<PointCollection> geometry = new List<PointCollection>();
+      List<PointCollection> pieces = new List<PointCollection>();
 
       // Polylines must be set before rendering; each one is culled, clipped, filtered and
       // flattened separately.
@@ -56,21 +56,21 @@ namespace Infragistics.Controls.Maps {
           // Dividing by ViewportScale makes the world-space tolerance shrink as the scale grows.
           // At a scale of 4 it is a quarter of FLATTENING_RESOLUTION.
           PointCollectionUtil.FlattenTo(polyline, pointCollection, FLATTENING_RESOLUTION / Layer.ViewportScale);
-          geometry.Add(pointCollection);
+          pieces.Add(pointCollection);
         }
       }
       // If nothing survives culling and filtering, Visual is left untouched.
-      if (geometry.Count == 0) return;
+      if (pieces.Count == 0) return;
 
       Visual = new MapElementVisual();
       // A single piece uses a plain Polyline. Several pieces share one Path, so they render as one
       // shape.
-      if (geometry.Count == 1) {
-        Visual.Shape = new Polyline { Points = geometry[0] };
+      if (pieces.Count == 1) {
+        Visual.Shape = new Polyline { Points = pieces[0] };
       }
       else {
         PathGeometry pg = new PathGeometry();
-        foreach (PointCollection pointCollection in geometry) {
+        foreach (PointCollection pointCollection in pieces) {
           PolyLineSegment pls = new PolyLineSegment { Points = pointCollection };
           PathFigure pf = new PathFigure();
           // Open, unfilled figures keep disconnected pieces from being joined or filled.
