@@ -507,9 +507,7 @@ namespace Infragistics.Controls.Maps
 						// and coming back stops it. Neither of these moves updates the rectangle.
 						if (!DispatcherTimer.IsEnabled)
 						{
-							Rect viewportRect = map.ViewportRect;
-
-							if (!viewportRect.Contains(mouse))
+							if (!map.ViewportRect.Contains(mouse))
 							{
 								DispatcherTimer.Start();
 
@@ -635,9 +633,7 @@ namespace Infragistics.Controls.Maps
 
 						if (!DispatcherTimer.IsEnabled)
 						{
-							Rect viewportRect = map.ViewportRect;
-
-							if (!viewportRect.Contains(mouse))
+							if (!map.ViewportRect.Contains(mouse))
 							{
 								DispatcherTimer.Start();
 
