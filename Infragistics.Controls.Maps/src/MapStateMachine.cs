@@ -117,24 +117,24 @@ namespace Infragistics.Controls.Maps
 		{
 			if (Map.IsPannable)
 			{
-				var wc = Map.WindowCenter;
+				var center = Map.WindowCenter;
 				// The mouse point is mapped back from viewport pixels into window coordinates so
 				// it can be compared with the window centre.
-				var imat = MatrixUtil.GetInverse(Map.ViewportMatrix(wc, Map.WindowScale));
-				mouse = imat.Transform(mouse);
+				var inverse = MatrixUtil.GetInverse(Map.ViewportMatrix(center, Map.WindowScale));
+				mouse = inverse.Transform(mouse);
 
-				var v = new Point(mouse.X - wc.X, mouse.Y - wc.Y);                
+				var offset = new Point(mouse.X - center.X, mouse.Y - center.Y);                
 
 				// The step is one tenth of the window width along the direction from centre to
 				// mouse, whatever the distance. For a window 100 wide and the mouse 50 away, d is
 				// 100 / 500 = 0.2, so the centre moves 10 units. With the mouse exactly on the
 				// centre the length is zero and d becomes infinite.
-				var d = Map.WindowRect.Width / (10 * MathUtil.Hypot(v.X, v.Y));
+				var d = Map.WindowRect.Width / (10 * MathUtil.Hypot(offset.X, offset.Y));
 
-				wc.X += v.X * d;
-				wc.Y += v.Y * d;
+				center.X += offset.X * d;
+				center.Y += offset.Y * d;
 
-				Map.WindowCenter = wc;
+				Map.WindowCenter = center;
 			}
 		}
 
