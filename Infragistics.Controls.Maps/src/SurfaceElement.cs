@@ -58,11 +58,11 @@ namespace Infragistics.Controls.Maps
 			List<TextBlockData> textBlockDataSet = new List<TextBlockData>(3);
 			for (int i = 0; i < this.Polylines.Count; ++i)
 			{
-				MapPolyline mp = this.Polylines[i];
+				MapPolyline polyline = this.Polylines[i];
 
 				// Performance
 				// If the figure is too small, don't even bother generating the points.
-				Rect bounds = PointCollectionUtil.GetBounds(mp);
+				Rect bounds = PointCollectionUtil.GetBounds(polyline);
 				// A cheap bounding-box test before clipping; the polygon area is tested again
 				// after clipping because clipping can only shrink it.
 				if (RectUtil.GetArea(bounds) < layer.Resolution)
@@ -81,14 +81,14 @@ namespace Infragistics.Controls.Maps
 						MapPolyline clippingPolyline = new MapPolyline();
 						// Clipping writes into a new polyline so the element's own Polylines are
 						// never changed by a render pass.
-						PolygonUtil.ClipPolygonTo(mp, clippingPolyline, bounds, layer.WindowRect);
-						mp = clippingPolyline;
+						PolygonUtil.ClipPolygonTo(polyline, clippingPolyline, bounds, layer.WindowRect);
+						polyline = clippingPolyline;
 					}
 				}
 
 				// Performance
 				// If the figure is too small, don't even bother generating the points.
-				double figureArea = PolygonUtil.GetPolygonArea(mp);
+				double figureArea = PolygonUtil.GetPolygonArea(polyline);
 				if (figureArea < layer.Resolution)
 					continue;
 
@@ -96,7 +96,7 @@ namespace Infragistics.Controls.Maps
 				// spacing and doubles the detail in world units.
 				double pointDistance = FLATTENING_RESOLUTION / layer.ViewportScale;
 				PointCollection points = new PointCollection();
-				PointCollectionUtil.FlattenTo(mp, points, pointDistance);
+				PointCollectionUtil.FlattenTo(polyline, points, pointDistance);
 
 				// Fewer than three points cannot form a filled polygon.
 				if (points.Count < 3) // Shouldn't happen.
@@ -111,7 +111,7 @@ namespace Infragistics.Controls.Maps
 				// get an entry so the indexes stay aligned.
 				if (figureArea > layer.MinimumLabelArea)
 				{
-					Point? origin = PolygonUtil.GetPolygonCentroid(mp);
+					Point? origin = PolygonUtil.GetPolygonCentroid(polyline);
 					textBlockDataSet.Add(new TextBlockData(origin.HasValue, origin.GetValueOrDefault()));
 					continue;
 				}
@@ -157,8 +157,8 @@ namespace Infragistics.Controls.Maps
 
 					geometry.Figures.Add(figure);
 
-					TextBlockData tbd = textBlockDataSet[i];
-					if (tbd.IsVisible)
+					TextBlockData textBlockData = textBlockDataSet[i];
+					if (textBlockData.IsVisible)
 					{
 
 						// Now determine if we should add the label to this shape.
