@@ -951,11 +951,11 @@ namespace Infragistics.Controls.Maps
 				// A local value wins even when it is Normal, so setting Normal explicitly
 				// overrides a layer's italic style. Only a Normal that was never set locally falls
 				// through to the layer.
-				var obj = this.ReadLocalValue(FontStyleProperty);
+				var local = this.ReadLocalValue(FontStyleProperty);
 
-				if (obj != DependencyProperty.UnsetValue)
+				if (local != DependencyProperty.UnsetValue)
 				{
-					return (FontStyle)obj;
+					return (FontStyle)local;
 				}
 
 				if (this.FontStyle != FontStyles.Normal)
@@ -1012,11 +1012,11 @@ namespace Infragistics.Controls.Maps
 			{
 				// Same order as ActualFontStyle: local value, then a non-Normal effective value,
 				// then the layer, then Normal.
-				var obj = this.ReadLocalValue(FontWeightProperty);
+				var local = this.ReadLocalValue(FontWeightProperty);
 
-				if (obj != DependencyProperty.UnsetValue)
+				if (local != DependencyProperty.UnsetValue)
 				{
-					return (FontWeight)obj;
+					return (FontWeight)local;
 				}
 
 				if (this.FontWeight != FontWeights.Normal)
@@ -1214,11 +1214,11 @@ namespace Infragistics.Controls.Maps
 			{
 				// A local value wins even when it is (0,0), so an explicit (0,0) switches off the
 				// layer's shadow for this element.
-				var obj = this.ReadLocalValue(ShadowOffsetProperty);
+				var local = this.ReadLocalValue(ShadowOffsetProperty);
 
-				if (obj != DependencyProperty.UnsetValue)
+				if (local != DependencyProperty.UnsetValue)
 				{
-					return (Point)obj;
+					return (Point)local;
 				}
 
 				if (this.ShadowOffset != new Point(0,0))
@@ -1439,11 +1439,11 @@ namespace Infragistics.Controls.Maps
             {
 				// Local value first, even if Flat, then a non-Flat effective value, then the
 				// layer, then Flat.
-				var obj = this.ReadLocalValue(StrokeDashCapProperty);
+				var local = this.ReadLocalValue(StrokeDashCapProperty);
 
-				if (obj != DependencyProperty.UnsetValue)
+				if (local != DependencyProperty.UnsetValue)
 				{
-					return (PenLineCap)obj;
+					return (PenLineCap)local;
 				}
 
 				if (this.StrokeDashCap != PenLineCap.Flat)
@@ -1498,11 +1498,11 @@ namespace Infragistics.Controls.Maps
             {
 				// Local value first, even if Flat, then a non-Flat effective value, then the
 				// layer, then Flat.
-				var obj = this.ReadLocalValue(StrokeStartLineCapProperty);
+				var local = this.ReadLocalValue(StrokeStartLineCapProperty);
 
-				if (obj != DependencyProperty.UnsetValue)
+				if (local != DependencyProperty.UnsetValue)
 				{
-					return (PenLineCap)obj;
+					return (PenLineCap)local;
 				}
 				
 				if (this.StrokeStartLineCap != PenLineCap.Flat)
@@ -1557,11 +1557,11 @@ namespace Infragistics.Controls.Maps
             {
 				// Local value first, even if Flat, then a non-Flat effective value, then the
 				// layer, then Flat.
-				var obj = this.ReadLocalValue(StrokeEndLineCapProperty);
+				var local = this.ReadLocalValue(StrokeEndLineCapProperty);
 
-				if (obj != DependencyProperty.UnsetValue)
+				if (local != DependencyProperty.UnsetValue)
 				{
-					return (PenLineCap)obj;
+					return (PenLineCap)local;
 				}
 
 				if (this.StrokeEndLineCap != PenLineCap.Flat)
@@ -1616,11 +1616,11 @@ namespace Infragistics.Controls.Maps
             {
 				// Local value first, even if Miter, then a non-Miter effective value, then the
 				// layer, then Miter.
-				var obj = this.ReadLocalValue(StrokeLineJoinProperty);
+				var local = this.ReadLocalValue(StrokeLineJoinProperty);
 
-				if (obj != DependencyProperty.UnsetValue)
+				if (local != DependencyProperty.UnsetValue)
 				{
-					return (PenLineJoin)obj;
+					return (PenLineJoin)local;
 				}
 
 				if (this.StrokeLineJoin != PenLineJoin.Miter)
