@@ -354,7 +354,7 @@ namespace Infragistics.Controls.Maps
 							// Each standard wheel notch of 120 changes the zoom by one step. The
 							// division is integer division, so smaller deltas from fine-grained
 							// wheels add nothing.
-							Map.WindowZoom = Map.WindowZoom + mouseWheelEventArgs.Delta / 120;
+							Map.WindowZoom = Map.WindowZoom + mouseWheelEventArgs.Delta / Mouse.MouseWheelDeltaForOneLine;
 							mouseWheelEventArgs.Handled = true;
 						}
 						return State.None;
