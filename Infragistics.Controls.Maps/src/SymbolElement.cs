@@ -160,7 +160,7 @@ namespace Infragistics.Controls.Maps
 
 			// Size is divided by viewport scale so the symbol keeps a constant on-screen size; at
 			// scale 2 a size of 10 becomes 5 world units.
-			double symbolSize = this.ActualSymbolSize / this.Layer.ViewportScale;
+			double scaledSize = this.ActualSymbolSize / this.Layer.ViewportScale;
 
 			if (geometry != null)
 			{
@@ -171,11 +171,11 @@ namespace Infragistics.Controls.Maps
 				{
 					Matrix = new Matrix
 					{
-						M11 = symbolSize,
+						M11 = scaledSize,
 						M12 = 0.0,
 						OffsetX = this.SymbolOrigin.X,
 						M21 = 0.0,
-						M22 = symbolSize,
+						M22 = scaledSize,
 						OffsetY = this.SymbolOrigin.Y,
 					}
 				};
@@ -186,7 +186,7 @@ namespace Infragistics.Controls.Maps
 			this.Visual.TextBlocks[0] = new SymbolText
 			{
 				Origin = this.SymbolOrigin,
-				SmartSize = symbolSize,
+				SmartSize = scaledSize,
 			};
 		}
 
