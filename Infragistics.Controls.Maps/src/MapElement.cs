@@ -270,11 +270,9 @@ namespace Infragistics.Controls.Maps
         {
             get
             {
-                Point pt = this.SymbolOrigin;
-
                 // Both coordinates must be numbers; with only one of them set, the centre of
                 // WorldRect is used instead.
-                if ( !double.IsNaN( pt.X ) && !double.IsNaN( this.SymbolOrigin.Y ) )
+                if ( !double.IsNaN( this.SymbolOrigin.X ) && !double.IsNaN( this.SymbolOrigin.Y ) )
                 {
                     return this.SymbolOrigin;
                 }
@@ -542,7 +540,7 @@ namespace Infragistics.Controls.Maps
         /// Identifies the <see cref="Value"/> dependency property
         /// </summary>
         public static readonly DependencyProperty ValueProperty = DependencyProperty.Register("Value", typeof(double), typeof(MapElement), new PropertyMetadata(
-        (object)Double.NaN, 
+        Double.NaN, 
         delegate(DependencyObject sender, DependencyPropertyChangedEventArgs e)
         {
             var element = sender as MapElement;
@@ -579,7 +577,7 @@ namespace Infragistics.Controls.Maps
         /// Identifies the <see cref="ScaledValue"/> dependency property
         /// </summary>
         public static readonly DependencyProperty ScaledValueProperty = DependencyProperty.Register("ScaledValue", typeof(double), typeof(MapElement), new PropertyMetadata( 
-		(object)Double.NaN,
+		Double.NaN,
         delegate(DependencyObject sender, DependencyPropertyChangedEventArgs e)
         {
             var element = sender as MapElement;
@@ -697,7 +695,7 @@ namespace Infragistics.Controls.Maps
         /// <summary>
         /// Identifies the <see cref="IsSensitive"/> dependency property
         /// </summary>
-        public static readonly DependencyProperty IsSensitiveProperty = DependencyProperty.Register("IsSensitive", typeof(bool), typeof(MapElement), new PropertyMetadata((object)true,
+        public static readonly DependencyProperty IsSensitiveProperty = DependencyProperty.Register("IsSensitive", typeof(bool), typeof(MapElement), new PropertyMetadata(true,
         delegate(DependencyObject sender, DependencyPropertyChangedEventArgs e)
         {
             var element = sender as MapElement;
@@ -740,7 +738,7 @@ namespace Infragistics.Controls.Maps
         /// <summary>
         /// Identifies the <see cref="IsSelectable"/> dependency property
         /// </summary>
-        public static readonly DependencyProperty IsSelectableProperty = DependencyProperty.Register("IsSelectable", typeof(bool), typeof(MapElement), new PropertyMetadata((object)true,
+        public static readonly DependencyProperty IsSelectableProperty = DependencyProperty.Register("IsSelectable", typeof(bool), typeof(MapElement), new PropertyMetadata(true,
         delegate(DependencyObject sender, DependencyPropertyChangedEventArgs e)
         {
             var element = sender as MapElement;
@@ -782,7 +780,7 @@ namespace Infragistics.Controls.Maps
         /// <summary>
         /// Identifies the <see cref="IsClickable"/> dependency property
         /// </summary>
-        public static readonly DependencyProperty IsClickableProperty = DependencyProperty.Register("IsClickable", typeof(bool), typeof(MapElement), new PropertyMetadata((object)true,
+        public static readonly DependencyProperty IsClickableProperty = DependencyProperty.Register("IsClickable", typeof(bool), typeof(MapElement), new PropertyMetadata(true,
         delegate(DependencyObject sender, DependencyPropertyChangedEventArgs e)
         {
             var element = sender as MapElement;
@@ -953,11 +951,11 @@ namespace Infragistics.Controls.Maps
 				// A local value wins even when it is Normal, so setting Normal explicitly
 				// overrides a layer's italic style. Only a Normal that was never set locally falls
 				// through to the layer.
-				var obj = this.ReadLocalValue(FontStyleProperty);
+				var local = this.ReadLocalValue(FontStyleProperty);
 
-				if (obj != DependencyProperty.UnsetValue)
+				if (local != DependencyProperty.UnsetValue)
 				{
-					return (FontStyle)obj;
+					return (FontStyle)local;
 				}
 
 				if (this.FontStyle != FontStyles.Normal)
@@ -1014,11 +1012,11 @@ namespace Infragistics.Controls.Maps
 			{
 				// Same order as ActualFontStyle: local value, then a non-Normal effective value,
 				// then the layer, then Normal.
-				var obj = this.ReadLocalValue(FontWeightProperty);
+				var local = this.ReadLocalValue(FontWeightProperty);
 
-				if (obj != DependencyProperty.UnsetValue)
+				if (local != DependencyProperty.UnsetValue)
 				{
-					return (FontWeight)obj;
+					return (FontWeight)local;
 				}
 
 				if (this.FontWeight != FontWeights.Normal)
@@ -1155,22 +1153,22 @@ namespace Infragistics.Controls.Maps
                 // A local ShadowFill gives a stroke at half its opacity, so 0.8 becomes 0.4,
                 // applied to the brush returned by BrushUtil.Duplicate. Otherwise the layer's
                 // ShadowStroke is used, or null without a layer.
-                var localVal = ReadLocalValue(ShadowFillProperty);
+                var localFill = ReadLocalValue(ShadowFillProperty);
                 
-                Brush local = null;
+                Brush shadowStroke = null;
 
-                if ( localVal != null && localVal != DependencyProperty.UnsetValue)
+                if ( localFill != null && localFill != DependencyProperty.UnsetValue)
                 {
-                    local = BrushUtil.Duplicate(localVal as Brush);
+                    shadowStroke = BrushUtil.Duplicate(localFill as Brush);
 
-                    local.Opacity = local.Opacity * 0.5;
+                    shadowStroke.Opacity = shadowStroke.Opacity * 0.5;
                 }
                 else
                 {
-                    local = this.Layer != null ? this.Layer.ShadowStroke : null;
+                    shadowStroke = this.Layer != null ? this.Layer.ShadowStroke : null;
                 }
 
-                return local;
+                return shadowStroke;
             }
         }
         #endregion //ActualShadowStroke
@@ -1216,11 +1214,11 @@ namespace Infragistics.Controls.Maps
 			{
 				// A local value wins even when it is (0,0), so an explicit (0,0) switches off the
 				// layer's shadow for this element.
-				var obj = this.ReadLocalValue(ShadowOffsetProperty);
+				var local = this.ReadLocalValue(ShadowOffsetProperty);
 
-				if (obj != DependencyProperty.UnsetValue)
+				if (local != DependencyProperty.UnsetValue)
 				{
-					return (Point)obj;
+					return (Point)local;
 				}
 
 				if (this.ShadowOffset != new Point(0,0))
@@ -1284,10 +1282,10 @@ namespace Infragistics.Controls.Maps
 							return this.Layer.Fill;
 
 						case MapFillMode.RandomInterpolate:
-							return this.Layer.GetRandomInterpolateBrush(this.number);
+							return this.Layer.GetRandomInterpolateBrush(this.randomNumber);
 
 						case MapFillMode.RandomSelect:
-							return this.Layer.GetRandomSelectBrush(this.number);
+							return this.Layer.GetRandomSelectBrush(this.randomNumber);
 
 						case MapFillMode.Choropleth:
 							return this.Layer.GetScaledBrush(this.Value);
@@ -1441,11 +1439,11 @@ namespace Infragistics.Controls.Maps
             {
 				// Local value first, even if Flat, then a non-Flat effective value, then the
 				// layer, then Flat.
-				var obj = this.ReadLocalValue(StrokeDashCapProperty);
+				var local = this.ReadLocalValue(StrokeDashCapProperty);
 
-				if (obj != DependencyProperty.UnsetValue)
+				if (local != DependencyProperty.UnsetValue)
 				{
-					return (PenLineCap)obj;
+					return (PenLineCap)local;
 				}
 
 				if (this.StrokeDashCap != PenLineCap.Flat)
@@ -1500,11 +1498,11 @@ namespace Infragistics.Controls.Maps
             {
 				// Local value first, even if Flat, then a non-Flat effective value, then the
 				// layer, then Flat.
-				var obj = this.ReadLocalValue(StrokeStartLineCapProperty);
+				var local = this.ReadLocalValue(StrokeStartLineCapProperty);
 
-				if (obj != DependencyProperty.UnsetValue)
+				if (local != DependencyProperty.UnsetValue)
 				{
-					return (PenLineCap)obj;
+					return (PenLineCap)local;
 				}
 				
 				if (this.StrokeStartLineCap != PenLineCap.Flat)
@@ -1559,11 +1557,11 @@ namespace Infragistics.Controls.Maps
             {
 				// Local value first, even if Flat, then a non-Flat effective value, then the
 				// layer, then Flat.
-				var obj = this.ReadLocalValue(StrokeEndLineCapProperty);
+				var local = this.ReadLocalValue(StrokeEndLineCapProperty);
 
-				if (obj != DependencyProperty.UnsetValue)
+				if (local != DependencyProperty.UnsetValue)
 				{
-					return (PenLineCap)obj;
+					return (PenLineCap)local;
 				}
 
 				if (this.StrokeEndLineCap != PenLineCap.Flat)
@@ -1618,11 +1616,11 @@ namespace Infragistics.Controls.Maps
             {
 				// Local value first, even if Miter, then a non-Miter effective value, then the
 				// layer, then Miter.
-				var obj = this.ReadLocalValue(StrokeLineJoinProperty);
+				var local = this.ReadLocalValue(StrokeLineJoinProperty);
 
-				if (obj != DependencyProperty.UnsetValue)
+				if (local != DependencyProperty.UnsetValue)
 				{
-					return (PenLineJoin)obj;
+					return (PenLineJoin)local;
 				}
 
 				if (this.StrokeLineJoin != PenLineJoin.Miter)
@@ -2407,24 +2405,24 @@ namespace Infragistics.Controls.Maps
         {
             if (this.Visual != null && this.Visual.Shape != null)
             {
-                var v1 = System.Windows.Controls.ToolTipService.GetToolTip(this.Visual.Shape);
+                var oldToolTip = System.Windows.Controls.ToolTipService.GetToolTip(this.Visual.Shape);
 
-                var v2 = this.ActualToolTip;
+                var newToolTip = this.ActualToolTip;
 
                 // String tooltips go through StringFormatUtil with ElementPropertyValue, so they
                 // can refer to element and custom properties by name.
-                if (v2 is string)
+                if (newToolTip is string)
                 {
-                    v2 = StringFormatUtil.Format(v2 as string, this, (obj, propertyName) => this.ElementPropertyValue(obj, propertyName));
+                    newToolTip = StringFormatUtil.Format(newToolTip as string, this, (obj, propertyName) => this.ElementPropertyValue(obj, propertyName));
                 }
 
                 // The old tooltip is hidden and its DataContext cleared before the new one is set,
                 // so a replaced tooltip does not stay open or keep pointing at this element.
-                if (v1 != v2)
+                if (oldToolTip != newToolTip)
                 {
-                    if (v1 is FrameworkElement)
+                    if (oldToolTip is FrameworkElement)
                     {
-                        var element = v1 as FrameworkElement;
+                        var element = oldToolTip as FrameworkElement;
 
                         if (element.Parent is System.Windows.Controls.ToolTip)
                         {
@@ -2432,33 +2430,33 @@ namespace Infragistics.Controls.Maps
                         }
                     }
 
-                    if (v1 is System.Windows.Controls.ToolTip)
+                    if (oldToolTip is System.Windows.Controls.ToolTip)
                     {
-                        (v1 as System.Windows.Controls.ToolTip).Visibility = System.Windows.Visibility.Collapsed;
+                        (oldToolTip as System.Windows.Controls.ToolTip).Visibility = System.Windows.Visibility.Collapsed;
                     }
 
-                    if (v1 is ContentControl)
+                    if (oldToolTip is ContentControl)
                     {
-                        (v1 as ContentControl).DataContext = null;
+                        (oldToolTip as ContentControl).DataContext = null;
                     }
 
-                    if (v2 is System.Windows.Controls.ToolTip)
+                    if (newToolTip is System.Windows.Controls.ToolTip)
                     {
-                        (v2 as System.Windows.Controls.ToolTip).Visibility = System.Windows.Visibility.Visible;
+                        (newToolTip as System.Windows.Controls.ToolTip).Visibility = System.Windows.Visibility.Visible;
                     }
 
-                    if (v2 is FrameworkElement)
+                    if (newToolTip is FrameworkElement)
                     {
-                        var element = v2 as FrameworkElement;
+                        var element = newToolTip as FrameworkElement;
 
                         if (element.Parent is System.Windows.Controls.ToolTip)
                         {
                             (element.Parent as System.Windows.Controls.ToolTip).Visibility = System.Windows.Visibility.Visible;
                         }
 
-                        System.Windows.Controls.ToolTipService.SetToolTip(this.Visual.Shape, v2);
+                        System.Windows.Controls.ToolTipService.SetToolTip(this.Visual.Shape, newToolTip);
                     }
-                    else if (v2 is DataTemplate)
+                    else if (newToolTip is DataTemplate)
                     {
                         // A ContentControl already on the shape is kept, and takes this element as
                         // its DataContext again, since the step above cleared it. A new one is
@@ -2468,7 +2466,7 @@ namespace Infragistics.Controls.Maps
                         if (contentControl == null)
                         {
                             contentControl = new ContentControl();
-                            contentControl.Content = (v2 as DataTemplate).LoadContent();
+                            contentControl.Content = (newToolTip as DataTemplate).LoadContent();
                         }
 
                         contentControl.DataContext = this;
@@ -2477,7 +2475,7 @@ namespace Infragistics.Controls.Maps
                     }
                     else
                     {
-                        System.Windows.Controls.ToolTipService.SetToolTip(this.Visual.Shape, v2);
+                        System.Windows.Controls.ToolTipService.SetToolTip(this.Visual.Shape, newToolTip);
                     }
 
                 }
@@ -2490,15 +2488,15 @@ namespace Infragistics.Controls.Maps
         {
             if (this.Visual != null && this.Visual.TextBlocks != null)
             {
-                var str = StringFormatUtil.Format(this.ActualCaption, this, (obj, propertyName) => this.ElementPropertyValue(obj, propertyName));
+                var caption = StringFormatUtil.Format(this.ActualCaption, this, (obj, propertyName) => this.ElementPropertyValue(obj, propertyName));
 
                 foreach (var block in this.Visual.TextBlocks)
                 {
-                    block.Element.Text = str;
+                    block.Element.Text = caption;
 
                     if (block.ShadowElement != null)
                     {
-                        block.ShadowElement.Text = str;
+                        block.ShadowElement.Text = caption;
                     }
                 }
             }
@@ -2514,7 +2512,7 @@ namespace Infragistics.Controls.Maps
             // Culled elements and elements without visuals take no part in label placement.
             if (this.Visual != null && this.CullFlag != MapCullFlag.Culled)
             {
-                if (this.Visual.ValueViewer != null && this.Visual.ValueViewer != null)
+                if (this.Visual.ValueViewer != null)
                 {
                     placer.Place(this.Visual.ValueViewer);
                 }
@@ -2623,7 +2621,7 @@ namespace Infragistics.Controls.Maps
         /// and never changed afterwards. RandomInterpolate and RandomSelect therefore pass the same
         /// number to the layer on every render.
         /// </summary>
-        private float number = (float)random.NextDouble();
+        private float randomNumber = (float)random.NextDouble();
         /// <summary>
         /// NaN in either coordinate means no origin was set; ActualSymbolOrigin then falls back to
         /// the centre of WorldRect.
